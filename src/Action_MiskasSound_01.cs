@@ -1,0 +1,110 @@
+using UnityEngine;
+
+/// <summary>
+/// Like the other sound actions: fades music in after 3 seconds, fades the run sound out and plays
+/// breath at 6 seconds.
+/// </summary>
+public class Action_MiskasSound_01 : BaseAction
+{
+	//-------------------
+	//--- VAR
+	//-------------------
+	public GameObject soundBgFx;			
+	public GameObject soundBgMusic;			
+	public GameObject soundRun;				
+	private bool enableBgFade = false;
+	private bool enableRunFade = false;
+	private bool soundRunIsPlaying = false;
+	private float initBgMusicVolume = 0.0f;
+	private float initRunVolume = 0.0f;
+	public GameObject soundBreath;
+
+	
+	//-------------------
+	//--- FUNCTIONS
+	//-------------------
+	/*------------------------------------------------------------*/
+	private void Start()
+	{
+		// Set Background Music Volume
+		if( soundBgMusic && soundBgMusic.audio ) {
+			// Fade-in target for the music; Update raises volume from zero to this value.
+			initBgMusicVolume = soundBgMusic.audio.volume;
+		}
+		
+		// Set Character Run Volume
+		if( soundRun && soundRun.audio ) {
+			initRunVolume = soundRun.audio.volume;
+		}
+	}
+	
+	/*------------------------------------------------------------*/
+	private void Update()
+	{
+		// Transition Background Music
+		if( enableBgFade ) {
+			if( soundBgMusic.audio ) {
+				// Gains 30% of the target per second, so about 3.3 seconds from silence to full.
+				soundBgMusic.audio.volume += Time.deltaTime * 0.3f * initBgMusicVolume;
+				// Clamps the overshoot and stops the fade.
+				if( soundBgMusic.audio.volume >= initBgMusicVolume ) {
+					soundBgMusic.audio.volume = initBgMusicVolume;
+					enableBgFade = false;
+				}
+			}
+		}
+		
+		// Transition Character's Run Music
+		if( enableRunFade && soundRunIsPlaying ) {
+			if( soundRun.audio ) {
+				// Loses 30% of the starting volume per second, so the run sound fades out over
+				// about 3.3 seconds.
+				soundRun.audio.volume -= Time.deltaTime * 0.3f * initRunVolume;
+				if( soundRun.audio.volume <= 0.0f ) {
+					soundRun.audio.Stop();
+					soundRunIsPlaying = false;
+				}
+			}
+		}
+	}
+
+	/*------------------------------------------------------------*/
+	private void EnableBgFade()
+	{
+		// Prepare Background Music Volume for transition
+		soundBgMusic.audio.volume = 0.0f;
+		soundBgMusic.audio.Play();
+		enableBgFade = true;
+	}
+	
+	/*------------------------------------------------------------*/
+	private void PlayBreath()
+	{
+		soundBreath.audio.Play();
+	}
+
+	/*------------------------------------------------------------*/
+	public override void Execute()
+	{
+		// Play Background FX
+		if( soundBgFx && soundBgFx.audio ) {
+			soundBgFx.audio.Play();
+		}
+		
+		// Play Background Music
+		if( soundBgMusic && soundBgMusic.audio ) {
+			Invoke("EnableBgFade", 3.0f);
+		}
+		
+		// Enable Run Sound
+		if( soundRun && soundRun.audio ) {
+			enableRunFade = true;
+			soundRunIsPlaying = true;
+		}
+		
+		// Play character's breath music
+		if( soundBreath && soundBreath.audio ) {
+			Invoke("PlayBreath", 6.0f);
+		}
+	}
+}

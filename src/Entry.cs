@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+[SerializeField]
+public class Entry {
+   public EventTrigger.TriggerEvent callback;
+   public EventTriggerType eventID;
+}

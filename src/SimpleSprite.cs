@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// A basic sprite implementation for debugging purposes.
+public class SimpleSprite : SpriteRoot
+{
+	
+}
