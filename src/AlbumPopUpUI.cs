@@ -349,6 +349,7 @@ public class AlbumPopUpUI : MonoBehaviour
 		return true;
 	}
 
+	public void TogglePageVisibility(bool visible) { TogglePageVisibility(visible, false); }
 	public void TogglePageVisibility(bool visible, bool dontPushUI = false)
 	{
 		TweenParms tweenParms = new TweenParms();

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class BackButtonListener : MonoBehaviour {
 

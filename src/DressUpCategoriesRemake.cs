@@ -627,7 +627,7 @@ public class DressUpCategoriesRemake : MonoBehaviour
 
     private void EffectEnd(int categoryID, int itemID, bool playeffect)
     {
-        Fairy.instance.StartCoroutine(Fairy.instance.SayAfterApplyingDressup());
+        Fairy.instance.StartCoroutine(Fairy.instance.SayAfterApplyingDressup(1f));
 
         if (playeffect)
         {
@@ -756,7 +756,7 @@ public class DressUpCategoriesRemake : MonoBehaviour
                     }
                     else if (!LevelSelection.debugModeRV) // No video available/play error.
                     {                        
-                        GameObject.Find("no-rv-info-popup").GetComponent<AlbumPopUpUI>().ShowPopUp(m_ItemContainer.transform.position); // Show a popup "No video available!".;
+                        GameObject.Find("no-rv-info-popup").GetComponent<AlbumPopUpUI>().ShowPopUp(m_ItemContainer.transform.position, -1); // Show a popup "No video available!".;
                     }
 
                     else PSDKSetup.Instance.RewardedAds.Show(rvLocation);

@@ -282,6 +282,7 @@ public class FinishUI : MonoBehaviour {
 		}
 	}
 	
+	public void BackToMap() { BackToMap(false); }
 	/// <summary>
 	/// With force, the call goes through even while buttons are locked.
 	/// NextBtnPressedResumeAfterAdv uses this after it has locked them itself.

@@ -413,7 +413,7 @@ public class LivesDialog : MonoBehaviour {
 				
 				// The flag is set before saving, so the saved data includes the unlock.
 				Registry.pilnas="taip";
-				StoreService.OnPurchaseDone -= EndOfPurchase;
+				StoreService.OnUnlockAll -= EndOfPurchase;
 				SaveManager.SaveData();
 				
 				if (LevelSelection.instance){

@@ -24,14 +24,14 @@ public class MDStoreSettings {
 
     static void setValues() {
         //Need to check if these exist
-        if (PlayerPrefs.HasKey("canClickOnStrawberries"))
-            canClickOnStrawberries = PlayerPrefs.GetInt("canClickOnStrawberries").ToBool();
-        if (PlayerPrefs.HasKey("showCartButton"))
-            showCartButton = PlayerPrefs.GetInt("showCartButton").ToBool();
-        if (PlayerPrefs.HasKey("showInGameVideoButton"))
-            showInGameVideoButton = PlayerPrefs.GetInt("showInGameVideoButton").ToBool();
-        if (PlayerPrefs.HasKey("showUnlockAllButton"))
-            showUnlockAllButton = PlayerPrefs.GetInt("showUnlockAllButton").ToBool();
+        if (PlayerPrefs.HasKey("disableClickOnStrawberries"))
+            canClickOnStrawberries = !PlayerPrefs.GetInt("disableClickOnStrawberries").ToBool();
+        if (PlayerPrefs.HasKey("hideCartButton"))
+            showCartButton = !PlayerPrefs.GetInt("hideCartButton").ToBool();
+        if (PlayerPrefs.HasKey("disableInGameVideoButton"))
+            showInGameVideoButton = !PlayerPrefs.GetInt("disableInGameVideoButton").ToBool();
+        if (PlayerPrefs.HasKey("disableUnlockAllButton"))
+            showUnlockAllButton = !PlayerPrefs.GetInt("disableUnlockAllButton").ToBool();
         if (PlayerPrefs.HasKey("adsRemoved"))
             adsRemoved = PlayerPrefs.GetInt("adsRemoved").ToBool();
         if (PlayerPrefs.HasKey("allUnlocked"))

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TabTale.Plugins.Ads;
 using TabTale.Plugins.PSDK;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TabTale.Plugins.Ads;
 
 /// <summary>
 /// Forest-style scene where a capture resets the key, the guard and the player, then fades back in.

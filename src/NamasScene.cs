@@ -1,5 +1,4 @@
 using UnityEngine;
-using TabTale.Plugins.Ads;
 
 /// <summary>
 /// House scene where a capture resets the key, Benas and the player behind a fade.

@@ -17,7 +17,7 @@ public class NguiButton : MonoBehaviour
     {
         // The arrow is hidden whenever a tutorial is running, so it cannot close the double prize
         // popup mid-tutorial.
-        if (myType == ButtonType.DoublePrizeArrow && Registry.tutorialState != TutorialState.Inactive)
+        if (myType == ButtonType.DoublePrizeArrow && Registry.tutorialState != PlayerTutorial.TutorialState.Over)
         {
             gameObject.SetActive(false);
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TabTale.Plugins.Ads;
 
 /// <summary>
 /// Scene with no capture logic; it only fades in on start and fades to the menu.

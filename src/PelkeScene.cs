@@ -1,5 +1,4 @@
 using UnityEngine;
-using TabTale.Plugins.Ads;
 
 /// <summary>
 /// Swamp scene where a capture resets the key, Bebras and the player behind a fade.

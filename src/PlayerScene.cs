@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using VoxelBusters.Utility;
 
 /// <summary>
 /// Character-selection scene: fades in, waits for a choice, then plays the run-away animations and

@@ -302,11 +302,11 @@ public class PopUpsController : MonoBehaviour
         if (rvChestProbabilities == null)
         {
             rvChestProbabilities = new Dictionary<string, float>();
-            rvChestProbabilities.Add("Gems10", float.Parse(PlayerPrefs.GetString("rvSurpriseChests_Probability_Gems10", "0.05")));
-            rvChestProbabilities.Add("Gems5", float.Parse(PlayerPrefs.GetString("rvSurpriseChests_Probability_Gems5", "0.15")));
-            rvChestProbabilities.Add("Berries50", float.Parse(PlayerPrefs.GetString("rvSurpriseChests_Probability_Berries50", "0.25")));
-            rvChestProbabilities.Add("Berries150", float.Parse(PlayerPrefs.GetString("rvSurpriseChests_Probability_Berries150", "0.25")));
-            rvChestProbabilities.Add("Berries25", float.Parse(PlayerPrefs.GetString("rvSurpriseChests_Probability_Berries25", "0.3")));
+            rvChestProbabilities.Add("Gems10", float.Parse(Settings.getGameData("rvSurpriseChests_Probability_Gems10", "0.05")));
+            rvChestProbabilities.Add("Gems5", float.Parse(Settings.getGameData("rvSurpriseChests_Probability_Gems5", "0.15")));
+            rvChestProbabilities.Add("Berries50", float.Parse(Settings.getGameData("rvSurpriseChests_Probability_Berries50", "0.25")));
+            rvChestProbabilities.Add("Berries150", float.Parse(Settings.getGameData("rvSurpriseChests_Probability_Berries150", "0.25")));
+            rvChestProbabilities.Add("Berries25", float.Parse(Settings.getGameData("rvSurpriseChests_Probability_Berries25", "0.3")));
         }
         float totalPercent = 0;
         foreach (KeyValuePair<string, float> percentPair in rvChestProbabilities)

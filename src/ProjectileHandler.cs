@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Derbi;
 
 public class ProjectileHandler : MonoBehaviour
 {

@@ -135,6 +135,7 @@ public class Registry : MonoBehaviour {
 		Dressup_Wings,
 		Scroll_Right
 	};
+	public enum TutotrialStates { BeginningState = 0 };
 
 	// 3 min 20 sec 20 sec (second - time to examine dressup category of gem), just for menu map duration check so that popup doesn't instantly appear when loading menu
 	public static bool mapDurationActive = false;
@@ -308,11 +309,11 @@ public class Registry : MonoBehaviour {
 			GameObject c = Instantiate (coinPrefab, ob.transform.position, ob.transform.rotation) as GameObject;
 			c.transform.parent = ob.transform.parent;
 			if ( c.GetComponent<Coin>() ) {
-				c.GetComponent<Coin>().activeAxis = (coin_guide_data.axis == CoinGuide.axisEnum.x) ? Coin.axisEnum.x : Coin.axisEnum.z;
+				c.GetComponent<Coin>().activeAxis = (coin_guide_data.axis == CoinGuide.axisEnum.X) ? Coin.axisEnum.X : Coin.axisEnum.Z;
 				c.GetComponent<Coin>().positiveDirection = coin_guide_data.positiveDirection;
 			}
 			// Coins on the x axis face 180°; all others face 90°.
-			if (coin_guide_data.axis == CoinGuide.axisEnum.x) {
+			if (coin_guide_data.axis == CoinGuide.axisEnum.X) {
 
 				c.transform.eulerAngles = new Vector3 (0,180,0);
 			}

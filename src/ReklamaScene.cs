@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using VoxelBusters.AssetStoreProductUtility;
-using VoxelBusters.Utility;
 
 /// <summary>
 /// Purchase screen: toggles the buy panel, fades the audio and fades back to the menu when closed.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AssemblyCSharp;
 
 /// <summary>
 /// Arrow button that slides between the dress-up sector (left) and the map sector (right), driving
@@ -47,7 +46,7 @@ public class ShopNavUI : MonoBehaviour
         myTween = GetComponent<TweenScale>();
 
         // During the START tutorial step the right arrow is hidden from the first frame.
-        if (Registry.tutorialState == Registry.TutorialState.START && type == ButtonType.arrowRight)
+        if (Registry.tutorialState == (int)Registry.TutotrialStates.BeginningState && type == ButtonType.arrowRight)
             gameObject.SetActive(false);
     }
 
@@ -61,7 +60,7 @@ public class ShopNavUI : MonoBehaviour
     {
         // Outside the START step the button is disabled after one press, so it cannot retrigger
         // mid-slide.
-        if (Registry.tutorialState != Registry.TutorialState.START)
+        if (Registry.tutorialState != (int)Registry.TutotrialStates.BeginningState)
             GetComponent<UnityEngine.UI.Button>().enabled = false;
 
         // Check the direction of the pony
@@ -240,7 +239,7 @@ public class ShopNavUI : MonoBehaviour
 
         // Past the START step, scrolling right completes the Scroll_Right tutorial step; in START
         // the left arrow is just shown.
-        if (Registry.tutorialState != Registry.TutorialState.START)
+        if (Registry.tutorialState != (int)Registry.TutotrialStates.BeginningState)
         {
 
             FlurryStats.Instance.LogEvent("Tutorial", "Step_Completed", Registry.TutorialFlurryStates.Scroll_Right.ToString(), false);

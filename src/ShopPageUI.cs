@@ -1,10 +1,7 @@
 using UnityEngine;
-using DarkTonic;
-using DarkTonic.MasterAudio;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using UnityEngine.UI;
-using FlurryAnalytics;
 
 public class ShopPageUI : MonoBehaviour {
 

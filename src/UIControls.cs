@@ -551,12 +551,12 @@ public class UIControls : MonoBehaviour
 					ShowSettings(false);
 					ShowOptions(true);
 					
-					SaveManager.SaveData();
-					
 					if(lastQualitySettings != currentQuality) {
 						Registry.currentQuality = currentQuality;
 						QualitySettings.SetQualityLevel(Registry.currentQuality, true);
 					}
+					
+					SaveManager.SaveData();
 				}
 			}
 			

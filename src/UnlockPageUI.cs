@@ -392,6 +392,7 @@ public class UnlockPageUI : MonoBehaviour
 		CheckRV();
 	}
 	
+	void TogglePageVisibility(bool visible) { TogglePageVisibility(visible, false); }
 	void TogglePageVisibility(bool visible, bool keepMap = false) {
 		// Set other UI components to be toggled
 		if(selectSceneUICntr) {

@@ -1,0 +1,64 @@
+// Stand-in for Unity's engine (UnityEngine): Coroutine and the things a coroutine can yield
+// (YieldInstruction, WaitForSeconds, WaitForEndOfFrame, WaitForFixedUpdate, AsyncOperation, WWW). Not Unity's code.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour m_Owner;
+        internal readonly List<IEnumerator> m_Stack = new List<IEnumerator>();
+        internal bool m_Done;
+        internal object m_Waiting;
+        internal int m_WaitFrame;
+        internal int m_WaitPass;
+        internal float m_WaitUntil;
+
+        internal Coroutine() { }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float m_Seconds;
+
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction
+    {
+    }
+
+    // Returned by Application.LoadLevelAsync; done once the level load has taken place at the end of a frame.
+    public class AsyncOperation : YieldInstruction
+    {
+        internal bool m_Done;
+
+        public bool isDone { get { return m_Done; } }
+        public float progress { get { return m_Done ? 1f : 0f; } }
+    }
+
+    // No network here: a request is done at once and answers with an error.
+    public sealed class WWW
+    {
+        readonly string m_Url;
+
+        public WWW(string url)
+        {
+            m_Url = url;
+            Debug.Log("WWW " + url + ": no network in the stand-in engine");
+        }
+
+        public string url { get { return m_Url; } }
+        public bool isDone { get { return true; } }
+        public string error { get { return "Couldn't resolve host (no network)"; } }
+    }
+}
