@@ -1,5 +1,5 @@
 // Stand-in for NGUI (Tasharen Entertainment): TweenColor, tweens the colour of the UIWidget (UISprite/UILabel)
-// on the same object (see UITweener.cs), and TweenColor.Begin. Not NGUI's code.
+// on the same object, else of its Renderer's material (see UITweener.cs), and TweenColor.Begin. Not NGUI's code.
 using UnityEngine;
 
 public class TweenColor : UITweener
@@ -10,13 +10,18 @@ public class TweenColor : UITweener
     [System.NonSerialized] Color mValue = Color.white;
     [System.NonSerialized] bool mHasValue;
 
-    /// <summary>The current colour: the widget's colour if there is one, else the last value written.</summary>
+    /// <summary>
+    /// The current colour: the widget's colour if there is one, else the renderer material's colour, else the
+    /// last value written.
+    /// </summary>
     public Color value
     {
         get
         {
             UIWidget w = GetComponent<UIWidget>();
             if (w) return w.color;
+            Renderer r = GetComponent<Renderer>();
+            if (r) return r.material.color;
             return mHasValue ? mValue : from;
         }
         set
@@ -24,7 +29,9 @@ public class TweenColor : UITweener
             mValue = value;
             mHasValue = true;
             UIWidget w = GetComponent<UIWidget>();
-            if (w) w.color = value;
+            if (w) { w.color = value; return; }
+            Renderer r = GetComponent<Renderer>();
+            if (r) r.material.color = value;
         }
     }
 

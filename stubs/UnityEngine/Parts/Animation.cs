@@ -28,41 +28,77 @@ namespace UnityEngine
         }
     }
 
+    // A handle on one state of an Animation; the values live in the Animation, so a copy of the object
+    // (Instantiate) has states of its own.
     public sealed class AnimationState : TrackedReference
     {
-        private float stateSpeed = 1f;
-        private float stateWeight;
+        private readonly Animation owner;
+        private readonly string stateName;
 
-        internal AnimationState(string name, AnimationClip clip)
+        internal AnimationState(Animation owner, string name)
         {
-            this.name = name;
-            this.clip = clip;
+            this.owner = owner;
+            stateName = name;
         }
 
-        public string name { get; private set; }
+        public string name { get { return stateName; } }
 
-        public AnimationClip clip { get; internal set; }
+        public AnimationClip clip { get { return owner.Data(stateName).clip; } }
 
-        public bool enabled { get; set; }
+        public bool enabled
+        {
+            get { return owner.Data(stateName).enabled; }
+            set { Animation.StateData d = owner.Data(stateName); d.enabled = value; owner.Store(d); }
+        }
 
-        public float length { get { return clip != null ? clip.length : 1f; } }
+        public float length { get { AnimationClip c = clip; return c != null ? c.length : 1f; } }
 
-        public float time { get; set; }
+        public float time
+        {
+            get { return owner.Data(stateName).time; }
+            set { Animation.StateData d = owner.Data(stateName); d.time = value; owner.Store(d); }
+        }
 
         public float normalizedTime
         {
-            get { return length > 0f ? time / length : 0f; }
+            get { float l = length; return l > 0f ? time / l : 0f; }
             set { time = value * length; }
         }
 
-        public float speed { get { return stateSpeed; } set { stateSpeed = value; } }
+        public float speed
+        {
+            get { return owner.Data(stateName).speed; }
+            set { Animation.StateData d = owner.Data(stateName); d.speed = value; owner.Store(d); }
+        }
 
-        public float weight { get { return stateWeight; } set { stateWeight = value; } }
+        public float weight
+        {
+            get { return owner.Data(stateName).weight; }
+            set { Animation.StateData d = owner.Data(stateName); d.weight = value; owner.Store(d); }
+        }
+
+        public override bool Equals(object obj)
+        {
+            AnimationState other = obj as AnimationState;
+            return !ReferenceEquals(other, null) && ReferenceEquals(other.owner, owner) && other.stateName == stateName;
+        }
+
+        public override int GetHashCode() { return stateName == null ? 0 : stateName.GetHashCode(); }
     }
 
     public sealed class Animation : Behaviour, IEnumerable
     {
-        private readonly List<AnimationState> states = new List<AnimationState>();
+        internal struct StateData
+        {
+            public string name;
+            public AnimationClip clip;
+            public bool enabled;
+            public float time;
+            public float speed;
+            public float weight;
+        }
+
+        private readonly List<StateData> states = new List<StateData>();
 
         public AnimationClip clip { get; set; }
 
@@ -70,29 +106,39 @@ namespace UnityEngine
         // name the scene's animations find them.
         public AnimationState this[string name]
         {
-            get { return State(name); }
+            get
+            {
+                Data(name);
+                return new AnimationState(this, name);
+            }
         }
 
         public bool isPlaying
         {
             get
             {
-                foreach (AnimationState s in states) if (s.enabled) return true;
+                foreach (StateData s in states) if (s.enabled) return true;
                 return false;
             }
         }
 
         public void AddClip(AnimationClip newClip, string newName)
         {
-            AnimationState s = State(newName);
-            s.clip = newClip;
+            StateData d = Data(newName);
+            d.clip = newClip;
+            Store(d);
         }
 
         public AnimationClip GetClip(string name)
         {
-            AnimationState s = State(name);
-            if (s.clip == null) s.clip = new AnimationClip { name = name };
-            return s.clip;
+            StateData d = Data(name);
+            if (d.clip == null)
+            {
+                d.clip = new AnimationClip();
+                d.clip.name = name;
+                Store(d);
+            }
+            return d.clip;
         }
 
         // Plays the default clip, or the first state when no default clip is set.
@@ -103,17 +149,22 @@ namespace UnityEngine
             return Play(states[0].name);
         }
 
+        // The named state plays alone, at full weight.
         public bool Play(string animation)
         {
             if (animation == null) return false;
-            foreach (AnimationState s in states)
+            Data(animation);
+            for (int i = 0; i < states.Count; i++)
             {
-                if (s.name != animation) s.enabled = false;
+                StateData d = states[i];
+                d.enabled = d.name == animation;
+                if (d.enabled)
+                {
+                    d.weight = 1f;
+                    if (d.clip == null && clip != null && clip.name == animation) d.clip = clip;
+                }
+                states[i] = d;
             }
-            AnimationState state = State(animation);
-            if (state.clip == null && clip != null && clip.name == animation) state.clip = clip;
-            state.enabled = true;
-            state.weight = 1f;
             return true;
         }
 
@@ -124,7 +175,7 @@ namespace UnityEngine
 
         public bool IsPlaying(string name)
         {
-            foreach (AnimationState s in states)
+            foreach (StateData s in states)
             {
                 if (s.name == name) return s.enabled;
             }
@@ -134,39 +185,59 @@ namespace UnityEngine
         // Stops every state and rewinds it, as Unity does.
         public void Stop()
         {
-            foreach (AnimationState s in states)
+            for (int i = 0; i < states.Count; i++)
             {
-                s.enabled = false;
-                s.time = 0f;
+                StateData d = states[i];
+                d.enabled = false;
+                d.time = 0f;
+                states[i] = d;
             }
         }
 
         public void Stop(string name)
         {
-            foreach (AnimationState s in states)
+            for (int i = 0; i < states.Count; i++)
             {
-                if (s.name == name)
-                {
-                    s.enabled = false;
-                    s.time = 0f;
-                }
+                StateData d = states[i];
+                if (d.name != name) continue;
+                d.enabled = false;
+                d.time = 0f;
+                states[i] = d;
             }
         }
 
         public IEnumerator GetEnumerator()
         {
-            return new List<AnimationState>(states).GetEnumerator();
+            List<AnimationState> handles = new List<AnimationState>();
+            foreach (StateData s in states) handles.Add(new AnimationState(this, s.name));
+            return handles.GetEnumerator();
         }
 
-        private AnimationState State(string name)
+        internal StateData Data(string name)
         {
-            foreach (AnimationState s in states)
+            foreach (StateData s in states)
             {
                 if (s.name == name) return s;
             }
-            AnimationState created = new AnimationState(name, clip != null && clip.name == name ? clip : null);
+            StateData created = new StateData();
+            created.name = name;
+            created.speed = 1f;
+            if (clip != null && clip.name == name) created.clip = clip;
             states.Add(created);
             return created;
+        }
+
+        internal void Store(StateData data)
+        {
+            for (int i = 0; i < states.Count; i++)
+            {
+                if (states[i].name == data.name)
+                {
+                    states[i] = data;
+                    return;
+                }
+            }
+            states.Add(data);
         }
     }
 

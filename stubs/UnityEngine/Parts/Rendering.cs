@@ -21,6 +21,9 @@ namespace UnityEngine
         private readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         private readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
+        // The renderer that made this material as its own copy (Renderer.material), if any.
+        internal Renderer instanceOwner;
+
         // Stand-in only: a blank material (placeholders, tests). Unity builds materials from a shader.
         public Material() { }
 
@@ -91,7 +94,6 @@ namespace UnityEngine
     {
         private bool rendererEnabled = true;
         private Material[] shared = new Material[0];
-        private bool instanced;
 
         public bool enabled
         {
@@ -122,17 +124,17 @@ namespace UnityEngine
             {
                 if (shared.Length == 0) shared = new Material[1];
                 shared[0] = value;
-                instanced = false;
             }
         }
 
         public Material[] sharedMaterials
         {
             get { return (Material[])shared.Clone(); }
-            set { shared = value == null ? new Material[0] : (Material[])value.Clone(); instanced = false; }
+            set { shared = value == null ? new Material[0] : (Material[])value.Clone(); }
         }
 
-        // As in Unity: the first read gives this renderer its own copies of its materials.
+        // As in Unity: reading gives this renderer its own copies of its materials (once; later reads give the
+        // same copies), and sharedMaterial then answers the copy too.
         public Material material
         {
             get
@@ -141,7 +143,7 @@ namespace UnityEngine
                 MakeInstances();
                 return shared[0];
             }
-            set { sharedMaterial = value; instanced = true; }
+            set { sharedMaterial = value; }
         }
 
         public Material[] materials
@@ -151,20 +153,20 @@ namespace UnityEngine
                 MakeInstances();
                 return (Material[])shared.Clone();
             }
-            set { shared = value == null ? new Material[0] : (Material[])value.Clone(); instanced = true; }
+            set { sharedMaterials = value; }
         }
 
         private void MakeInstances()
         {
-            if (instanced) return;
             for (int i = 0; i < shared.Length; i++)
             {
                 Material source = shared[i];
+                if (source != null && ReferenceEquals(source.instanceOwner, this)) continue;
                 Material copy = source != null ? new Material(source) : new Material();
                 copy.name = (source != null ? source.name : "Default-Material") + " (Instance)";
+                copy.instanceOwner = this;
                 shared[i] = copy;
             }
-            instanced = true;
         }
     }
 
