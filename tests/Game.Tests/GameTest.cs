@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -13,16 +16,52 @@ namespace Game.Tests
     /// </summary>
     public abstract class GameTest
     {
+        private static List<KeyValuePair<FieldInfo, object>> initialStatics;
+
         protected GameTest()
         {
             EngineHost.Reset();
-            foreach (Type type in typeof(BaseScene).Assembly.GetTypes())
+            if (initialStatics == null)
             {
-                if (type.TypeInitializer != null && !type.ContainsGenericParameters)
+                initialStatics = new List<KeyValuePair<FieldInfo, object>>();
+                foreach (Type type in typeof(BaseScene).Assembly.GetTypes())
                 {
-                    type.TypeInitializer.Invoke(null, null);
+                    if (type.ContainsGenericParameters)
+                    {
+                        continue;
+                    }
+                    RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!field.IsLiteral && !field.IsInitOnly)
+                        {
+                            initialStatics.Add(new KeyValuePair<FieldInfo, object>(field, Copy(field.GetValue(null))));
+                        }
+                    }
                 }
             }
+            foreach (KeyValuePair<FieldInfo, object> initial in initialStatics)
+            {
+                initial.Key.SetValue(null, Copy(initial.Value));
+            }
+        }
+
+        /// <summary>A copy of a collection, so that a test's changes don't reach the kept initial value.</summary>
+        private static object Copy(object value)
+        {
+            if (value is Array array)
+            {
+                return array.Clone();
+            }
+            if (value is Hashtable table)
+            {
+                return table.Clone();
+            }
+            if (value is ICollection && value.GetType().IsGenericType)
+            {
+                return Activator.CreateInstance(value.GetType(), value);
+            }
+            return value;
         }
 
         /// <summary>A new active object carrying one script, as a scene would hold it.</summary>
