@@ -1,44 +1,8 @@
 // The game's own Bebras (missing from the sources, written for this build from its callers).
-using UnityEngine;
 
 /// <summary>
-/// The swamp beaver (PelkeScene): a sleeping guard. A wake-up trigger calls WakeUp, after which
-/// it faces its target, the current player (set by Registry). The scene's Reset, after the
-/// player was caught, puts it back asleep where it started.
+/// The swamp beaver (PelkeScene): a sleeping guard, woken by its trigger and put back to sleep by the scene's Reset.
 /// </summary>
-public class Bebras : MonoBehaviour
+public class Bebras : SleepingGuard
 {
-    public Transform target;
-
-    bool awake;
-    Vector3 startPosition;
-    Quaternion startRotation;
-
-    void Awake()
-    {
-        startPosition = transform.position;
-        startRotation = transform.rotation;
-    }
-
-    void Update()
-    {
-        if (awake && target)
-        {
-            Vector3 look = target.position;
-            look.y = transform.position.y;
-            transform.LookAt(look);
-        }
-    }
-
-    public void WakeUp()
-    {
-        awake = true;
-    }
-
-    public void Reset()
-    {
-        awake = false;
-        transform.position = startPosition;
-        transform.rotation = startRotation;
-    }
 }

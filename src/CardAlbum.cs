@@ -566,7 +566,7 @@ public class CardAlbum : MonoBehaviour
 
             // Clearing these delegates stops further drag events reaching a card that is about to
             // be destroyed.
-            m_HoldingCard[index].transform.GetChild(0).GetComponent<EventTrigger>().delegates.Clear();
+            m_HoldingCard[index].transform.GetChild(1).GetComponent<EventTrigger>().delegates.Clear();
             m_Apply = false;
             m_Images[emptySlotID].sprite = m_HoldingCard[index].transform.GetChild(0).GetComponent<Image>().sprite;
             m_Images[emptySlotID].SetNativeSize();

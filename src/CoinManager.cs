@@ -147,7 +147,6 @@ public class CoinManager {
             PlayerPrefs.SetInt("cons_last_time_year", yesterday.Year);
             PlayerPrefs.SetInt("cons_last_time_month", yesterday.Month);
             PlayerPrefs.SetInt("cons_last_time_day", yesterday.Day);
-            PlayerPrefs.SetInt("cons_last_day", 1);
         }
 
         Year = System.DateTime.Now.Year;

@@ -156,6 +156,7 @@ public class DailyUI : MonoBehaviour {
 				Debug.LogWarning("$$$ bonus=" + bonus);
 
 				CoinManager.GetInstance().AddCoins(bonus);
+				CoinManager.GetInstance().SetDay();
 
 				Show(false);
 

@@ -21,15 +21,15 @@ public class Escalator : CallaNixObject {
 		get { return _enabled; }
 		set 
 		{ 
-			_enabled = value;
-			
 			// Toggling while an object is inside replays enter or exit, so its speed is applied or
 			// reset at once.
+			if(!value && isInTrigger)
+				OnTriggerExit(dependentObj.collider);
+
+			_enabled = value;
+			
 			if(_enabled && isInTrigger)
 				OnTriggerEnter(dependentObj.collider);
-				
-			if(!_enabled && isInTrigger)
-				OnTriggerExit(dependentObj.collider);
 		}
 	}
 	

@@ -179,7 +179,7 @@ public class FailDialog : MonoBehaviour
         m_NextLvlButton = m_DialogPanel.transform.Find("NextLvl").GetComponent<UnityEngine.UI.Button>();
         // Next is only set up when the following level exists and is unlocked (flag == 1).
         // Otherwise the button keeps whatever active state it had.
-        if (Registry.levelUnlocked.Length > Registry.currentLevel + 1 && Registry.levelUnlocked[Registry.currentLevel + 1] == 1)
+        if (Registry.levelUnlocked.Length > Registry.currentLevel && Registry.levelUnlocked[Registry.currentLevel] == 1)
         {
             m_NextLvlButton.gameObject.SetActive(true);
             m_NextLvlButton.onClick.RemoveAllListeners();

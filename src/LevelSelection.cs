@@ -110,6 +110,7 @@ public class LevelSelection : MonoBehaviour
         {
             Registry.currentLevel = level;
             Registry.scene.GetComponent<BaseScene>().LoadLevelFromMenu(level.ToString("00") + "lvl_pony", force);
+            levelCoroutine = null;
         }
     }
 

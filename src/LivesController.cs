@@ -55,6 +55,7 @@ public class LivesController : MonoBehaviour {
 		// The refill timer is restarted only when the first life is lost from full; otherwise the
 		// running countdown is kept, so losing more lives does not delay the next refill.
 		if(m_Health == m_MaxHealth){
+			m_TimeCounter = timeToSet;
 			SetTimerData("LivesTimer", timeToSet);
 		} else {
 			SetTimerData("LivesTimer", m_TimeCounter);

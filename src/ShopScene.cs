@@ -147,6 +147,10 @@ public class ShopScene : BaseScene
                 {
                     loadLevel = "02lvl_pony";
                 }
+                if(Registry.tutorialState == 1)
+                {
+                    Registry.tutorialState = 2;
+                }
 
                 GameObject.Find("Scene Control").GetComponent<BaseScene>().LoadLevelFromMenu(loadLevel, true);
                 return;

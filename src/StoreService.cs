@@ -126,6 +126,7 @@ public class StoreService
         {
         case "UNLOCK_ALL":
             PlayerPrefs.SetInt("allUnlocked", 1);
+            LevelManager.GetInstance().removeLocks();
             if (OnUnlockAll != null)
                 OnUnlockAll(isNewPurchase);
             // The handlers set the full version and save it; with none listening it is kept here.

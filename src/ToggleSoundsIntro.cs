@@ -42,6 +42,7 @@ public class ToggleSoundsIntro: MonoBehaviour
 
         m_Backgroundmusic.gameObject.SetActive(Settings.musicEnabled);
         m_AllSounds.gameObject.SetActive(Settings.musicEnabled);
+        m_Backgroundmusic.enabled = m_AllSounds.enabled = Settings.musicEnabled;
 
         m_On.SetActive(Settings.musicEnabled);
         m_Off.SetActive(!Settings.musicEnabled);

@@ -348,6 +348,7 @@ public class UIControls : MonoBehaviour
 			useB.transform.localPosition = new Vector3(-Screen.width*0.5f, useB.transform.localPosition.y, useB.transform.localPosition.z);
 		}
 		
+		currentQuality = lastQualitySettings = Registry.currentQuality;
 		SetQualityButton();
 
 		SetFireAndUseButtons();

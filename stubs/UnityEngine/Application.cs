@@ -1,5 +1,5 @@
-// Stand-in for Unity's engine (UnityEngine): Application. The platform is Android without network; OpenURL and
-// Quit are recorded in EngineHost and logged. Levels load at the end of the frame (see Engine.cs). Not Unity's code.
+// Stand-in for Unity's engine (UnityEngine): Application. The platform is Android without network (unless
+// EngineHost.NetworkReachable); OpenURL and Quit are recorded in EngineHost and logged. Levels load at the end of the frame (see Engine.cs). Not Unity's code.
 namespace UnityEngine
 {
     public static class Application
@@ -17,7 +17,7 @@ namespace UnityEngine
         public static string loadedLevelName { get { return s_LoadedLevelName; } }
         public static int loadedLevel { get { return s_LoadedLevel; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+        public static NetworkReachability internetReachability { get { return EngineHost.NetworkReachable ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; } }
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
         public static int targetFrameRate { get; set; } = -1;

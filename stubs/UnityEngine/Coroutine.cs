@@ -46,19 +46,21 @@ namespace UnityEngine
         public float progress { get { return m_Done ? 1f : 0f; } }
     }
 
-    // No network here: a request is done at once and answers with an error.
+    // No network unless EngineHost.NetworkReachable: a request is done at once and answers with an error, or with
+    // no error (and no content) while the network is reachable.
     public sealed class WWW
     {
         readonly string m_Url;
+        readonly bool m_Reached = EngineHost.NetworkReachable;
 
         public WWW(string url)
         {
             m_Url = url;
-            Debug.Log("WWW " + url + ": no network in the stand-in engine");
+            Debug.Log("WWW " + url + (m_Reached ? ": reached" : ": no network in the stand-in engine"));
         }
 
         public string url { get { return m_Url; } }
         public bool isDone { get { return true; } }
-        public string error { get { return "Couldn't resolve host (no network)"; } }
+        public string error { get { return m_Reached ? null : "Couldn't resolve host (no network)"; } }
     }
 }

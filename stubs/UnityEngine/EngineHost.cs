@@ -33,6 +33,9 @@ namespace UnityEngine
 
         public static bool QuitCalled { get; set; }
 
+        // The network answers (WWW requests succeed, internetReachability is reachable); false by default and on Reset.
+        public static bool NetworkReachable { get; set; }
+
         public static void Reset()
         {
             Engine.Clear();
@@ -48,6 +51,8 @@ namespace UnityEngine
             OpenedUrls.Clear();
             LoadedLevels.Clear();
             QuitCalled = false;
+            GUI.s_Pressed = null;
+            NetworkReachable = false;
             if (OnReset != null)
                 OnReset();
             Errors.Clear();
@@ -72,6 +77,9 @@ namespace UnityEngine
             Engine.RequestLevel(name, Levels.IndexOf(name));
             Engine.LoadPendingLevel();
         }
+
+        // Presses the OnGUI button (GUI.Button / GUILayout.Button) with this text in the next frame.
+        public static void PressGUIButton(string text) { GUI.s_Pressed = text; }
 
         public static void KeyDown(KeyCode key) { Input.Press(key); }
         public static void KeyUp(KeyCode key) { Input.Release(key); }

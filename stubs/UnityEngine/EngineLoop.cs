@@ -267,6 +267,8 @@ namespace UnityEngine
             RunInvokes();
             RunCoroutines(UpdatePass);
             ForEachScript("LateUpdate");
+            ForEachScript("OnGUI");
+            GUI.s_Pressed = null;
             RunCoroutines(EndOfFramePass);
 
             foreach (KeyValuePair<Object, float> d in s_Destroys.ToArray())

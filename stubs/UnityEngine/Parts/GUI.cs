@@ -1,5 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine): the immediate-mode GUI (GUI, GUILayout, GUIUtility) and Gizmos.
-// Nothing is drawn and no control is ever pressed: buttons answer false. Not Unity's code.
+// Nothing is drawn. OnGUI runs once a frame after LateUpdate; a button answers true only in the frame after
+// EngineHost.PressGUIButton named its text, else false. Not Unity's code.
 namespace UnityEngine
 {
     public sealed class GUILayoutOption
@@ -17,7 +18,18 @@ namespace UnityEngine
 
         public static void Label(Rect position, string text) { }
 
-        public static bool Button(Rect position, string text) { return false; }
+        public static bool Button(Rect position, string text) { return Pressed(text); }
+
+        // Stand-in only: the text of the button pressed for the next OnGUI pass.
+        internal static string s_Pressed;
+
+        internal static bool Pressed(string text)
+        {
+            if (text == null || text != s_Pressed)
+                return false;
+            s_Pressed = null;
+            return true;
+        }
     }
 
     public class GUILayout
@@ -30,7 +42,7 @@ namespace UnityEngine
 
         public static void EndVertical() { }
 
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
     }
 
     public class GUIUtility

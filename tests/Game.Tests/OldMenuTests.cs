@@ -1,0 +1,513 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Reflection.Emit;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Scene building for the older game's menus (map, select): objects named as the scripts look them up.</summary>
+    public abstract class OldMenuTest : GameTest
+    {
+        /// <summary>
+        /// A fresh run's statics. GameTest's TypeInitializer.Invoke does not run an initializer twice on this
+        /// runtime, and a static left at its default (singletons' `instance = null`, CoinManager.total, the
+        /// static events) has no initializer at all; so each static is cleared and each initializer called.
+        /// </summary>
+        protected OldMenuTest()
+        {
+            foreach (KeyValuePair<Type, Action> init in Initializers)
+            {
+                foreach (FieldInfo f in init.Key.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral && !f.IsInitOnly)
+                        f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                if (init.Value != null) init.Value();
+            }
+        }
+
+        static readonly List<KeyValuePair<Type, Action>> Initializers = FindInitializers();
+
+        static List<KeyValuePair<Type, Action>> FindInitializers()
+        {
+            List<KeyValuePair<Type, Action>> list = new List<KeyValuePair<Type, Action>>();
+            foreach (Type type in typeof(BaseScene).Assembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters) continue;
+                Action call = null;
+                if (type.TypeInitializer != null)
+                {
+                    DynamicMethod dm = new DynamicMethod("init_" + type.Name, null, Type.EmptyTypes, type.Module, true);
+                    ILGenerator il = dm.GetILGenerator();
+                    il.Emit(OpCodes.Call, type.TypeInitializer);
+                    il.Emit(OpCodes.Ret);
+                    call = (Action)dm.CreateDelegate(typeof(Action));
+                }
+                list.Add(new KeyValuePair<Type, Action>(type, call));
+            }
+            return list;
+        }
+
+        protected static readonly string[] Scenes = { "miestas", "sachta", "miskas", "reklama", "fabrikas" };
+
+        /// <summary>A script on a new object whose fields are filled before it goes live, as a scene's serialized fields are.</summary>
+        protected static T Build<T>(string name, Action<T> fill = null, params Type[] before) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            foreach (Type t in before) go.AddComponent(t);
+            T script = go.AddComponent<T>();
+            if (fill != null) fill(script);
+            go.SetActive(true);
+            return script;
+        }
+
+        protected static GameObject Obj(string name, GameObject parent = null)
+        {
+            GameObject go = new GameObject(name);
+            if (parent != null) go.transform.parent = parent.transform;
+            return go;
+        }
+
+        protected static VCButtonBase Button(string name, GameObject parent = null)
+        {
+            return Obj(name, parent).AddComponent<VCButtonBase>();
+        }
+
+        /// <summary>The map scene: its scene control (MenuScene) and the Map (GameMap) with level buttons lvl01..</summary>
+        protected static GameMap MapScene(int levels)
+        {
+            Build<MenuScene>("Scene Control (menu)", m => m.scenes = Scenes, typeof(AudioSource));
+            return Build<GameMap>("Map", map =>
+            {
+                map.mapContainer = Obj("Map Container");
+                map.mapBG = Obj("MapBG");
+                map.player = Obj("player");
+                map.startObj = Obj("start");
+                map.startObj.AddComponent<UIPanel>();
+                map.levelButtons = new GameObject[levels];
+                for (int i = 0; i < levels; i++)
+                {
+                    GameObject lvl = Button("lvl0" + (i + 1), map.mapBG).gameObject;
+                    lvl.transform.localPosition = new Vector3(100 * i, 50 * i, 0);
+                    Obj("lock", lvl).AddComponent<UISprite>();
+                    map.levelButtons[i] = lvl;
+                }
+            });
+        }
+
+        /// <summary>The map's unlock/store popup (UnlockUI with its button layout).</summary>
+        protected static UnlockUI UnlockPopup()
+        {
+            Obj("Unlock (C)").AddComponent<UIAnchor>();
+            Button("UnlockWithStrawberriesBtn");
+            Button("UnlockWithMoneyBtn");
+            return Build<UnlockUI>("UnlockUI", null, typeof(StoreButtonsUI));
+        }
+
+        /// <summary>The choose-character popup of the map (ChooseUI) with the buy dialog (DialogUI) beside it.</summary>
+        protected static ChooseUI ChoosePopup()
+        {
+            GameObject dialog = Obj("Dialog (C)");
+            foreach (string b in new[] { "CancelB", "BuyB", "OkB" }) Obj(b, dialog).AddComponent<BoxCollider>();
+            Obj("dialog-lbl").AddComponent<UILabel>();
+            Button("DialogOkB");
+            Build<DialogUI>("DialogUI", d => { d.dialogPanel = dialog; d.dialogPanel.AddComponent<UIAnchor>(); d.blackBg = Obj("dialog bg"); d.blackBg.AddComponent<UIPanel>(); });
+            Button("Player2B");
+            Button("Player4B");
+            return Build<ChooseUI>("ChooseUI", c => { c.unlockPanel = Obj("Choose (C)"); c.unlockPanel.AddComponent<UIAnchor>(); c.blackBg = Obj("choose bg"); c.blackBg.AddComponent<UIPanel>(); });
+        }
+
+        /// <summary>The character scene ("select"): its scene control (PlayerScene) and the camera with the character switcher.</summary>
+        protected static PlayerScene PlayerSceneControl()
+        {
+            GameObject cam = Obj("Main Camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            cam.AddComponent<Swap>();
+            return Build<PlayerScene>("Scene Control (player)", null, typeof(AudioSource));
+        }
+
+        protected static void Tap(string button)
+        {
+            VCButtonBase.GetInstance(button).Tap();
+        }
+    }
+
+    public class OldMenuMapTests : OldMenuTest
+    {
+        [Fact]
+        public void LevelButtonOnTheMapLoadsItsScene()
+        {
+            PlayerPrefs.SetInt("level_1", 0); // level 2 reached, no stars yet
+            MapScene(3);
+            EngineHost.Frames(2);
+
+            Tap("lvl02");
+            EngineHost.RunFor(5f);
+
+            Assert.Equal(new[] { "sachta" }, EngineHost.LoadedLevels);
+            Assert.Equal(2, Registry.currentLevel);
+            Assert.Empty(EngineHost.Errors);
+        }
+
+        [Fact]
+        public void LevelLoadsAfterTheInterstitialBetweenLevels()
+        {
+            EngineHost.NetworkReachable = true;
+            TabTale.Plugins.PSDK.PsdkStandIn.InterstitialReady = true;
+            PlayerPrefs.SetInt("level_1", 0);
+            MapScene(3);
+            EngineHost.RunFor(2f);
+
+            Tap("lvl02");
+            EngineHost.RunFor(6f);
+
+            Assert.Contains("interstitial", TabTale.Plugins.PSDK.PsdkStandIn.ShownLocations);
+            Assert.Equal(new[] { "sachta" }, EngineHost.LoadedLevels);
+        }
+    
+        [Theory]
+        [InlineData(0, true, false)]   // reached, locked: the unlock popup instead of the level
+        [InlineData(1, false, true)]   // reached, unlocked: the level loads
+        public void LockOfALevelFollowsLevelManager(int unlocked, bool lockShown, bool loads)
+        {
+            PlayerPrefs.SetInt("level_2", 0);
+            PlayerPrefs.SetInt("unlocked_2", unlocked);
+            MapScene(3);
+            UnlockPopup();
+            EngineHost.Frames(2);
+            Assert.Equal(lockShown ? 1f : 0f, GameObject.Find("lvl03/lock").GetComponent<UISprite>().alpha);
+
+            Tap("lvl03");
+            EngineHost.RunFor(5f);
+
+            Assert.Equal(loads ? new[] { "miskas" } : new string[0], EngineHost.LoadedLevels);
+            Assert.Equal(!loads, Settings.activePopups.Contains("unlock"));
+        }
+
+        [Fact]
+        public void LevelNotReachedOpensTheStore()
+        {
+            MapScene(3);
+            UnlockPopup();
+            EngineHost.Frames(2);
+
+            Tap("lvl03");
+            EngineHost.RunFor(3f);
+
+            Assert.Empty(EngineHost.LoadedLevels);
+            Assert.Contains("store", Settings.activePopups);
+            Assert.Equal(Vector2.zero, GameObject.Find("Unlock (C)").GetComponent<UIAnchor>().relativeOffset);
+        }
+    }
+
+    public class OldMenuMapMoveTests : OldMenuTest
+    {
+        [Fact]
+        public void MinigameButtonLoadsTheMinigame()
+        {
+            MapScene(1);
+            Button("MinigameB");
+            EngineHost.Frames(2);
+
+            Tap("MinigameB");
+            EngineHost.RunFor(4f);
+
+            Assert.Equal(new[] { "minigame01" }, EngineHost.LoadedLevels);
+        }
+
+        [Fact]
+        public void DraggingMovesTheMap()
+        {
+            GameMap map = MapScene(1);
+            Place<MapDrag>("MapDrag");
+            EngineHost.RunFor(1.5f);
+            float before = map.mapBG.transform.localPosition.y;
+
+            EngineHost.TouchBegin(0, new Vector2(300, 100));
+            EngineHost.Frame();
+            EngineHost.TouchMove(0, new Vector2(300, 160));
+            EngineHost.Frame();
+            EngineHost.TouchMove(0, new Vector2(300, 220));
+            EngineHost.Frames(5);
+
+            Assert.True(map.mapBG.transform.localPosition.y > before + 100);
+            EngineHost.TouchEnd(0);
+            EngineHost.Frame();
+            Assert.True(MapSettings.dragDistance >= MapSettings.minDragDistance); // a drag, not a tap on a level
+        }
+    }
+
+    public class OldMenuUnlockTests : OldMenuTest
+    {
+        [Fact]
+        public void LockedLevelIsUnlockedWithCoinsAndLoads()
+        {
+            PlayerPrefs.SetInt("coins", 50);
+            PlayerPrefs.SetInt("level_2", 0);
+            MapScene(3);
+            UnlockPopup();
+            EngineHost.Frames(2);
+            Tap("lvl03");
+            EngineHost.RunFor(2f);
+
+            Tap("UnlockWithStrawberriesBtn");
+            EngineHost.RunFor(4f);
+
+            Assert.Equal(30, PlayerPrefs.GetInt("coins"));
+            Assert.Equal(1, PlayerPrefs.GetInt("unlocked_2"));
+            Assert.Equal(new[] { "miskas" }, EngineHost.LoadedLevels);
+            Assert.Empty(EngineHost.Errors);
+        }
+
+        [Fact]
+        public void NotEnoughCoinsLeaveTheLevelLocked()
+        {
+            PlayerPrefs.SetInt("coins", 10);
+            PlayerPrefs.SetInt("level_2", 0);
+            MapScene(3);
+            UnlockPopup();
+            EngineHost.Frames(2);
+            Tap("lvl03");
+            EngineHost.RunFor(2f);
+
+            Tap("UnlockWithStrawberriesBtn");
+            EngineHost.RunFor(4f);
+
+            Assert.Equal(10, PlayerPrefs.GetInt("coins"));
+            Assert.Equal(0, PlayerPrefs.GetInt("unlocked_2"));
+            Assert.Empty(EngineHost.LoadedLevels);
+            Assert.Contains("unlock", Settings.activePopups);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void FullVersionFromTheUnlockPopupIsGrantedOnlyWhenPaid(bool paid)
+        {
+            Billing.AppStore.PayForTests(paid);
+            PlayerPrefs.SetInt("level_2", 0);
+            MapScene(3);
+            UnlockPopup();
+            EngineHost.Frames(2);
+            Tap("lvl03");
+            EngineHost.RunFor(2f);
+
+            Tap("UnlockWithMoneyBtn");
+            EngineHost.Frames(3);
+
+            Assert.Equal(paid ? 1 : 0, PlayerPrefs.GetInt("allUnlocked", 0));
+            Assert.Equal(paid ? 1 : 0, PlayerPrefs.GetInt("unlocked_2"));
+            Assert.Equal(paid ? 0f : 1f, GameObject.Find("lvl03/lock").GetComponent<UISprite>().alpha);
+            Assert.Equal(!paid, Settings.activePopups.Contains("unlock"));
+            Assert.False(GameObject.Find("UnlockUI").GetComponent<UnlockUI>().waitingCircle);
+        }
+
+        [Theory]
+        [InlineData("UnlockAllB", 0, 1)]
+        [InlineData("ResetStarsB", 1, 0)]
+        public void ResetPopupOfTheMapSetsTheLocks(string button, int before, int after)
+        {
+            PlayerPrefs.SetInt("level_2", 0);
+            PlayerPrefs.SetInt("unlocked_2", before);
+            MapScene(3);
+            Build<ResetUI>("ResetUI", r => { r.popupPanel = Obj("Reset (C)"); r.popupPanel.AddComponent<UIAnchor>(); });
+            Button("ResetB");
+            Button(button);
+            EngineHost.Frames(2);
+            Tap("ResetB");
+            EngineHost.RunFor(1f);
+            Assert.True(Settings.popupActive);
+
+            Tap(button);
+            EngineHost.Frames(3);
+
+            Assert.Equal(after, PlayerPrefs.GetInt("unlocked_2"));
+            Assert.Equal(1 - after, GameObject.Find("lvl03/lock").GetComponent<UISprite>().alpha);
+            Assert.False(Settings.popupActive);
+        }
+
+        [Fact]
+        public void StoreScreenOpensItsBuyPanelAndClosesToTheMenu()
+        {
+            ReklamaScene store = Build<ReklamaScene>("Scene Control (reklama)", r => { r.buyPanel = Obj("buy panel"); r.getBtn = Obj("get"); });
+            Button("Buy");
+            Button("Close");
+            EngineHost.Frames(2);
+
+            Tap("Buy");
+            EngineHost.Frames(2);
+            Assert.True(store.buyPanel.activeSelf);
+            Assert.False(store.getBtn.activeSelf);
+
+            Tap("Close");
+            EngineHost.RunFor(2f);
+            Assert.Equal(new[] { "menu" }, EngineHost.LoadedLevels);
+        }
+    }
+
+    public class OldMenuDailyTests : OldMenuTest
+    {
+        static DailyUI DailyPopup()
+        {
+            Button("CollectB");
+            return Build<DailyUI>("DailyUI", d => { d.dailyPanel = Obj("Daily (C)"); d.dailyPanel.AddComponent<UIAnchor>(); });
+        }
+
+        static void LastBonus(int day, int daysAgo)
+        {
+            DateTime last = DateTime.Now.AddDays(-daysAgo);
+            PlayerPrefs.SetInt("cons_last_day", day);
+            PlayerPrefs.SetInt("cons_last_time_year", last.Year);
+            PlayerPrefs.SetInt("cons_last_time_month", last.Month);
+            PlayerPrefs.SetInt("cons_last_time_day", last.Day);
+        }
+
+        [Fact]
+        public void FirstDayBonusIsCollected()
+        {
+            PlayerPrefs.SetInt("coins", 5);
+            DailyUI daily = DailyPopup();
+            EngineHost.RunFor(3f);
+            Assert.Equal(Vector2.zero, daily.dailyPanel.GetComponent<UIAnchor>().relativeOffset);
+
+            Tap("CollectB");
+            EngineHost.Frames(3);
+
+            Assert.Equal(5 + Settings.DAY_1_COINS, PlayerPrefs.GetInt("coins"));
+            Assert.False(Settings.popupActive);
+        }
+
+        [Theory]
+        [InlineData(3, 1, 100)] // the day after day 3: day 4
+        [InlineData(6, 1, 500)] // the day after day 6: day 7
+        [InlineData(3, 2, 10)]  // a day missed: back to day 1
+        public void BonusFollowsTheDaysInARow(int lastDay, int daysAgo, int coins)
+        {
+            LastBonus(lastDay, daysAgo);
+            DailyPopup();
+            EngineHost.RunFor(3f);
+
+            Tap("CollectB");
+            EngineHost.Frames(3);
+
+            Assert.Equal(coins, PlayerPrefs.GetInt("coins"));
+        }
+
+        [Fact]
+        public void BonusIsPaidOnceADay()
+        {
+            DailyPopup();
+            EngineHost.RunFor(3f);
+            Tap("CollectB");
+            EngineHost.Frames(3);
+
+            EngineHost.LoadLevel("map");
+            DailyUI again = DailyPopup();
+            EngineHost.RunFor(3f);
+            Tap("CollectB");
+            EngineHost.Frames(3);
+
+            Assert.Equal(Settings.DAY_1_COINS, PlayerPrefs.GetInt("coins"));
+            Assert.NotEqual(Vector2.zero, again.dailyPanel.GetComponent<UIAnchor>().relativeOffset);
+        }
+
+        [Fact]
+        public void DayAfterTheFirstBonusPaysDayTwo()
+        {
+            DailyPopup();
+            EngineHost.RunFor(3f);
+            Tap("CollectB");
+            EngineHost.Frames(3);
+
+            LastBonus(PlayerPrefs.GetInt("cons_last_day"), 1); // a day passes
+            EngineHost.LoadLevel("map");
+            DailyPopup();
+            EngineHost.RunFor(3f);
+            Tap("CollectB");
+            EngineHost.Frames(3);
+
+            Assert.Equal(Settings.DAY_1_COINS + Settings.DAY_2_COINS, PlayerPrefs.GetInt("coins"));
+        }
+    }
+
+    public class OldMenuChooseTests : OldMenuTest
+    {
+        [Fact]
+        public void BoughtCharacterBecomesActive()
+        {
+            PlayerPrefs.SetInt("coins", 30);
+            MapScene(1);
+            Obj("player1").AddComponent<UISprite>();
+            Button("Choose");
+            ChooseUI choose = ChoosePopup();
+            EngineHost.Frames(2);
+
+            Tap("Choose");
+            EngineHost.RunFor(1.5f);
+            Assert.Equal(Vector2.zero, choose.unlockPanel.GetComponent<UIAnchor>().relativeOffset);
+            Tap("Player2B");
+            EngineHost.RunFor(1.5f);
+
+            Assert.Equal(30 - Settings.playerUnlockCount[1], PlayerPrefs.GetInt("coins"));
+            Assert.Equal(1, PlayerPrefs.GetInt("player_unlocked_1"));
+            Assert.Equal(2, PlayerPrefs.GetInt("last_active_player"));
+            Assert.Equal("avatar2", GameObject.Find("player1").GetComponent<UISprite>().spriteName);
+            Assert.Empty(EngineHost.Errors);
+        }
+
+        [Fact]
+        public void TooDearCharacterShowsTheDialogAndStaysLocked()
+        {
+            PlayerPrefs.SetInt("coins", 30);
+            ChooseUI choose = ChoosePopup();
+            Button("Choose");
+            EngineHost.Frames(2);
+
+            Tap("Player4B");
+            EngineHost.Frames(3);
+            Assert.Equal("Not enough strawberries", GameObject.Find("dialog-lbl").GetComponent<UILabel>().text);
+            Assert.True(Settings.dialogActive);
+
+            Tap("DialogOkB");
+            EngineHost.Frames(3);
+            Assert.False(Settings.dialogActive);
+            Assert.Equal(30, PlayerPrefs.GetInt("coins"));
+            Assert.Equal(0, PlayerPrefs.GetInt("player_unlocked_3"));
+            Assert.Equal(0, Registry.active_player_id);
+        }
+
+        [Fact]
+        public void CharacterPickedInTheSelectSceneIsActiveOnTheMap()
+        {
+            PlayerSceneControl();
+            Obj("kim").AddComponent<SelectPlayer>().id = 1;
+            EngineHost.Frames(2);
+
+            EngineHost.KeyDown(KeyCode.Return);
+            EngineHost.Frame();
+            EngineHost.KeyUp(KeyCode.Return);
+            EngineHost.RunFor(3f);
+
+            Assert.Equal(1, Registry.active_player_id);
+            Assert.Equal(new[] { "map" }, EngineHost.LoadedLevels);
+        }
+
+        [Theory]
+        [InlineData("PlayB", typeof(MainUI))]
+        [InlineData("BackB", typeof(SelectUI))]
+        public void SelectSceneButtonLeadsToTheMap(string button, Type ui)
+        {
+            PlayerSceneControl();
+            new GameObject(ui.Name).AddComponent(ui);
+            Button(button);
+            EngineHost.Frames(2);
+
+            Tap(button);
+            EngineHost.RunFor(3f);
+
+            Assert.Equal(new[] { "map" }, EngineHost.LoadedLevels);
+        }
+    }
+}
