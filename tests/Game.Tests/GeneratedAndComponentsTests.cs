@@ -12,7 +12,8 @@ namespace Game.Tests
     /// </summary>
     public class GenLevelTests : GameTest
     {
-        // Platform 0: 10 long with a tree beside it; 1: 20 long; 2: 10 long heading +x.
+        // Platform 0: 10 long with a tree beside it (in the forest its analog, a wheel); 1: 20 long; 2: 10 long heading +x.
+        // The forest background for platform 0 adds a mountain.
         readonly GameObject tree, forestTree, mountain, forestTile;
         readonly Material[] skies = { new Material(), new Material(), new Material(), new Material() };
         readonly GenerationItemsSO kingdom = new GenerationItemsSO();

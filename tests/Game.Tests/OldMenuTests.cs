@@ -1,7 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Reflection;
-using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -10,44 +7,6 @@ namespace Game.Tests
     /// <summary>Scene building for the older game's menus (map, select): objects named as the scripts look them up.</summary>
     public abstract class OldMenuTest : GameTest
     {
-        /// <summary>
-        /// A fresh run's statics. GameTest's TypeInitializer.Invoke does not run an initializer twice on this
-        /// runtime, and a static left at its default (singletons' `instance = null`, CoinManager.total, the
-        /// static events) has no initializer at all; so each static is cleared and each initializer called.
-        /// </summary>
-        protected OldMenuTest()
-        {
-            foreach (KeyValuePair<Type, Action> init in Initializers)
-            {
-                foreach (FieldInfo f in init.Key.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsLiteral && !f.IsInitOnly)
-                        f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                if (init.Value != null) init.Value();
-            }
-        }
-
-        static readonly List<KeyValuePair<Type, Action>> Initializers = FindInitializers();
-
-        static List<KeyValuePair<Type, Action>> FindInitializers()
-        {
-            List<KeyValuePair<Type, Action>> list = new List<KeyValuePair<Type, Action>>();
-            foreach (Type type in typeof(BaseScene).Assembly.GetTypes())
-            {
-                if (type.ContainsGenericParameters) continue;
-                Action call = null;
-                if (type.TypeInitializer != null)
-                {
-                    DynamicMethod dm = new DynamicMethod("init_" + type.Name, null, Type.EmptyTypes, type.Module, true);
-                    ILGenerator il = dm.GetILGenerator();
-                    il.Emit(OpCodes.Call, type.TypeInitializer);
-                    il.Emit(OpCodes.Ret);
-                    call = (Action)dm.CreateDelegate(typeof(Action));
-                }
-                list.Add(new KeyValuePair<Type, Action>(type, call));
-            }
-            return list;
-        }
-
         protected static readonly string[] Scenes = { "miestas", "sachta", "miskas", "reklama", "fabrikas" };
 
         /// <summary>A script on a new object whose fields are filled before it goes live, as a scene's serialized fields are.</summary>
@@ -166,7 +125,7 @@ namespace Game.Tests
             Assert.Contains("interstitial", TabTale.Plugins.PSDK.PsdkStandIn.ShownLocations);
             Assert.Equal(new[] { "sachta" }, EngineHost.LoadedLevels);
         }
-    
+
         [Theory]
         [InlineData(0, true, false)]   // reached, locked: the unlock popup instead of the level
         [InlineData(1, false, true)]   // reached, unlocked: the level loads

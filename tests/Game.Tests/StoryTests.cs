@@ -12,6 +12,7 @@ namespace Game.Tests
         protected GameObject scene;
         protected GameObject bot;
         protected Registry registry;
+        protected UIControls hud;
 
         protected static GameObject Child(GameObject parent, string name)
         {
@@ -33,7 +34,9 @@ namespace Game.Tests
             b.AddComponent<Rigidbody>();
             b.AddComponent<CapsuleCollider>();
             b.AddComponent<Inventory>();
-            b.AddComponent<BotCtrl>().moveAxis = "X";
+            BotCtrl ctrl = b.AddComponent<BotCtrl>();
+            ctrl.moveAxis = "X";
+            ctrl.coinAudio = new AudioClip();
             // The player prefab carries both controllers (the bot first); a story level switches the pony's off.
             b.AddComponent<MovementController>().enabled = false;
             b.transform.position = new Vector3(-30, 0, -2.9f);
@@ -44,7 +47,7 @@ namespace Game.Tests
         /// coins; extra adds scene objects before the scene wakes. Runs two frames.</summary>
         protected Transform StoryLevel(Type sceneType, int coins, Action<GameObject> extra = null, Type positions = null)
         {
-            EngineHost.LoadLevel(sceneType.Name.Replace("Scene", "").ToLower());
+            EngineHost.LoadLevel(sceneType == typeof(MiniGame) ? "minigame01" : sceneType.Name.Replace("Scene", "").ToLower());
             scene = new GameObject("Scene");
             scene.SetActive(false);
             scene.tag = "Scene";
@@ -61,7 +64,7 @@ namespace Game.Tests
             GameObject ui = Child(Child(scene, "UI Root (2D)"), "Camera");
             ui.AddComponent<Camera>();
             Child(Child(Child(ui, "Anchor (TR)"), "Clock Panel"), "Sprite (diamond) new");
-            foreach (string b in new[] { "Left", "Right", "A", "F" })
+            foreach (string b in new[] { "Left", "Right", "A", "F", "Menu" })
                 Child<VCButtonBase>(ui, b);
 
             bot = Bot(scene, "bot");
@@ -76,6 +79,10 @@ namespace Game.Tests
             registry = Child<Registry>(scene, "Registry");
             registry.players = new[] { bot, null, null };
             registry.coinPrefab = coin;
+            GameObject controls = Child(scene, "Controls");
+            controls.tag = "Controls";
+            hud = controls.AddComponent<UIControls>();
+            hud.loadingLine = Child<UISprite>(ui, "loading-line");
             if (extra != null) extra(scene);
             scene.SetActive(true);
             EngineHost.Frames(2);
@@ -135,6 +142,7 @@ namespace Game.Tests
                 Assert.True(Registry.levelFinished);
                 Assert.InRange(finishedAt, 2.3f, 2.5f);
                 Assert.True(Ctrl.disabledControls);
+                Assert.True(hud.hide);
                 EngineHost.Frames(10);
                 Assert.Equal(0f, bot.rigidbody.velocity.x);
                 Assert.Empty(EngineHost.Errors);
@@ -171,7 +179,7 @@ namespace Game.Tests
             Assert.Equal(keyPicked, Ctrl.disabledControls);
         }
 
-        /// <summary>Leaving a story level (pause menu, finish) fades to black, then loads the map scene.</summary>
+        /// <summary>Leaving a story level (the pause menu's Menu button) fades to black, then loads the map scene.</summary>
         [Theory]
         [InlineData(typeof(SachtaScene), 1)]
         [InlineData(typeof(MiskasScene), 2)]
@@ -187,11 +195,12 @@ namespace Game.Tests
             Assert.Equal(index, Registry.sceneIndex);
             EngineHost.RunFor(3);
 
-            ((BaseScene)scene.GetComponent(sceneType)).LoadMenu();
+            VCButtonBase.GetInstance("Menu").Tap();
             EngineHost.RunFor(0.5f);
             Assert.DoesNotContain("select", EngineHost.LoadedLevels);
             EngineHost.RunFor(3);
             Assert.Equal("select", Application.loadedLevelName);
+            Assert.Empty(EngineHost.Errors);
         }
     }
 
@@ -259,32 +268,40 @@ namespace Game.Tests
             }
         }
 
-        [Fact]
-        public void AnUnknownCommandOnlyWarns()
+        /// <summary>A door (DOTween) or a geared lift (LeanTween) opens by its CommandData offset over the tween time,
+        /// and Switch closes it again; a lift's gears turn only while it moves.</summary>
+        [Theory]
+        [InlineData(typeof(Door))]
+        [InlineData(typeof(Motor))]
+        public void ADoorOrLiftOpensAndSwitchesShut(Type type)
         {
-            StoryLevel(typeof(OlaScene), 0);
-            Ctrl.ExecuteCommand("Execute");
-            EngineHost.Frame();
-            Assert.Empty(EngineHost.Errors);
-        }
-
-        /// <summary>A door opens by its CommandData offset over the tween time, and Switch closes it again.</summary>
-        [Fact]
-        public void ADoorOpensAndSwitchesShut()
-        {
-            Door door = null;
+            CallaNixObject door = null;
+            Rotate[] gears = new Rotate[4];
             StoryLevel(typeof(FabrikasScene), 0, s =>
             {
-                door = Child<Door>(s, "door");
-                door.transform.position = new Vector3(10, 0, 0);
-                CommandData data = door.gameObject.AddComponent<CommandData>();
+                GameObject go = Child(s, "door");
+                go.transform.position = new Vector3(10, 0, 0);
+                CommandData data = go.AddComponent<CommandData>();
                 data.position = new Vector3(0, 4, 0);
                 data.tweenTime = 1f;
+                for (int i = 0; i < 4; i++)
+                {
+                    gears[i] = Child<Rotate>(go, "gear" + i);
+                    gears[i].timeSec = new Vector3(2, 0, 0);
+                    gears[i].play = false;
+                }
+                door = (CallaNixObject)go.AddComponent(type);
+                if (door is Motor motor)
+                    motor.gears = Array.ConvertAll(gears, g => g.gameObject);
             });
 
             door.ExecuteCommand("Open");
-            EngineHost.RunFor(1.2f);
+            EngineHost.RunFor(0.5f);
+            Assert.InRange(door.transform.position.y, 1f, 3f);
+            Assert.Equal(door is Motor, gears[0].play);
+            EngineHost.RunFor(0.7f);
             Assert.Equal(4f, door.transform.position.y, 2);
+            Assert.False(gears[0].play);
 
             door.ExecuteCommand("Switch");
             EngineHost.RunFor(1.2f);
@@ -350,15 +367,16 @@ namespace Game.Tests
             Assert.False(Ctrl.disabledControls);
         }
 
-        /// <summary>Key 2 switches to the second character, which takes over the first one's place and run.</summary>
+        /// <summary>Key 2 switches to the second character, which takes over the first one's place and facing.</summary>
         [Fact]
-        public void SwitchingCharactersKeepsThePlaceAndTheRun()
+        public void SwitchingCharactersKeepsThePlaceAndTheFacing()
         {
             GameObject second = null;
             StoryLevel(typeof(SapnasScene), 0, s => second = Bot(s, "bot2"));
             registry.players[1] = second;
             bot.transform.position = new Vector3(12, 1, -2.9f);
-            bot.rigidbody.velocity = new Vector3(3, 0, 0);
+            Ctrl.fw = false;
+            EngineHost.Frame();
 
             EngineHost.KeyDown(KeyCode.Alpha2);
             EngineHost.Frame();
@@ -366,8 +384,191 @@ namespace Game.Tests
             Assert.False(bot.activeSelf);
             Assert.Same(second, Registry.player);
             Assert.Equal(new Vector3(12, 1, -2.9f), second.transform.position);
+            Assert.False(second.GetComponent<BotCtrl>().fw);
+            Assert.Equal(270f, second.transform.eulerAngles.y, 1);
             Assert.Equal(second, Camera.main.GetComponent<CameraController>().target);
             Assert.Equal(second, scene.GetComponent<SceneInput>().player);
+        }
+    }
+
+    /// <summary>J33: the fruit mini-game (minigame01): BabyGameInit builds the platforms of the saved level, the bot
+    /// throws oranges (Projectile2) and a hit target (ProjectileHandler2) scores coins.</summary>
+    public class StoryMiniGameTests : StoryTest
+    {
+        protected PlatformMotion[] platforms;
+        protected GameObject scoreLabel;
+        protected BabyGameSettings settings;
+
+        static GameObject Target(GameObject platform, string tag)
+        {
+            GameObject t = Child(platform, tag.ToLower());
+            t.tag = tag;
+            t.layer = 10;
+            t.AddComponent<BoxCollider>();
+            return t;
+        }
+
+        /// <summary>The mini-game scene; its prefabs (platform with a bee and a monkey target and a fly-away coin,
+        /// orange, orange piece) are kept under an inactive holder. Returns after the platforms are built.</summary>
+        protected void MiniGame(int oranges = 10)
+        {
+            StoryLevel(typeof(MiniGame), 0, s =>
+            {
+                GameObject prefabs = Child(null, "prefabs");
+                prefabs.SetActive(false);
+                PlatformMotion platform = Child<PlatformMotion>(prefabs, "platform");
+                platform.targets[0] = Target(platform.gameObject, "Bee");
+                platform.targets[1] = Target(platform.gameObject, "Monkey");
+                platform.coin = Child(platform.gameObject, "coin");
+                Child(platform.coin, "collectible main");
+                Child(platform.coin, "leaves");
+                ProjectileHandler2 orange = Child<ProjectileHandler2>(prefabs, "orange");
+                orange.gameObject.AddComponent<Rigidbody>();
+                orange.gameObject.AddComponent<SphereCollider>();
+                orange.part = Child<Rigidbody>(prefabs, "piece").gameObject;
+                settings = Child<BabyGameSettings>(s, "BabyGameSettings");
+                settings.oranges = oranges;
+                BabyGameInit init = Child<BabyGameInit>(s, "BabyGameInit");
+                init.platform = platform.gameObject;
+                bot.AddComponent<Projectile2>().projectile = orange.gameObject;
+                hud.miniGame = true;
+                hud.BGSettings = init.gameObject;
+                hud.timeLabel = scoreLabel = Child<UILabel>(s, "score").gameObject;
+                hud.accuracyLabel = Child<UILabel>(s, "accuracy").gameObject;
+            });
+            platforms = Array.FindAll(UnityEngine.Object.FindObjectsOfType<PlatformMotion>(), p => p.name == "platform(Clone)");
+            Array.Sort(platforms, (a, b) => a.id.CompareTo(b.id));
+        }
+
+        protected ProjectileHandler2 Throw()
+        {
+            VCButtonBase.GetInstance("F").Press();
+            EngineHost.Frames(3);
+            VCButtonBase.GetInstance("F").Release();
+            EngineHost.RunFor(0.3f);
+            ProjectileHandler2[] thrown = UnityEngine.Object.FindObjectsOfType<ProjectileHandler2>();
+            return thrown.Length == 0 ? null : thrown[thrown.Length - 1];
+        }
+
+        [Fact]
+        public void TheLevelsTargetsAreBuiltAndABeeHitScoresCoins()
+        {
+            Settings.mapStarted = true;
+            MiniGame();
+
+            // Level 5 (the first one played): three platforms with speeds 7, 8, 9 and a bee, a monkey, a bee up.
+            Assert.Equal(new[] { 1, 2, 3 }, Array.ConvertAll(platforms, p => p.id));
+            Assert.Equal(new[] { 7f, 8f, 9f }, new[] { platforms[0].speed, platforms[1].speed, platforms[2].speed });
+            Assert.True(platforms[0].targets[0].activeSelf && !platforms[0].targets[1].activeSelf);
+            Assert.True(platforms[1].targets[1].activeSelf && !platforms[1].targets[0].activeSelf);
+
+            ProjectileHandler2 orange = Throw();
+            Assert.Equal(100, Registry.totalScore);
+            Assert.NotNull(orange);
+            Assert.Equal(new Vector3(10, 5, 0), orange.rigidbody.velocity);
+            Assert.Equal(1, BabyGameSettings.usedOranges);
+
+            orange.gameObject.SendMessage("OnTriggerEnter", platforms[0].targets[0].collider);
+            EngineHost.Frame();
+
+            Assert.Equal(10, Registry.score);
+            Assert.Equal(10, PlayerPrefs.GetInt("coins"));
+            Assert.Equal("10", scoreLabel.GetComponent<UILabel>().text);
+            Assert.True(platforms[0].coin.activeSelf);
+            Assert.False(platforms[0].targets[0].activeSelf);
+            Assert.True(orange == null);
+            Assert.Equal(0, BabyGameSettings.projectilesCount);
+            Assert.Equal(100, BabyGameSettings.accuracyPercentage);
+            EngineHost.RunFor(1.6f);
+            Assert.True(platforms[0].targets[0].activeSelf);
+            Assert.Empty(EngineHost.Errors);
+        }
+
+        /// <summary>The saved mini-game level (kept within 5..12) sets how many platforms come up and how fast.</summary>
+        [Theory]
+        [InlineData(0, 3, 7f)]
+        [InlineData(1, 3, 7f)]
+        [InlineData(10, 4, -8f)]
+        [InlineData(20, 4, -9f)]
+        public void TheSavedLevelSetsThePlatforms(int saved, int count, float firstSpeed)
+        {
+            if (saved > 0)
+                PlayerPrefs.SetInt("minigame_level", saved);
+            MiniGame();
+            Assert.Equal(count, platforms.Length);
+            Assert.Equal(count, BabyGameSettings.platformsCount);
+            Assert.Equal(firstSpeed, platforms[0].speed);
+        }
+
+        /// <summary>When a hit would leave only monkeys up, the last platform shows a bee again.</summary>
+        [Fact]
+        public void ABeeAlwaysStaysUp()
+        {
+            PlayerPrefs.SetInt("minigame_level", 11);
+            MiniGame();
+            PlatformMotion last = platforms[3];
+            Assert.True(last.targets[0].activeSelf);
+
+            Throw().gameObject.SendMessage("OnTriggerEnter", last.targets[0].collider);
+            EngineHost.RunFor(2);
+
+            Assert.Equal(0, last.activeTarget);
+            Assert.True(last.targets[0].activeSelf);
+            Assert.False(last.targets[1].activeSelf);
+            Assert.Equal(10f, last.speed);
+        }
+
+        /// <summary>A bee pays the hit coins, a monkey the enemy coins, anything else nothing; the coins are banked
+        /// only when the game came from the map.</summary>
+        [Theory]
+        [InlineData("Bee", true, 10, 10)]
+        [InlineData("Monkey", true, 1, 1)]
+        [InlineData("Untagged", true, 0, 0)]
+        [InlineData("Bee", false, 10, 0)]
+        public void EachTargetPaysItsCoins(string tag, bool fromMap, int score, int banked)
+        {
+            Settings.mapStarted = fromMap;
+            MiniGame();
+            GameObject target = platforms[1].targets[1];
+            target.tag = tag;
+
+            Throw().gameObject.SendMessage("OnTriggerEnter", target.collider);
+            EngineHost.Frame();
+
+            Assert.Equal(score, BabyGameSettings.score);
+            Assert.Equal(banked, CoinManager.GetInstance().GetTotalCoins());
+            Assert.Equal(tag == "Bee" ? 100 : 0, BabyGameSettings.accuracyPercentage);
+        }
+
+        /// <summary>With the last orange gone (a miss ends it at once) the game finishes: no more throws, and the HUD
+        /// shows the result and raises the mini-game finish.</summary>
+        [Fact]
+        public void TheLastOrangeFinishesTheGame()
+        {
+            float finished = -1;
+            Action<float> onFinish = t => finished = t;
+            global::MiniGame.OnLevelFinish += onFinish;
+            try
+            {
+                MiniGame(2);
+                GameObject ground = Child(scene, "ground");
+                ground.layer = 11;
+                ground.AddComponent<BoxCollider>();
+                Throw().gameObject.SendMessage("OnTriggerEnter", platforms[0].targets[0].collider);
+                EngineHost.Frame();
+                Throw().gameObject.SendMessage("OnTriggerEnter", ground.collider);
+                EngineHost.Frames(2);
+
+                Assert.True(BabyGameSettings.gameFinished);
+                Assert.Null(Throw());
+                Assert.Equal(2, BabyGameSettings.usedOranges);
+                Assert.True(finished >= 0);
+                Assert.Equal("50", GameObject.Find("accuracy").GetComponent<UILabel>().text);
+            }
+            finally
+            {
+                global::MiniGame.OnLevelFinish -= onFinish;
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine): legacy Animation with its AnimationStates, AnimationClip, and the
-// Animator with its parameters, layer weights and current state. Nothing is animated; they keep what is set.
+// Animator with its parameters, layer weights and current state. Nothing is animated; they keep what is set (a
+// playing Animation state's time runs on with the frames, at its speed).
 // Not Unity's code.
 using System.Collections;
 using System.Collections.Generic;
@@ -96,6 +97,8 @@ namespace UnityEngine
             public float time;
             public float speed;
             public float weight;
+            // Time.time when time was last brought up to date: a playing state's time runs on with the frames.
+            public float since;
         }
 
         private readonly List<StateData> states = new List<StateData>();
@@ -157,6 +160,8 @@ namespace UnityEngine
             for (int i = 0; i < states.Count; i++)
             {
                 StateData d = states[i];
+                if (d.enabled) d.time += (Time.time - d.since) * d.speed;
+                d.since = Time.time;
                 d.enabled = d.name == animation;
                 if (d.enabled)
                 {
@@ -215,13 +220,19 @@ namespace UnityEngine
 
         internal StateData Data(string name)
         {
-            foreach (StateData s in states)
+            for (int i = 0; i < states.Count; i++)
             {
-                if (s.name == name) return s;
+                StateData s = states[i];
+                if (s.name != name) continue;
+                if (s.enabled) s.time += (Time.time - s.since) * s.speed;
+                s.since = Time.time;
+                states[i] = s;
+                return s;
             }
             StateData created = new StateData();
             created.name = name;
             created.speed = 1f;
+            created.since = Time.time;
             if (clip != null && clip.name == name) created.clip = clip;
             states.Add(created);
             return created;
@@ -229,6 +240,7 @@ namespace UnityEngine
 
         internal void Store(StateData data)
         {
+            data.since = Time.time;
             for (int i = 0; i < states.Count; i++)
             {
                 if (states[i].name == data.name)
