@@ -9,22 +9,8 @@ namespace Game.Tests
 {
     /// <summary>Scene building for the reward jobs: scripts whose Awake reads their fields are filled before
     /// their object goes live, as a scene's serialized fields are.</summary>
-    public abstract class RewardsTest : GameTest, IDisposable
+    public abstract class RewardsTest : GameTest
     {
-        // Statics set to their default value have no initializer for GameTest to re-run: an open wardrobe or album,
-        // or a used daily spin, would otherwise carry over to the next test.
-        protected RewardsTest()
-        {
-            ShopScene.bonusDay = 0;
-        }
-
-        public void Dispose()
-        {
-            DressUpCategoriesRemake.nowDressupEnabled = false;
-            CardAlbum.cardAlbumIsOpen = false;
-            ShopScene.bonusDay = 0;
-        }
-
         protected static void NoErrors()
         {
             if (EngineHost.Errors.Count > 0) Assert.Fail(string.Join("\n", EngineHost.Errors));

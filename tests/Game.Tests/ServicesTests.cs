@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Reflection.Emit;
 using Area730.Notifications;
 using ELAN;
 using TabTale.Plugins.PSDK;
@@ -12,44 +10,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>
-    /// Base of the services tests. GameTest's TypeInitializer.Invoke does not run a static constructor again on
-    /// this runtime, and fields without an initializer have none; so here every static field of the game is
-    /// cleared and every static constructor is run again through a direct call, as at the start of a new run.
-    /// </summary>
+    /// <summary>Base of the services tests: the PSDK setup and time helpers.</summary>
     public abstract class ServicesTest : GameTest
     {
-        protected ServicesTest()
-        {
-            List<ConstructorInfo> initializers = new List<ConstructorInfo>();
-            foreach (Type type in typeof(BaseScene).Assembly.GetTypes())
-            {
-                if (type.ContainsGenericParameters)
-                {
-                    continue;
-                }
-                foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!f.IsLiteral && !f.IsInitOnly)
-                    {
-                        f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                    }
-                }
-                if (type.TypeInitializer != null)
-                {
-                    initializers.Add(type.TypeInitializer);
-                }
-            }
-            foreach (ConstructorInfo cctor in initializers)
-            {
-                DynamicMethod rerun = new DynamicMethod("Rerun", null, Type.EmptyTypes, cctor.Module, true);
-                ILGenerator il = rerun.GetILGenerator();
-                il.Emit(OpCodes.Call, cctor);
-                il.Emit(OpCodes.Ret);
-                rerun.Invoke(null, null);
-            }
-        }
-
         /// <summary>The PSDKSetup object with its ad components, as the game builds it, after the SDK reported ready.</summary>
         protected static PSDKSetup Psdk()
         {

@@ -345,7 +345,6 @@ namespace Game.Tests
         [Fact]
         public void SavedProgressComesBackInTheNextRun()
         {
-            PlayerPrefs.SetInt("tutorial-state", 0);
             Registry.levelStars[0] = 13; Registry.levelStars[5] = 2;
             Registry.levelUnlocked[6] = 1;
             Registry.pilnas = "taip"; Registry.audioOn = false; Registry.showControls = false;
@@ -365,7 +364,6 @@ namespace Game.Tests
         [Fact]
         public void FirstRunWithoutASaveKeepsTheDefaults()
         {
-            PlayerPrefs.SetInt("tutorial-state", 0);
             Relaunch();
 
             Assert.Equal(0, Registry.levelUnlocked[1]);
