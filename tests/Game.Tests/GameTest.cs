@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -20,6 +21,8 @@ namespace Game.Tests
 
         protected GameTest()
         {
+            // The game writes and reads its timestamps in the device's culture; the tests use one fixed culture.
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             EngineHost.Reset();
             if (initialStatics == null)
             {
