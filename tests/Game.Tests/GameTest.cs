@@ -67,6 +67,41 @@ namespace Game.Tests
             return value;
         }
 
+        /// <summary>The first scene's PSDKSetup object with its ad components, as the scene holds it (kept across loads).</summary>
+        protected static PSDKSetup Psdk()
+        {
+            GameObject psdk = new GameObject("PSDKSetup");
+            PSDKSetup setup = psdk.AddComponent<PSDKSetup>();
+            setup.PSDKGameLevelData = psdk.AddComponent<PSDKGameLevelData>();
+            setup.PSDKBanners = psdk.AddComponent<PSDKBanners>();
+            setup.RewardedAds = psdk.AddComponent<PSDKRewardedAds>();
+            setup.PSDKAdmob = psdk.AddComponent<PSDKAdMob>();
+            setup.PSDKMoreApps = psdk.AddComponent<PSDKMoreApps>();
+            return setup;
+        }
+
+        /// <summary>Creates (or finds) the objects along a '/' path under parent; the last one is returned.</summary>
+        protected static Transform Make(Transform parent, string path)
+        {
+            foreach (string name in path.Split('/'))
+            {
+                Transform child = parent != null ? parent.Find(name) : null;
+                if (child == null)
+                {
+                    child = new GameObject(name).transform;
+                    child.parent = parent;
+                }
+                parent = child;
+            }
+            return parent;
+        }
+
+        /// <summary>A script on the object at a path under parent.</summary>
+        protected static T Ui<T>(Transform parent, string path) where T : Component
+        {
+            return Make(parent, path).gameObject.AddComponent<T>();
+        }
+
         /// <summary>A new active object carrying one script, as a scene would hold it.</summary>
         protected static T Place<T>(string name) where T : Component
         {

@@ -12,39 +12,6 @@ namespace Game.Tests
         protected GameObject pony;
         protected MovementController move;
 
-        /// <summary>Creates (or finds) the objects along a '/' path under parent; the last one is returned.</summary>
-        protected static Transform Make(Transform parent, string path)
-        {
-            foreach (string name in path.Split('/'))
-            {
-                Transform child = parent != null ? parent.Find(name) : null;
-                if (child == null)
-                {
-                    child = new GameObject(name).transform;
-                    child.parent = parent;
-                }
-                parent = child;
-            }
-            return parent;
-        }
-
-        protected static T Ui<T>(Transform parent, string path) where T : Component
-        {
-            return Make(parent, path).gameObject.AddComponent<T>();
-        }
-
-        protected static PSDKSetup Psdk()
-        {
-            GameObject psdk = new GameObject("PSDKSetup");
-            PSDKSetup setup = psdk.AddComponent<PSDKSetup>();
-            setup.PSDKGameLevelData = psdk.AddComponent<PSDKGameLevelData>();
-            setup.PSDKBanners = psdk.AddComponent<PSDKBanners>();
-            setup.RewardedAds = psdk.AddComponent<PSDKRewardedAds>();
-            setup.PSDKAdmob = psdk.AddComponent<PSDKAdMob>();
-            setup.PSDKMoreApps = psdk.AddComponent<PSDKMoreApps>();
-            return setup;
-        }
-
         /// <summary>Level 5 (open) with <paramref name="coins"/> coin guides that the Registry turns into coins; extra
         /// lets a test add scene objects before the scene wakes. Runs two frames.</summary>
         protected Transform PonyLevel(int coins, Action<Transform> extra = null)

@@ -34,19 +34,6 @@ namespace Game.Tests
             return go.AddComponent<T>();
         }
 
-        /// <summary>The first scene's PSDKSetup object with its ad components, kept across loads.</summary>
-        protected static PSDKSetup Psdk()
-        {
-            GameObject psdk = new GameObject("PSDKSetup");
-            PSDKSetup setup = psdk.AddComponent<PSDKSetup>();
-            setup.PSDKGameLevelData = psdk.AddComponent<PSDKGameLevelData>();
-            setup.PSDKBanners = psdk.AddComponent<PSDKBanners>();
-            setup.RewardedAds = psdk.AddComponent<PSDKRewardedAds>();
-            setup.PSDKAdmob = psdk.AddComponent<PSDKAdMob>();
-            setup.PSDKMoreApps = psdk.AddComponent<PSDKMoreApps>();
-            return setup;
-        }
-
         /// <summary>A child object, at a path of new objects under parent.</summary>
         protected static GameObject Child(Transform parent, string path)
         {

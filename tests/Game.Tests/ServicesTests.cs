@@ -14,7 +14,7 @@ namespace Game.Tests
     public abstract class ServicesTest : GameTest
     {
         /// <summary>The PSDKSetup object with its ad components, as the game builds it, after the SDK reported ready.</summary>
-        protected static PSDKSetup Psdk()
+        protected static new PSDKSetup Psdk()
         {
             PSDKSetup setup = PSDKSetup.Instance;
             EngineHost.Frames(3);

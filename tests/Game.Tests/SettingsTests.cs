@@ -10,27 +10,6 @@ namespace Game.Tests
     /// <summary>Scene building for the settings jobs (lives, pause, sound, double prize, quality).</summary>
     public abstract class SettingsTest : GameTest
     {
-        /// <summary>Creates (or finds) the objects along a '/' path under parent; the last one is returned.</summary>
-        protected static Transform Make(Transform parent, string path)
-        {
-            foreach (string name in path.Split('/'))
-            {
-                Transform child = parent != null ? parent.Find(name) : null;
-                if (child == null)
-                {
-                    child = new GameObject(name).transform;
-                    child.parent = parent;
-                }
-                parent = child;
-            }
-            return parent;
-        }
-
-        protected static T Ui<T>(Transform parent, string path) where T : Component
-        {
-            return Make(parent, path).gameObject.AddComponent<T>();
-        }
-
         /// <summary>A wall-clock stamp as a device (en-US) writes it, offset from now.</summary>
         protected static void Stamp(string key, TimeSpan fromNow)
         {
@@ -42,18 +21,6 @@ namespace Game.Tests
         {
             DateTime stamp = DateTime.Parse(PlayerPrefs.GetString(key), CultureInfo.InvariantCulture);
             return Math.Round((stamp - DateTime.Now).TotalMinutes);
-        }
-
-        protected static PSDKSetup Psdk()
-        {
-            GameObject psdk = new GameObject("PSDKSetup");
-            PSDKSetup setup = psdk.AddComponent<PSDKSetup>();
-            setup.PSDKGameLevelData = psdk.AddComponent<PSDKGameLevelData>();
-            setup.PSDKBanners = psdk.AddComponent<PSDKBanners>();
-            setup.RewardedAds = psdk.AddComponent<PSDKRewardedAds>();
-            setup.PSDKAdmob = psdk.AddComponent<PSDKAdMob>();
-            setup.PSDKMoreApps = psdk.AddComponent<PSDKMoreApps>();
-            return setup;
         }
 
         protected static void Click(Transform button)

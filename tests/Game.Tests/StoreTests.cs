@@ -45,13 +45,7 @@ namespace Game.Tests
         /// <summary>The first scene's PSDKSetup (kept across loads), then the select scene with its sounds and shop controller.</summary>
         protected static void SelectScene()
         {
-            GameObject psdk = new GameObject("PSDKSetup");
-            PSDKSetup setup = psdk.AddComponent<PSDKSetup>();
-            setup.PSDKGameLevelData = psdk.AddComponent<PSDKGameLevelData>();
-            setup.PSDKBanners = psdk.AddComponent<PSDKBanners>();
-            setup.RewardedAds = psdk.AddComponent<PSDKRewardedAds>();
-            setup.PSDKAdmob = psdk.AddComponent<PSDKAdMob>();
-            setup.PSDKMoreApps = psdk.AddComponent<PSDKMoreApps>();
+            Psdk();
             EngineHost.Frames(2);
             EngineHost.LoadLevel("select");
             EngineHost.NetworkReachable = true;
