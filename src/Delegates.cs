@@ -9,5 +9,5 @@ public delegate void OnPurchase();
 /// <summary>Called when a movement or dialog has finished (MoveToGUI, LivesDialog).</summary>
 public delegate void EndDelegate();
 
-/// <summary>DoorTrigger's report: entered or left, the door's rotation angle, and the grip that opened it (null on leaving).</summary>
+/// <summary>DoorTrigger's report: entered or left, the door's rotation angle, and the trigger's grip crystal (null on leaving).</summary>
 public delegate void TriggerDelegate(bool entered, float rotationAngle, Grip grip);

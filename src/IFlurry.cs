@@ -1,3 +1,4 @@
+// The game's own analytics interface (missing from the sources, written for this build from its callers).
 namespace MDFlurry
 {
     /// <summary>

@@ -1,3 +1,4 @@
+// The game's own level map (missing from the sources, written for this build from its callers).
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;

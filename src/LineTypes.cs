@@ -9,6 +9,5 @@ public enum LineTypes
     START,
     PATH,
     OBJECT,
-    OBJECT_OFFSET,
-    END
+    OBJECT_OFFSET
 }

@@ -1,3 +1,4 @@
+// The game's own save manager (missing from the sources, written for this build from its callers).
 using UnityEngine;
 
 /// <summary>

@@ -1,3 +1,4 @@
+// The game's own purchase service (missing from the sources, written for this build from its callers).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

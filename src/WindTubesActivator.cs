@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Keeps the wind tubes the player is inside (WindTubeRefactor adds and removes them) and lets
-/// the latest one blow: each physics step it speeds the player along the tube's pivot up to
-/// the tube's maxVelocityY upward speed.
+/// one blow (the last entered, else one still held): each physics step it speeds the player
+/// along the tube's pivot up to the tube's maxVelocityY upward speed.
 /// </summary>
 public class WindTubesActivator : MonoBehaviour
 {

@@ -14,14 +14,11 @@ namespace Billing
     /// </summary>
     public static class AppStore
     {
-        /// <summary>The price reported for a product that a test gave no price.</summary>
+        /// <summary>The price reported for every product.</summary>
         public const string DefaultPrice = "$0.99";
 
         static bool pays;
         static readonly List<string> owned = new List<string>();
-        static readonly Dictionary<string, string> prices = new Dictionary<string, string>();
-        static readonly List<string> purchasesAsked = new List<string>();
-        static int restoresAsked;
 
         static AppStore()
         {
@@ -38,8 +35,7 @@ namespace Billing
             {
                 if (string.IsNullOrEmpty(id) || result.ContainsKey(id))
                     continue;
-                string price;
-                result[id] = prices.TryGetValue(id, out price) ? price : DefaultPrice;
+                result[id] = DefaultPrice;
             }
             return result;
         }
@@ -47,7 +43,6 @@ namespace Billing
         /// <summary>Asks the store to sell a product; onFinished gets (productId, paid). Unpaid unless a test made the store pay.</summary>
         public static void Purchase(string productId, Action<string, bool> onFinished)
         {
-            purchasesAsked.Add(productId);
             bool paid = pays && !string.IsNullOrEmpty(productId);
             if (paid && !owned.Contains(productId))
                 owned.Add(productId);
@@ -58,7 +53,6 @@ namespace Billing
         /// <summary>Asks for the purchases this account made before; onFinished gets their ids (none unless a test said so).</summary>
         public static void RestoreTransactions(Action<List<string>> onFinished)
         {
-            restoresAsked++;
             List<string> restored = new List<string>(owned);
             if (onFinished != null)
                 onFinished(restored);
@@ -82,32 +76,11 @@ namespace Billing
                     owned.Add(id);
         }
 
-        /// <summary>Test-only: the price string the store reports for a product.</summary>
-        public static void SetPriceForTests(string productId, string price)
-        {
-            prices[productId] = price;
-        }
-
-        /// <summary>Product ids asked to purchase since the last reset, in order.</summary>
-        public static List<string> PurchasesAsked
-        {
-            get { return new List<string>(purchasesAsked); }
-        }
-
-        /// <summary>How many restores were asked since the last reset.</summary>
-        public static int RestoresAsked
-        {
-            get { return restoresAsked; }
-        }
-
-        /// <summary>Back to the plain store: unpaid, nothing owned, default prices, no records.</summary>
+        /// <summary>Back to the plain store: unpaid, nothing owned.</summary>
         public static void ResetForTests()
         {
             pays = false;
             owned.Clear();
-            prices.Clear();
-            purchasesAsked.Clear();
-            restoresAsked = 0;
         }
     }
 }

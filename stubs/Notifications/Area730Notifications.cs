@@ -12,13 +12,9 @@ namespace Area730.Notifications
         public int Id { get; internal set; }
         public string Title { get; internal set; }
         public string Body { get; internal set; }
-        public string Ticker { get; internal set; }
-        public int Defaults { get; internal set; }
-        public bool AlertOnlyOnce { get; internal set; }
         /// <summary>Delay in milliseconds.</summary>
         public long Delay { get; internal set; }
         public bool Repeating { get; internal set; }
-        public bool AutoCancel { get; internal set; }
 
         public override string ToString()
         {
@@ -37,13 +33,13 @@ namespace Area730.Notifications
             n.Body = body;
         }
 
-        public NotificationBuilder setTicker(string ticker) { n.Ticker = ticker; return this; }
-        public NotificationBuilder setDefaults(int defaults) { n.Defaults = defaults; return this; }
-        public NotificationBuilder setAlertOnlyOnce(bool alertOnlyOnce) { n.AlertOnlyOnce = alertOnlyOnce; return this; }
+        public NotificationBuilder setTicker(string ticker) { return this; }
+        public NotificationBuilder setDefaults(int defaults) { return this; }
+        public NotificationBuilder setAlertOnlyOnce(bool alertOnlyOnce) { return this; }
         /// <summary>Delay in milliseconds.</summary>
         public NotificationBuilder setDelay(long delay) { n.Delay = delay; return this; }
         public NotificationBuilder setRepeating(bool repeating) { n.Repeating = repeating; return this; }
-        public NotificationBuilder setAutoCancel(bool autoCancel) { n.AutoCancel = autoCancel; return this; }
+        public NotificationBuilder setAutoCancel(bool autoCancel) { return this; }
 
         public Notification build()
         {
@@ -51,12 +47,8 @@ namespace Area730.Notifications
             copy.Id = n.Id;
             copy.Title = n.Title;
             copy.Body = n.Body;
-            copy.Ticker = n.Ticker;
-            copy.Defaults = n.Defaults;
-            copy.AlertOnlyOnce = n.AlertOnlyOnce;
             copy.Delay = n.Delay;
             copy.Repeating = n.Repeating;
-            copy.AutoCancel = n.AutoCancel;
             return copy;
         }
     }

@@ -41,12 +41,8 @@ namespace ELAN
             }
         }
 
-        /// <summary>Every notification sent, in order.</summary>
-        public static readonly List<Notification> Scheduled = new List<Notification>();
         /// <summary>Every id cancelled one by one, in order.</summary>
         public static readonly List<int> Cancelled = new List<int>();
-        /// <summary>Calls of CancelAllNotifications.</summary>
-        public static int CancelAllCalls;
         /// <summary>Notifications sent and not cancelled since.</summary>
         public static readonly List<Notification> Pending = new List<Notification>();
 
@@ -59,10 +55,8 @@ namespace ELAN
 
         public static void Reset()
         {
-            Scheduled.Clear();
             Cancelled.Clear();
             Pending.Clear();
-            CancelAllCalls = 0;
             lastId = 0;
         }
 
@@ -73,7 +67,6 @@ namespace ELAN
             n.Title = title;
             n.Message = message;
             n.DelaySeconds = delaySeconds;
-            Scheduled.Add(n);
             Pending.Add(n);
             Debug.Log("[ELAN stand-in] send notification " + n);
             return n.Id;
@@ -89,7 +82,6 @@ namespace ELAN
         internal static void CancelAll()
         {
             Pending.Clear();
-            CancelAllCalls++;
             Debug.Log("[ELAN stand-in] cancel all notifications");
         }
     }

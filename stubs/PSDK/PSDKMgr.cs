@@ -39,7 +39,6 @@ namespace TabTale.Plugins.PSDK
 
         public void AppIsReady()
         {
-            PsdkStandIn.AppIsReadyCalls++;
             Debug.Log("[PSDK stand-in] AppIsReady");
         }
 

@@ -70,13 +70,11 @@ namespace TabTale.Plugins.PSDK
         internal void RaisePsdkReady() { if (onPsdkReady != null) onPsdkReady(); }
         internal void RaiseResume(AppLifeCycleResumeState state) { if (onResumeEvent != null) onResumeEvent(state); }
         internal void RaiseLocationLoaded(string location, long attributes) { if (onLocationLoadedEvent != null) onLocationLoadedEvent(location, attributes); }
-        internal void RaiseLocationFailed(string location, string error) { if (onLocationFailedEvent != null) onLocationFailedEvent(location, error); }
         internal void RaiseShown(string location, long attributes) { if (onShownEvent != null) onShownEvent(location, attributes); }
         internal void RaiseClosed(string location, long attributes) { if (onClosedEvent != null) onClosedEvent(location, attributes); }
         internal void RaiseConfigurationLoaded() { if (onConfigurationLoadedEvent != null) onConfigurationLoadedEvent(); }
         internal void RaiseBannerShown() { if (onBannerShownEvent != null) onBannerShownEvent(); }
         internal void RaiseBannerFailed() { if (onBannerFailedEvent != null) onBannerFailedEvent(); }
-        internal void RaiseBannerConfigurationUpdate() { if (onBannerConfigurationUpdateEvent != null) onBannerConfigurationUpdateEvent(); }
         internal void RaiseRewardedAdIsReady() { if (onRewardedAdIsReadyEvent != null) onRewardedAdIsReadyEvent(); }
         internal void RaiseRewardedAdIsNotReady() { if (onRewardedAdIsNotReadyEvent != null) onRewardedAdIsNotReadyEvent(); }
         internal void RaiseRewardedAdWillShow() { if (onRewardedAdWillShowEvent != null) onRewardedAdWillShowEvent(); }

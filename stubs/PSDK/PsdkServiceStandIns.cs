@@ -13,7 +13,6 @@ namespace TabTale.Plugins.PSDK
     {
         public void SetConfigParams(int first, int second, int third)
         {
-            PsdkStandIn.LifeCycleConfig = new int[] { first, second, third };
         }
     }
 
@@ -24,13 +23,12 @@ namespace TabTale.Plugins.PSDK
             return PsdkStandIn.BannersReady;
         }
 
-        /// <summary>Ready: the banner is visible and onBannerShownEvent follows on a later frame. Not ready:
-        /// onBannerFailedEvent follows on a later frame.</summary>
+        /// <summary>Ready: onBannerShownEvent follows on a later frame. Not ready: onBannerFailedEvent follows on a
+        /// later frame.</summary>
         public void Show()
         {
             if (PsdkStandIn.BannersReady)
             {
-                PsdkStandIn.BannerVisible = true;
                 Debug.Log("[PSDK stand-in] banner shown");
                 PsdkStandIn.Later(delegate { PsdkEventSystem.Instance.RaiseBannerShown(); });
             }
@@ -43,12 +41,11 @@ namespace TabTale.Plugins.PSDK
 
         public void Hide()
         {
-            PsdkStandIn.BannerVisible = false;
         }
 
         public float GetAdHeight()
         {
-            return PsdkStandIn.BannersReady ? PsdkStandIn.BannerHeight : 0f;
+            return PsdkStandIn.BannersReady ? 50f : 0f;
         }
     }
 

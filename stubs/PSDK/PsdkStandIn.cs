@@ -22,8 +22,6 @@ namespace TabTale.Plugins.PSDK
         public static bool MoreAppsReady;
         /// <summary>Banners are active and a shown banner appears.</summary>
         public static bool BannersReady;
-        /// <summary>Height answered by GetAdHeight while banners are ready. Default 50.</summary>
-        public static float BannerHeight = 50f;
         /// <summary>Path of a JSON file holding the game level data that GetData("Info") answers (a JSON object).
         /// Null: GetData answers an empty dictionary. Strings stay strings, whole numbers become long, other
         /// numbers double, true/false bool, arrays List&lt;object&gt;, objects Dictionary&lt;string, object&gt;.</summary>
@@ -35,18 +33,12 @@ namespace TabTale.Plugins.PSDK
         public static bool SetupCalled { get; private set; }
         /// <summary>The SDK has reported ready (onPsdkReady was raised).</summary>
         public static bool PsdkReady { get; private set; }
-        /// <summary>Calls of PSDKMgr.AppIsReady.</summary>
-        public static int AppIsReadyCalls;
-        /// <summary>The last IPsdkAppLifeCycleManager.SetConfigParams arguments, or null.</summary>
-        public static int[] LifeCycleConfig { get; internal set; }
         /// <summary>Locations shown (interstitials and the more-apps shelf), by the name they were shown with.</summary>
         public static readonly List<string> ShownLocations = new List<string>();
         /// <summary>Rewarded ads shown.</summary>
         public static int RewardedAdsShown { get; internal set; }
         /// <summary>A rewarded ad is playing (from ShowAd until its close on a later frame).</summary>
         public static bool RewardedAdPlaying { get; internal set; }
-        /// <summary>A banner was shown (while ready) and not hidden since.</summary>
-        public static bool BannerVisible { get; internal set; }
         /// <summary>Analytics events, in order: LogEvent and EndLogEvent calls.</summary>
         public static readonly List<AnalyticsEvent> AnalyticsEvents = new List<AnalyticsEvent>();
 
@@ -84,17 +76,13 @@ namespace TabTale.Plugins.PSDK
             RewardedAdRewards = true;
             MoreAppsReady = false;
             BannersReady = false;
-            BannerHeight = 50f;
             GameDataFile = null;
 
             SetupCalled = false;
             PsdkReady = false;
-            AppIsReadyCalls = 0;
-            LifeCycleConfig = null;
             ShownLocations.Clear();
             RewardedAdsShown = 0;
             RewardedAdPlaying = false;
-            BannerVisible = false;
             AnalyticsEvents.Clear();
 
             pending.Clear();

@@ -21,7 +21,6 @@ public static class ScreenFade
     public static event Action OnFadeEnd;
 
     static float currentAlpha;
-    static Color fadeColor = Color.black;
 
     static bool running;
     static bool begun;
@@ -45,18 +44,6 @@ public static class ScreenFade
         set { currentAlpha = value; }
     }
 
-    /// <summary>Stand-in only: the colour of the last fade.</summary>
-    public static Color CurrentColor
-    {
-        get { Color c = fadeColor; c.a = currentAlpha; return c; }
-    }
-
-    /// <summary>Stand-in only: true from Fade until OnFadeEnd.</summary>
-    public static bool IsFading
-    {
-        get { return running; }
-    }
-
     public static void Fade(Color color, float startAlpha, float endAlpha, float duration, float delay)
     {
         Fade(color, startAlpha, endAlpha, duration, delay, true);
@@ -64,7 +51,6 @@ public static class ScreenFade
 
     public static void Fade(Color color, float startAlpha, float endAlpha, float duration, float delay, bool jumpToStartAlpha)
     {
-        fadeColor = color;
         fromAlpha = startAlpha;
         toAlpha = endAlpha;
         ScreenFade.duration = duration;
@@ -116,7 +102,6 @@ public static class ScreenFade
         OnFadeUpdate = null;
         OnFadeEnd = null;
         currentAlpha = 0f;
-        fadeColor = Color.black;
         running = false;
         begun = false;
         updater = null;

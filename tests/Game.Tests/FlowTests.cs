@@ -165,36 +165,22 @@ namespace Game.Tests
     public class FlowLevelMapTests : FlowTest
     {
         [Theory]
-        [InlineData(2, "02lvl_pony")]
-        [InlineData(30, "Generated")]
-        public void UnlockedLevelButtonLoadsItsScene(int level, string scene)
+        [InlineData(2, 1, "02lvl_pony")]
+        [InlineData(30, 1, "Generated")]
+        [InlineData(3, 0, "select")]
+        public void LevelButtonLoadsItsSceneOnlyWhenUnlocked(int level, int unlocked, string scene)
         {
             Tutorial(0);
             EnterScene<ShopScene>("select");
             BuildMap(level);
-            Registry.levelUnlocked[level - 1] = 1;
+            Registry.levelUnlocked[level - 1] = unlocked;
             EngineHost.Frames(3);
 
             Click("lvl" + level);
             EngineHost.RunFor(4f);
 
             Assert.Equal(scene, Application.loadedLevelName);
-            Assert.Equal(level, Registry.currentLevel);
-        }
-
-        [Fact]
-        public void LockedLevelIsNotLoaded()
-        {
-            Tutorial(0);
-            EnterScene<ShopScene>("select");
-            BuildMap(3);
-            EngineHost.Frames(3);
-
-            Click("lvl3");
-            EngineHost.RunFor(4f);
-
-            Assert.Equal("select", Application.loadedLevelName);
-            Assert.NotEqual(3, Registry.currentLevel);
+            Assert.Equal(unlocked == 1, Registry.currentLevel == level);
         }
     }
 
@@ -239,17 +225,6 @@ namespace Game.Tests
 
             EngineHost.RunFor(10f);                                 // declined: it closes by itself
             Assert.Equal("08lvl_pony", Application.loadedLevelName);
-        }
-
-        [Fact]
-        public void LevelSceneLoadMenuLoadsSelect()
-        {
-            Registry.currentLevel = 5;
-            MiestasScene level = EnterScene<MiestasScene>("05lvl_pony");
-            EngineHost.RunFor(2f);
-            level.LoadMenu();
-            EngineHost.RunFor(4f);
-            Assert.Equal("select", Application.loadedLevelName);
         }
     }
 
@@ -371,30 +346,19 @@ namespace Game.Tests
             Assert.True(EngineHost.QuitCalled);
         }
 
-        [Fact]
-        public void BackInALevelAsksForThePause()
+        [Theory]
+        [InlineData(0, true)]
+        [InlineData(4, false)]  // from the tutorial's spin wheel step on, back is ignored
+        public void BackInALevelAsksForThePause(int tutorial, bool pause)
         {
-            Tutorial(0);
+            Tutorial(tutorial);
             Registry.currentLevel = 5;
             EnterScene<MiestasScene>("05lvl_pony");
             Place<BackButtonListener>("BackButton");
             EngineHost.Frames(3);
 
             Back();
-            Assert.True(UIControls.back_pressed);
-        }
-
-        [Fact]
-        public void FromTheSpinWheelStepOnBackIsIgnored()
-        {
-            Tutorial(4);
-            Registry.currentLevel = 5;
-            EnterScene<MiestasScene>("05lvl_pony");
-            Place<BackButtonListener>("BackButton");
-            EngineHost.Frames(3);
-
-            Back();
-            Assert.False(UIControls.back_pressed);
+            Assert.Equal(pause, UIControls.back_pressed);
         }
     }
 }

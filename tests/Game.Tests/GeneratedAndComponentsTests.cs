@@ -660,48 +660,4 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Errors);
         }
     }
-
-    /// <summary>J36: SceneInput's debug keys in a story level (Registry on "Settings", the save points of the level's
-    /// PlayerPositions on the "Scene" object).</summary>
-    public class GenSceneInputTests : GameTest
-    {
-        [Fact]
-        public void SceneInputKeysMoveThePlayerToASavePoint()
-        {
-            GameObject cam = new GameObject("Main Camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            cam.AddComponent<CameraController>().enabled = false;  // it follows a pony level's MovementController only
-            GameObject pony = new GameObject("pony");
-            pony.AddComponent<Animator>();
-            pony.AddComponent<CapsuleCollider>();
-            pony.AddComponent<Rigidbody>();
-            pony.AddComponent<BotCtrl>();
-            GameObject scene = new GameObject("Scene");
-            scene.tag = "Scene";
-            scene.SetActive(false);
-            PlayerPositions points = scene.AddComponent<PlayerPosInPelke>();
-            scene.AddComponent<SceneInput>();
-            scene.SetActive(true);
-            GameObject settings = new GameObject("Settings");
-            settings.SetActive(false);
-            Registry registry = settings.AddComponent<Registry>();
-            registry.players = new[] { pony };
-            registry.coinPrefab = (GameObject)Resources.Load("Gen/coin");
-            settings.SetActive(true);
-            EngineHost.Frames(2);
-
-            foreach (KeyCode key in new[] { KeyCode.Keypad1, KeyCode.KeypadPlus })
-            {
-                EngineHost.KeyDown(key);
-                EngineHost.Frame();
-                EngineHost.KeyUp(key);
-                EngineHost.Frame();
-            }
-
-            Assert.Equal(2, Registry.activeSavePos);
-            Assert.Equal((Vector3)points.GetData()[2]["position"], pony.transform.position);
-            Assert.Empty(EngineHost.Errors);
-        }
-    }
 }

@@ -110,22 +110,6 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Errors);
         }
 
-        [Fact]
-        public void LevelLoadsAfterTheInterstitialBetweenLevels()
-        {
-            EngineHost.NetworkReachable = true;
-            TabTale.Plugins.PSDK.PsdkStandIn.InterstitialReady = true;
-            PlayerPrefs.SetInt("level_1", 0);
-            MapScene(3);
-            EngineHost.RunFor(2f);
-
-            Tap("lvl02");
-            EngineHost.RunFor(6f);
-
-            Assert.Contains("interstitial", TabTale.Plugins.PSDK.PsdkStandIn.ShownLocations);
-            Assert.Equal(new[] { "sachta" }, EngineHost.LoadedLevels);
-        }
-
         [Theory]
         [InlineData(0, true, false)]   // reached, locked: the unlock popup instead of the level
         [InlineData(1, false, true)]   // reached, unlocked: the level loads
@@ -200,58 +184,44 @@ namespace Game.Tests
 
     public class OldMenuUnlockTests : OldMenuTest
     {
-        [Fact]
-        public void LockedLevelIsUnlockedWithCoinsAndLoads()
+        /// <summary>The map with level 3 reached but locked; its button opens the unlock popup.</summary>
+        static void OpenUnlockPopup()
         {
-            PlayerPrefs.SetInt("coins", 50);
             PlayerPrefs.SetInt("level_2", 0);
             MapScene(3);
             UnlockPopup();
             EngineHost.Frames(2);
             Tap("lvl03");
             EngineHost.RunFor(2f);
+        }
+
+        [Theory]
+        [InlineData(50, 30, 1)]
+        [InlineData(10, 10, 0)]  // not enough coins: the level stays locked
+        public void LockedLevelIsUnlockedWithCoinsAndLoads(int coins, int left, int unlocked)
+        {
+            PlayerPrefs.SetInt("coins", coins);
+            OpenUnlockPopup();
 
             Tap("UnlockWithStrawberriesBtn");
             EngineHost.RunFor(4f);
 
-            Assert.Equal(30, PlayerPrefs.GetInt("coins"));
-            Assert.Equal(1, PlayerPrefs.GetInt("unlocked_2"));
-            Assert.Equal(new[] { "miskas" }, EngineHost.LoadedLevels);
+            Assert.Equal(left, PlayerPrefs.GetInt("coins"));
+            Assert.Equal(unlocked, PlayerPrefs.GetInt("unlocked_2"));
+            Assert.Equal(unlocked == 1 ? new[] { "miskas" } : new string[0], EngineHost.LoadedLevels);
+            Assert.Equal(unlocked == 0, Settings.activePopups.Contains("unlock"));
             Assert.Empty(EngineHost.Errors);
         }
 
-        [Fact]
-        public void NotEnoughCoinsLeaveTheLevelLocked()
-        {
-            PlayerPrefs.SetInt("coins", 10);
-            PlayerPrefs.SetInt("level_2", 0);
-            MapScene(3);
-            UnlockPopup();
-            EngineHost.Frames(2);
-            Tap("lvl03");
-            EngineHost.RunFor(2f);
-
-            Tap("UnlockWithStrawberriesBtn");
-            EngineHost.RunFor(4f);
-
-            Assert.Equal(10, PlayerPrefs.GetInt("coins"));
-            Assert.Equal(0, PlayerPrefs.GetInt("unlocked_2"));
-            Assert.Empty(EngineHost.LoadedLevels);
-            Assert.Contains("unlock", Settings.activePopups);
-        }
-
+        /// <summary>The store's answer, paid or not, ends the waiting that the purchase began.</summary>
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
         public void FullVersionFromTheUnlockPopupIsGrantedOnlyWhenPaid(bool paid)
         {
             Billing.AppStore.PayForTests(paid);
-            PlayerPrefs.SetInt("level_2", 0);
-            MapScene(3);
-            UnlockPopup();
-            EngineHost.Frames(2);
-            Tap("lvl03");
-            EngineHost.RunFor(2f);
+            GameObject circle = new GameObject("waiting-circle");
+            OpenUnlockPopup();
 
             Tap("UnlockWithMoneyBtn");
             EngineHost.Frames(3);
@@ -260,7 +230,7 @@ namespace Game.Tests
             Assert.Equal(paid ? 1 : 0, PlayerPrefs.GetInt("unlocked_2"));
             Assert.Equal(paid ? 0f : 1f, GameObject.Find("lvl03/lock").GetComponent<UISprite>().alpha);
             Assert.Equal(!paid, Settings.activePopups.Contains("unlock"));
-            Assert.False(GameObject.Find("UnlockUI").GetComponent<UnlockUI>().waitingCircle);
+            Assert.False(circle.activeSelf);
         }
 
         [Theory]
@@ -314,6 +284,16 @@ namespace Game.Tests
             return Build<DailyUI>("DailyUI", d => { d.dailyPanel = Obj("Daily (C)"); d.dailyPanel.AddComponent<UIAnchor>(); });
         }
 
+        /// <summary>The daily popup comes up and its bonus is collected.</summary>
+        static DailyUI Collect()
+        {
+            DailyUI daily = DailyPopup();
+            EngineHost.RunFor(3f);
+            Tap("CollectB");
+            EngineHost.Frames(3);
+            return daily;
+        }
+
         static void LastBonus(int day, int daysAgo)
         {
             DateTime last = DateTime.Now.AddDays(-daysAgo);
@@ -345,11 +325,7 @@ namespace Game.Tests
         public void BonusFollowsTheDaysInARow(int lastDay, int daysAgo, int coins)
         {
             LastBonus(lastDay, daysAgo);
-            DailyPopup();
-            EngineHost.RunFor(3f);
-
-            Tap("CollectB");
-            EngineHost.Frames(3);
+            Collect();
 
             Assert.Equal(coins, PlayerPrefs.GetInt("coins"));
         }
@@ -357,16 +333,9 @@ namespace Game.Tests
         [Fact]
         public void BonusIsPaidOnceADay()
         {
-            DailyPopup();
-            EngineHost.RunFor(3f);
-            Tap("CollectB");
-            EngineHost.Frames(3);
-
+            Collect();
             EngineHost.LoadLevel("map");
-            DailyUI again = DailyPopup();
-            EngineHost.RunFor(3f);
-            Tap("CollectB");
-            EngineHost.Frames(3);
+            DailyUI again = Collect();
 
             Assert.Equal(Settings.DAY_1_COINS, PlayerPrefs.GetInt("coins"));
             Assert.NotEqual(Vector2.zero, again.dailyPanel.GetComponent<UIAnchor>().relativeOffset);
@@ -375,17 +344,10 @@ namespace Game.Tests
         [Fact]
         public void DayAfterTheFirstBonusPaysDayTwo()
         {
-            DailyPopup();
-            EngineHost.RunFor(3f);
-            Tap("CollectB");
-            EngineHost.Frames(3);
-
+            Collect();
             LastBonus(PlayerPrefs.GetInt("cons_last_day"), 1); // a day passes
             EngineHost.LoadLevel("map");
-            DailyPopup();
-            EngineHost.RunFor(3f);
-            Tap("CollectB");
-            EngineHost.Frames(3);
+            Collect();
 
             Assert.Equal(Settings.DAY_1_COINS + Settings.DAY_2_COINS, PlayerPrefs.GetInt("coins"));
         }

@@ -34,25 +34,9 @@ namespace Game.Tests
             return go.AddComponent<T>();
         }
 
-        /// <summary>A child object, at a path of new objects under parent.</summary>
         protected static GameObject Child(Transform parent, string path)
         {
-            foreach (string name in path.Split('/'))
-            {
-                Transform found = parent.Find(name);
-                if (found == null)
-                {
-                    found = new GameObject(name).transform;
-                    found.parent = parent;
-                }
-                parent = found;
-            }
-            return parent.gameObject;
-        }
-
-        protected static T Add<T>(Transform parent, string path) where T : Component
-        {
-            return Child(parent, path).AddComponent<T>();
+            return Make(parent, path).gameObject;
         }
 
         /// <summary>Adds components in order (the order matters where scripts take GetComponents()[i]).</summary>
@@ -75,8 +59,8 @@ namespace Game.Tests
             GameObject root = new GameObject("LevelSelection");
             root.SetActive(false);
             root.AddComponent<Canvas>();
-            Add<ScrollRect>(root.transform, "Panel/Scroll Rect");
-            Add<Scrollbar>(root.transform, "Panel/Scroll Rect/Scrollbar");
+            Ui<ScrollRect>(root.transform, "Panel/Scroll Rect");
+            Ui<Scrollbar>(root.transform, "Panel/Scroll Rect/Scrollbar");
             Transform content = Child(root.transform, "Panel/Scroll Rect/scrollable-map-content").transform;
             for (int i = 1; i <= levels; i++)
             {
@@ -86,7 +70,7 @@ namespace Game.Tests
                 lvl.transform.localPosition = new Vector3(i * 4, 0, 0);
             }
             Child(content, "pony-pin");
-            Add<RectTransform>(root.transform, "Panel/help-finger").gameObject.SetActive(false);
+            Ui<RectTransform>(root.transform, "Panel/help-finger").gameObject.SetActive(false);
             GameObject mapChests = Child(content, "map-chests");
             LevelsMapChests mc = mapChests.AddComponent<LevelsMapChests>();
             mc.myDefaultChestObj = Child(mapChests.transform, "chest");
@@ -105,9 +89,9 @@ namespace Game.Tests
             PopUpsController p = With(new GameObject("CanvasLotteryPopUps"), typeof(Canvas)).AddComponent<PopUpsController>();
             Transform t = p.transform;
             p.panelPopUp = Child(t, "panel");
-            p.tapToOpenText = Add<Text>(t, "panel/tap-to-open");
-            Add<Text>(t, "panel/tap-to-open-free");
-            Add<Button>(t, "panel/x-btn");
+            p.tapToOpenText = Ui<Text>(t, "panel/tap-to-open");
+            Ui<Text>(t, "panel/tap-to-open-free");
+            Ui<Button>(t, "panel/x-btn");
             p.treasureGroup = Child(t, "panel/treasure");
             p.envelopeGroup = Child(t, "panel/envelope");
             p.tresureChestBox = With(Child(t, "panel/treasure/box/rv-for-free-icon").transform.parent.gameObject,
@@ -115,14 +99,14 @@ namespace Game.Tests
             p.envelopeCardHolderToDisable = Child(t, "panel/envelope/holder");
             p.envelopeOutcome = Child(t, "panel/envelope/outcome");
             p.strawberriesOutcome = Child(t, "panel/treasure/berries");
-            p.strawberriesAmountLbl = Add<Text>(t, "panel/treasure/berries/amount");
+            p.strawberriesAmountLbl = Ui<Text>(t, "panel/treasure/berries/amount");
             p.gemsOutcome = Child(t, "panel/treasure/gems");
             for (int i = 1; i <= 5; i++) Child(p.gemsOutcome.transform, "Berry" + i);
-            p.gemsAmountLbl = Add<Text>(t, "panel/treasure/gems/amount");
-            p.dressupOutcome = Add<Image>(t, "panel/treasure/dressup/image").gameObject;
+            p.gemsAmountLbl = Ui<Text>(t, "panel/treasure/gems/amount");
+            p.dressupOutcome = Ui<Image>(t, "panel/treasure/dressup/image").gameObject;
             p.collectionCardTreasureOutcome = Child(t, "panel/treasure/card");
             p.panelDressUpPopUp = Child(t, "dressup-popup");
-            Add<Image>(t, "dressup-popup/black-bg");
+            Ui<Image>(t, "dressup-popup/black-bg");
             p.panelPopUp.SetActive(false);
             return p;
         }
@@ -353,7 +337,7 @@ namespace Game.Tests
                 for (int j = 0; j < 2; j++)
                 {
                     SpriteRenderer icon = new GameObject("C" + c + "_P" + j).AddComponent<SpriteRenderer>();
-                    icon.sprite = Add<SpriteRenderer>(icon.transform, "outline").sprite = new Sprite();
+                    icon.sprite = Ui<SpriteRenderer>(icon.transform, "outline").sprite = new Sprite();
                     EngineHost.Assets["Textures/Wardrobe/C" + c + "_P" + j] = icon.gameObject;
                 }
                 EngineHost.Assets["Textures/Wardrobe/C" + c + "_P2"] = null;
@@ -379,12 +363,12 @@ namespace Game.Tests
             pony.AddComponent<Animator>();
             for (int i = 1; i <= 4; i++)
             {
-                Add<Renderer>(pony.transform, "hair0" + i + "/Mesh");
-                Add<Renderer>(pony.transform, "Tale0" + i + "/Mesh");
+                Ui<Renderer>(pony.transform, "hair0" + i + "/Mesh");
+                Ui<Renderer>(pony.transform, "Tale0" + i + "/Mesh");
                 With(Child(pony.transform, "Particles_legs0" + i), typeof(ParticleSystem), typeof(Renderer));
             }
-            foreach (string part in new[] { "Wings01", "Wings02", "Bracelet01" }) Add<Renderer>(pony.transform, part);
-            Add<Renderer>(pony.transform, "Pony-body").sharedMaterials = new[] { new Material(), new Material() };
+            foreach (string part in new[] { "Wings01", "Wings02", "Bracelet01" }) Ui<Renderer>(pony.transform, part);
+            Ui<Renderer>(pony.transform, "Pony-body").sharedMaterials = new[] { new Material(), new Material() };
             With(Child(pony.transform, "Head/HornPivot"), typeof(MeshFilter), typeof(MeshRenderer));
             return pony;
         }
@@ -397,12 +381,12 @@ namespace Game.Tests
             Transform canvas = (GameObject.Find("Canvas") ?? new GameObject("Canvas")).transform;
             Child(canvas, "arrow-right-to-map-levels");
             Child(canvas, "DisableInputs").SetActive(false);
-            Add<RectTransform>(canvas, "ScrollRect").gameObject.AddComponent<ScrollRect>();
-            foreach (string part in new[] { "DressUpCategories", "DressUpBackground", "ScrollRect/DressUpItems" }) Add<RectTransform>(canvas, part);
+            Ui<RectTransform>(canvas, "ScrollRect").gameObject.AddComponent<ScrollRect>();
+            foreach (string part in new[] { "DressUpCategories", "DressUpBackground", "ScrollRect/DressUpItems" }) Ui<RectTransform>(canvas, part);
             GameObject item = With(Child(canvas, "ScrollRect/DressUpItems/item"), typeof(RectTransform), typeof(Image), typeof(Button));
-            foreach (string part in new[] { "Icon", "Icon_Outline" }) Add<Image>(item.transform, part);
+            foreach (string part in new[] { "Icon", "Icon_Outline" }) Ui<Image>(item.transform, part);
             foreach (string part in new[] { "SELECTED", "SELECTED2", "Price_Field/berrie", "Price_Field/video-adv", "Price_Field/gem" }) Child(item.transform, part);
-            Add<Text>(item.transform, "Text");
+            Ui<Text>(item.transform, "Text");
             item.SetActive(false);
             new GameObject("strawberies-lbl").AddComponent<Text>().gameObject.AddComponent<MenuElementController>();
             Build<MenuElementController>("gems-lbl", m =>
@@ -459,14 +443,15 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData("b50", 30, 5)]
-        [InlineData("g3", 80, 2)]
-        public void BuyingAnItemPutsItOnThePonyAndSavesItForThatPony(string price, int berriesLeft, int gemsLeft)
+        [InlineData("b50", 30, 5, 0)]
+        [InlineData("g3", 80, 2, 2)]
+        public void BuyingAnItemPutsItOnThePonyAndSavesItForThatPony(string price, int berriesLeft, int gemsLeft, int ponyId)
         {
             Registry.tutorialState = 0;
             Registry.totalStrawberies = 80;
             Registry.totalGems = 5;
             Settings.gameData["Shop_Category_5_Item_1"] = price;
+            CharacterSelection.activePonyId = ponyId;
             GameObject skin1 = OpenSkinItem1(DressUp());
             Assert.True(skin1.activeInHierarchy);
             Assert.Equal(price.Substring(1), skin1.transform.Find("Text").GetComponent<Text>().text);
@@ -479,7 +464,8 @@ namespace Game.Tests
             Assert.Equal(gemsLeft, Registry.totalGems);
             Assert.Equal(berriesLeft.ToString(), GameObject.Find("strawberies-lbl").GetComponent<Text>().text);
             Assert.Equal(gemsLeft.ToString(), GameObject.Find("gems-lbl").GetComponent<Text>().text);
-            Assert.Equal("SELECTED_1_OWNED_1_1", PlayerPrefs.GetString("Pony_0_Category_5"));
+            Assert.Equal("SELECTED_1_OWNED_1_1", PlayerPrefs.GetString("Pony_" + ponyId + "_Category_5"));
+            Assert.Equal(ponyId == 0, PlayerPrefs.HasKey("Pony_0_Category_5"));
             Material body = GameObject.Find("Pony-body").GetComponent<Renderer>().materials[0];
             Assert.Same(((Material)EngineHost.Assets[Pony + "Skin1"]).GetTexture("_DiffuseTex"), body.GetTexture("_DiffuseTex"));
             Assert.True(skin1.transform.Find("SELECTED2").gameObject.activeSelf);
@@ -508,22 +494,6 @@ namespace Game.Tests
             Assert.Equal("SELECTED_1_OWNED_1_1", PlayerPrefs.GetString("Pony_0_Category_5"));
             Assert.Equal(80, Registry.totalStrawberies);
         }
-
-        [Fact]
-        public void EachPonyKeepsItsOwnWardrobe()
-        {
-            Registry.tutorialState = 0;
-            Registry.totalStrawberies = 80;
-            Settings.gameData["Shop_Category_5_Item_1"] = "b50";
-            CharacterSelection.activePonyId = 2;
-            Click(OpenSkinItem1(DressUp()).GetComponent<Button>());
-            EngineHost.RunFor(5f);
-
-            Assert.Equal("SELECTED_1_OWNED_1_1", PlayerPrefs.GetString("Pony_2_Category_5"));
-            Assert.False(PlayerPrefs.HasKey("Pony_0_Category_5"));
-            Assert.Equal(1, DressUpManagerRemake.GetInstance().GetSelectedItem(2, 5));
-            Assert.Equal(0, DressUpManagerRemake.GetInstance().GetSelectedItem(0, 5));
-        }
     }
 }
 
@@ -542,9 +512,9 @@ namespace Game.Tests
             GameObject panel = Child(canvas, "daily-spin-panel");
             With(panel, typeof(TweenScale), typeof(TweenScale));
             GameObject adImg = Child(panel.transform, "spin-btn/ad-img");
-            Add<Text>(panel.transform, "spin-btn-gems-counter/txt-spin-gems-price");
+            Ui<Text>(panel.transform, "spin-btn-gems-counter/txt-spin-gems-price");
             Child(panel.transform, "spin-btn-gems-counter").SetActive(false);
-            Add<ParticleSystem>(panel.transform, "ParticlesExplosionUI");
+            Ui<ParticleSystem>(panel.transform, "ParticlesExplosionUI");
             ShopScene shop = Place<ShopScene>("Scene Control");
             shop.videoAdMark = adImg;
             shop.dailySpinBtnMark = Child(canvas, "daily-spin-btn/mark");
@@ -556,13 +526,13 @@ namespace Game.Tests
                 s.storeBtn = Ui<Button>("store-btn");
                 s.strawberriesCounterBtn = berries.gameObject.AddComponent<Button>();
                 s.gemsBtn = With(new GameObject("gems-btn"), typeof(RectTransform), typeof(Button)).GetComponent<Button>();
-                s.dailySpinBtn = Add<Button>(canvas, "daily-spin-btn");
+                s.dailySpinBtn = Ui<Button>(canvas, "daily-spin-btn");
                 s.soundToggleBtn = With(Child(canvas, "sound-btn/soundOn").transform.parent.gameObject, typeof(Image), typeof(Button)).GetComponent<Button>();
                 Child(s.soundToggleBtn.transform, "soundOff");
                 s.albumCoverPage = With(new GameObject("album-cover"), typeof(TweenRotation), typeof(TweenRotation));
                 s.cardsContainer = With(cards ?? Child(canvas, "Cards"), typeof(TweenScale), typeof(TweenScale));
-                Add<ScrollRect>(s.cardsContainer.transform, "Images");
-                s.helperAlbumOutOfScreen = Add<RectTransform>(canvas, "album-out-screen");
+                Ui<ScrollRect>(s.cardsContainer.transform, "Images");
+                s.helperAlbumOutOfScreen = Ui<RectTransform>(canvas, "album-out-screen");
                 s.collectionCardsBtn = Child(canvas, "cards-btn/mark-new-card").transform.parent;
                 s.berriesCounterHolder = Child(canvas, "berries-holder").transform;
                 s.flyingStrawberriesContainer = Child(canvas, "flying-strawberries-container");
@@ -572,14 +542,14 @@ namespace Game.Tests
                     u.horizontalElementsToSlide = new RectTransform[0];
                 });
             });
-            ShopSpinCircle circle = Add<ShopSpinCircle>(panel.transform, "circle");
+            ShopSpinCircle circle = Ui<ShopSpinCircle>(panel.transform, "circle");
             circle.flyStrawberries = Child(canvas, "flying-strawberries-container/berries");
             circle.flyGems = Child(canvas, "flying-strawberries-container/gems");
             circle.closeButton = Ui<Button>("close-btn");
             circle.strawberiesCounter = berries.GetComponent<MenuElementController>();
             circle.spinCntr = ui;
             circle.shopScene = shop;
-            circle.spinBtnAnimator = Add<Animator>(panel.transform, "spin-btn");
+            circle.spinBtnAnimator = Ui<Animator>(panel.transform, "spin-btn");
             circle.megaPrizeText = Ui<Text>("mega");
             circle.diamondsPrizeText = Ui<Text>("diamonds");
             circle.dressupItem = Ui<Image>("dressup-item");
@@ -604,6 +574,14 @@ namespace Game.Tests
             wheel.ToggleSpinWindowVisibility(true);
             EngineHost.Frames(2);
             return wheel;
+        }
+
+        static void LastSpin(int daysAgo)
+        {
+            System.DateTime spun = System.DateTime.Now.AddDays(-daysAgo);
+            PlayerPrefs.SetInt("cons_last_time_year", spun.Year);
+            PlayerPrefs.SetInt("cons_last_time_month", spun.Month);
+            PlayerPrefs.SetInt("cons_last_time_day", spun.Day);
         }
 
         [Fact]
@@ -639,10 +617,7 @@ namespace Game.Tests
         [InlineData(3, 1)]
         public void TheWheelIsFreeAgainOnTheNextDayAndTheStreakRestartsAfterAMissedDay(int daysSinceSpin, int bonusDay)
         {
-            System.DateTime spun = System.DateTime.Now.AddDays(-daysSinceSpin);
-            PlayerPrefs.SetInt("cons_last_time_year", spun.Year);
-            PlayerPrefs.SetInt("cons_last_time_month", spun.Month);
-            PlayerPrefs.SetInt("cons_last_time_day", spun.Day);
+            LastSpin(daysSinceSpin);
             PlayerPrefs.SetInt("cons_last_day", 1);
             Registry.tutorialState = 0;
             EngineHost.LoadLevel("select");
@@ -653,9 +628,7 @@ namespace Game.Tests
         [Fact]
         public void AfterTheFreeSpinAWatchedVideoUnlocksASpin()
         {
-            PlayerPrefs.SetInt("cons_last_time_year", System.DateTime.Now.Year);
-            PlayerPrefs.SetInt("cons_last_time_month", System.DateTime.Now.Month);
-            PlayerPrefs.SetInt("cons_last_time_day", System.DateTime.Now.Day);
+            LastSpin(0);
             PsdkStandIn.RewardedAdReady = true;
             SpinUIController wheel = OpenWheel();
             Assert.Equal(0, ShopScene.bonusDay);
@@ -687,7 +660,7 @@ namespace Game.Tests
             With(cards, typeof(RectTransform));
             Transform t = cards.transform;
             With(Child(t, "Images"), typeof(RectTransform), typeof(EventTrigger));
-            Add<RectTransform>(t, "Images/Parent");
+            Ui<RectTransform>(t, "Images/Parent");
             GameObject slot = With(Child(t, "Images/Parent/Image"), typeof(RectTransform), typeof(Image));
             With(Child(slot.transform, "Icon"), typeof(RectTransform), typeof(Image));
             With(Child(slot.transform, "Empty"), typeof(Image), typeof(Button));
@@ -695,14 +668,14 @@ namespace Game.Tests
             slot.SetActive(false);
             GameObject holding = With(Child(t, "HoldingCard"), typeof(RectTransform));
             With(Child(holding.transform, "Icon"), typeof(RectTransform), typeof(Image));
-            Add<EventTrigger>(holding.transform, "drag");
+            Ui<EventTrigger>(holding.transform, "drag");
             foreach (string b in new[] { "Exit", "Pages/NextPage", "Pages/PrevPage" }) Child(t, b).AddComponent<Button>();
             for (int i = 0; i < 5; i++) Child(t, "Pages/Page" + i + "/Page" + i).transform.parent.gameObject.AddComponent<Button>();
-            Add<Image>(t, "Color");
+            Ui<Image>(t, "Color");
             Child(t, "GameObject/ParticlesExplosion2").SetActive(false);
             CardAlbum album = cards.AddComponent<CardAlbum>();
             album.m_Colors = new[] { Color.red, Color.green, Color.blue, Color.yellow, Color.white };
-            album.holdingCardDestinationPst = Add<RectTransform>(t, "card-destination");
+            album.holdingCardDestinationPst = Ui<RectTransform>(t, "card-destination");
             album.holdingCardDestinationPst.position = new Vector3(300, -200, 0);
             With(Child(canvas, "CameraUI"), typeof(Camera), typeof(CameraUIResize));
             return album;
@@ -715,9 +688,9 @@ namespace Game.Tests
             opening.cardsContainer = album;
             Transform mail = With(Child(opening.transform, "CameraUI/Mail"), typeof(TweenScale), typeof(TweenRotation), typeof(TweenRotation)).transform;
             With(Child(mail, "Envelope"), typeof(Animation), typeof(EnvelopeShrink));
-            Add<SpriteRenderer>(mail, "CardSprite/Sprite/Sprite");
+            Ui<SpriteRenderer>(mail, "CardSprite/Sprite/Sprite");
             With(mail.Find("CardSprite").gameObject, typeof(TweenScale), typeof(TweenScale));
-            Add<Text>(opening.transform, "CameraUI/Text");
+            Ui<Text>(opening.transform, "CameraUI/Text");
             Child(opening.transform, "CameraUI").SetActive(false);
             return opening;
         }

@@ -30,34 +30,24 @@ namespace Game.Tests
     /// <summary>J20: local notifications.</summary>
     public class ServicesNotificationTests : ServicesTest
     {
-        [Fact]
-        public void PauseSchedulesDailyAndLivesRemindersAndResumeCancelsThem()
+        /// <summary>The lives reminder (5) comes only with a life lost; with full lives only the daily ones.</summary>
+        [Theory]
+        [InlineData(true, new[] { 1, 2, 3, 4, 5 })]
+        [InlineData(false, new[] { 1, 2, 3, 4 })]
+        public void PauseSchedulesDailyAndLivesRemindersAndResumeCancelsThem(bool lifeLost, int[] ids)
         {
             Place<NotificationCreator>("NotificationCreator");
             EngineHost.Frame();
-            LivesController.DecreaseHealth();
+            if (lifeLost) LivesController.DecreaseHealth();
 
             EngineHost.Pause(true);
             Dictionary<int, long> delays = Area730StandIn.Pending.ToDictionary(n => n.Id, n => n.Delay);
-            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, delays.Keys.OrderBy(id => id));
+            Assert.Equal(ids, delays.Keys.OrderBy(id => id));
             Assert.Equal(new[] { Days(1), Days(2), Days(4), Days(5) }, new[] { delays[1], delays[2], delays[3], delays[4] });
 
             EngineHost.Pause(false);
             Assert.Empty(Area730StandIn.Pending);
-            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, Area730StandIn.Cancelled.OrderBy(id => id));
-        }
-
-        [Fact]
-        public void WithFullLivesOnlyTheDailyRemindersAreScheduledAndCancelled()
-        {
-            Place<NotificationCreator>("NotificationCreator");
-            EngineHost.Frame();
-
-            EngineHost.Pause(true);
-            EngineHost.Pause(false);
-
-            Assert.Equal(new[] { 1, 2, 3, 4 }, Area730StandIn.Scheduled.Select(n => n.Id).OrderBy(id => id));
-            Assert.Equal(new[] { 1, 2, 3, 4 }, Area730StandIn.Cancelled.OrderBy(id => id));
+            Assert.Equal(ids, Area730StandIn.Cancelled.OrderBy(id => id));
         }
 
         [Fact]
@@ -115,21 +105,11 @@ namespace Game.Tests
 
         private static void BuildLivesHud()
         {
-            GameObject hud = new GameObject("LivesHud");
-            hud.AddComponent<RectTransform>();
-            hud.transform.SetParent(new GameObject("Canvas").transform);
-            Transform button = Child(hud.transform, "Button");
-            Child(button, "TimeLeft").gameObject.AddComponent<Text>();
-            Child(button, "LivesLeft").gameObject.AddComponent<Text>();
-            Child(button, "ButtonPlus").gameObject.AddComponent<Button>();
-            Child(button, "Button");
-        }
-
-        private static Transform Child(Transform parent, string name)
-        {
-            Transform child = new GameObject(name).transform;
-            child.SetParent(parent);
-            return child;
+            Transform hud = Make(null, "Canvas/LivesHud").gameObject.AddComponent<RectTransform>();
+            Ui<Text>(hud, "Button/TimeLeft");
+            Ui<Text>(hud, "Button/LivesLeft");
+            Ui<Button>(hud, "Button/ButtonPlus");
+            Make(hud, "Button/Button");
         }
     }
 

@@ -27,6 +27,19 @@ namespace Game.Tests
         {
             button.GetComponent<Button>().OnPointerClick(null);
         }
+
+        /// <summary>Level 5 with its pony (BotCtrl, not running); returns the level's new NGUI root.</summary>
+        protected static Transform Level5()
+        {
+            EngineHost.LoadLevel("05lvl_pony");
+            Registry.tutorialState = 0;
+            Psdk();
+            GameObject pony = new GameObject("Pony");
+            pony.SetActive(false);
+            pony.AddComponent<BotCtrl>();
+            Registry.player = pony;
+            return new GameObject("UI Root (2D)").transform;
+        }
     }
 
     /// <summary>J8: lives are lost, refill over time, and a clock set back costs lives.</summary>
@@ -192,15 +205,7 @@ namespace Game.Tests
     {
         protected static UIControls LevelHud(Action<UIControls> fill = null)
         {
-            EngineHost.LoadLevel("05lvl_pony");
-            Registry.tutorialState = 0;
-            Psdk();
-            GameObject pony = new GameObject("Pony");
-            pony.SetActive(false);
-            pony.AddComponent<BotCtrl>();
-            Registry.player = pony;
-
-            Transform root = new GameObject("UI Root (2D)").transform;
+            Transform root = Level5();
             Ui<UIAnchor>(root, "Panel/Options (C)");
             foreach (string name in new[] { "Pause", "Continue", "Menu", "AudioB", "Audio", "Controls", "LowQ", "MediumQ", "HighQ", "Back" })
                 Ui<VCButtonBase>(root, "Panel/" + name);
@@ -388,20 +393,12 @@ namespace Game.Tests
         /// collected (2 stars).</summary>
         static FinishTrigger LevelWithFinishPopup()
         {
-            EngineHost.LoadLevel("05lvl_pony");
-            Registry.tutorialState = 0;
+            Transform root = Level5();
             Registry.currentLevel = 5;
             Registry.score = 5;
             Registry.totalScore = 10;
             Registry.totalStrawberies = 100;
-            Psdk();
             Place<Sounds>("Sounds");
-            GameObject pony = new GameObject("Pony");
-            pony.SetActive(false);
-            pony.AddComponent<BotCtrl>();
-            Registry.player = pony;
-
-            Transform root = new GameObject("UI Root (2D)").transform;
             Ui<UIAnchor>(root, "Finish (C)");
             foreach (string name in new[] { "Envelope-flying", "envelope-notification", "CollectionCardB", "CoinsEarned", "star-1", "star-2", "star-3" })
                 Make(root, "Finish (C)/" + name);

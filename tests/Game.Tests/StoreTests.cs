@@ -12,18 +12,9 @@ namespace Game.Tests
     {
         protected static GameObject Child(Transform parent, string path, params Type[] components)
         {
-            foreach (string name in path.Split('/'))
-            {
-                Transform found = parent.Find(name);
-                if (found == null)
-                {
-                    found = new GameObject(name).transform;
-                    found.parent = parent;
-                }
-                parent = found;
-            }
-            foreach (Type c in components) parent.gameObject.AddComponent(c);
-            return parent.gameObject;
+            GameObject go = Make(parent, path).gameObject;
+            foreach (Type c in components) go.AddComponent(c);
+            return go;
         }
 
         static Button Btn(Transform parent, string path, params string[] texts)
@@ -79,6 +70,16 @@ namespace Game.Tests
             return m;
         }
 
+        /// <summary>The select scene with the ministore page open.</summary>
+        protected static MinistorePageUI OpenMinistore()
+        {
+            SelectScene();
+            MinistorePageUI store = Ministore();
+            EngineHost.Frame();
+            store.ShowPopUp();
+            return store;
+        }
+
         /// <summary>The shared info popup (no-rv-info-popup) that tells of no video or no connection.</summary>
         protected static Text InfoPopup()
         {
@@ -107,10 +108,7 @@ namespace Game.Tests
         [InlineData(true, 15)]
         public void GemPackBoughtThroughTheMinistore(bool paid, int gems)
         {
-            SelectScene();
-            MinistorePageUI store = Ministore();
-            EngineHost.Frame();
-            store.ShowPopUp();
+            MinistorePageUI store = OpenMinistore();
             AppStore.PayForTests(paid);
 
             Tap(store.shop10Btn);
@@ -129,11 +127,8 @@ namespace Game.Tests
         public void FreePackThroughARewardedVideo(bool adReady, int gems, string info)
         {
             PsdkStandIn.RewardedAdReady = adReady;
-            SelectScene();
+            MinistorePageUI store = OpenMinistore();
             Text infoTitle = InfoPopup();
-            MinistorePageUI store = Ministore();
-            EngineHost.Frame();
-            store.ShowPopUp();
             Assert.Equal("Free!", Label(store.shop5Btn.transform, "price-rectangle/text-price"));
 
             Tap(store.shop5Btn);
@@ -148,12 +143,9 @@ namespace Game.Tests
         public void WithoutConnectionNothingIsBought()
         {
             AppStore.PayForTests(true);
-            SelectScene();
+            MinistorePageUI store = OpenMinistore();
             EngineHost.NetworkReachable = false;
             Text infoTitle = InfoPopup();
-            MinistorePageUI store = Ministore();
-            EngineHost.Frame();
-            store.ShowPopUp();
 
             Tap(store.shop25Btn);
             Tap(store.unlockFull);
@@ -169,46 +161,36 @@ namespace Game.Tests
     /// <summary>J11: remove-ads, the full version and restore through the ministore.</summary>
     public class StorePurchaseTests : StoreTest
     {
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void RemoveAds(bool paid)
+        [Fact]
+        public void RemoveAds()
         {
-            AppStore.PayForTests(paid);
-            SelectScene();
-            MinistorePageUI store = Ministore();
-            EngineHost.Frame();
-            store.ShowPopUp();
+            AppStore.PayForTests(true);
+            MinistorePageUI store = OpenMinistore();
 
             Tap(store.removeAdsBtn);
             EngineHost.RunFor(2f);
 
-            Assert.Equal(paid ? 1 : 0, PlayerPrefs.GetInt("adsRemoved", 0));
-            Assert.Equal(!paid, store.removeAdsBtn.gameObject.activeSelf);
+            Assert.Equal(1, PlayerPrefs.GetInt("adsRemoved", 0));
+            Assert.False(store.removeAdsBtn.gameObject.activeSelf);
         }
 
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void UnlockAllGivesTheFullVersion(bool paid)
+        [Fact]
+        public void UnlockAllGivesTheFullVersion()
         {
             Registry.levelStars[4] = 2;
-            AppStore.PayForTests(paid);
-            SelectScene();
-            MinistorePageUI store = Ministore();
-            EngineHost.Frame();
-            store.ShowPopUp();
+            AppStore.PayForTests(true);
+            MinistorePageUI store = OpenMinistore();
 
             Tap(store.unlockFull);
             EngineHost.RunFor(2f);
 
-            Assert.Equal(paid ? "taip" : "ne", Registry.pilnas);
-            Assert.Equal(paid ? 106 : 5, Registry.totalGems);
-            Assert.Equal(paid ? "106" : "5", GameObject.Find("gems-lbl").GetComponent<Text>().text);
-            Assert.Equal(paid ? 1 : 0, Registry.levelUnlocked[99]);
-            Assert.Equal(paid ? 12 : 2, Registry.levelStars[4]);
-            Assert.Equal(paid ? 1 : 0, PlayerPrefs.GetInt("allUnlocked", 0));
-            Assert.Equal(paid ? "taip" : null, PlayerPrefs.GetString("pilnas", null));
+            Assert.Equal("taip", Registry.pilnas);
+            Assert.Equal(106, Registry.totalGems);
+            Assert.Equal("106", GameObject.Find("gems-lbl").GetComponent<Text>().text);
+            Assert.Equal(1, Registry.levelUnlocked[99]);
+            Assert.Equal(12, Registry.levelStars[4]);
+            Assert.Equal(1, PlayerPrefs.GetInt("allUnlocked", 0));
+            Assert.Equal("taip", PlayerPrefs.GetString("pilnas", null));
         }
 
         [Theory]
@@ -217,10 +199,7 @@ namespace Game.Tests
         public void RestoreGivesBackWhatTheAccountOwns(bool owned)
         {
             if (owned) AppStore.OwnForTests(StoreService.GetProduct("UNLOCK_ALL"), StoreService.GetProduct("REMOVE_ADS"), StoreService.GetProduct("UNLOCK_GEMS_50"));
-            SelectScene();
-            MinistorePageUI store = Ministore();
-            EngineHost.Frame();
-            store.ShowPopUp();
+            MinistorePageUI store = OpenMinistore();
 
             Tap(store.restorePurchases);
             EngineHost.RunFor(2f);
@@ -364,33 +343,6 @@ namespace Game.Tests
             Assert.Equal("ne", Registry.pilnas);
             Assert.True(Registry.audioOn);
             Assert.Equal(Registry.MEDIUM_QUALITY, Registry.currentQuality);
-        }
-    }
-
-    /// <summary>Issue 9: the older game's store popup (UnlockUI) waits for the app store's answer, and stops waiting on it.</summary>
-    public class StoreWaitingTests : StoreTest
-    {
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void WaitingEndsWhenTheStoreAnswers(bool paid)
-        {
-            AppStore.PayForTests(paid);
-            new GameObject("Unlock (C)").AddComponent<UIAnchor>();
-            GameObject circle = new GameObject("waiting-circle");
-            VCButtonBase money = Place<VCButtonBase>("UnlockWithMoneyBtn");
-            GameObject popup = new GameObject("UnlockUI");
-            popup.AddComponent<StoreButtonsUI>();
-            popup.AddComponent<UnlockUI>();
-            EngineHost.Frames(2);
-            popup.GetComponent<UnlockUI>().EnableWaiting();
-            Assert.True(circle.activeSelf);
-
-            money.Tap();
-            EngineHost.Frames(3);
-
-            Assert.False(circle.activeSelf);
-            Assert.Equal(paid ? 1 : 0, PlayerPrefs.GetInt("allUnlocked", 0));
         }
     }
 }

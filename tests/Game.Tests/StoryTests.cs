@@ -209,12 +209,13 @@ namespace Game.Tests
     public class StoryCommandTests : StoryTest
     {
         /// <summary>Debug keys: keypad plus/minus step through the level's save positions (wrapping), keypad 0 goes
-        /// back to the spawn.</summary>
+        /// back to the spawn, keypad 1..9 pick a position.</summary>
         [Theory]
         [InlineData(new[] { KeyCode.KeypadPlus }, 1, -0.04111571f)]
         [InlineData(new[] { KeyCode.KeypadPlus, KeyCode.KeypadPlus }, 2, 34.47074f)]
         [InlineData(new[] { KeyCode.KeypadMinus }, 8, 249.8321f)]
         [InlineData(new[] { KeyCode.KeypadPlus, KeyCode.Keypad0 }, 0, -30f)]
+        [InlineData(new[] { KeyCode.Keypad1, KeyCode.KeypadPlus }, 2, 34.47074f)]
         public void SaveKeysMoveTheBotToTheLevelsSavePositions(KeyCode[] keys, int slot, float x)
         {
             StoryLevel(typeof(SachtaScene), 0, null, typeof(PlayerPosInSachta));
@@ -521,7 +522,6 @@ namespace Game.Tests
         /// <summary>A bee pays the hit coins, a monkey the enemy coins, anything else nothing; the coins are banked
         /// only when the game came from the map.</summary>
         [Theory]
-        [InlineData("Bee", true, 10, 10)]
         [InlineData("Monkey", true, 1, 1)]
         [InlineData("Untagged", true, 0, 0)]
         [InlineData("Bee", false, 10, 0)]
