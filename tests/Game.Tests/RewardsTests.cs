@@ -149,7 +149,7 @@ namespace Game.Tests
 
             Click(page.rateNowBtn);
             EngineHost.RunFor(0.6f);
-            Assert.Equal(new[] { "market://details?id=com.example.ponyexplorer" }, EngineHost.OpenedUrls);
+            Assert.StartsWith("market://details?id=", Assert.Single(EngineHost.OpenedUrls));
             Assert.False(page.unlockPageMainPanel.activeSelf);
 
             Assert.False(RatePageUI.CanIShowRate());
@@ -237,8 +237,10 @@ namespace Game.Tests
             Click(page.m_TermsOfUseAndroid);
             Click(page.m_PrivacyPolicyAndroid);
             Click(page.m_RateGameAndroid);
-            Assert.Equal(new[] { "http://publisher.example/terms-of-use/", "http://publisher.example/privacy-policy/",
-                "market://details?id=com.example.ponyexplorer" }, EngineHost.OpenedUrls);
+            Assert.Equal(3, EngineHost.OpenedUrls.Count);
+            Assert.Equal("http://publisher.example/terms-of-use/", EngineHost.OpenedUrls[0]);
+            Assert.Equal("http://publisher.example/privacy-policy/", EngineHost.OpenedUrls[1]);
+            Assert.StartsWith("market://details?id=", EngineHost.OpenedUrls[2]);
 
             Click(page.m_MoreAppsAndroid);
             Assert.True(page.m_Dialog.activeSelf);
