@@ -42,12 +42,11 @@ namespace Common.Managers
         public static void Recycle(this Transform obj)
         {
             Transform prefab;
-            if (spawned.TryGetValue(obj, out prefab) && (object)prefab != null && pools.ContainsKey(prefab))
+            if (spawned.TryGetValue(obj, out prefab))
             {
                 spawned.Remove(obj);
                 obj.gameObject.SetActive(false);
-                if (!pools[prefab].Contains(obj))
-                    pools[prefab].Add(obj);
+                pools[prefab].Add(obj);
             }
             else
             {

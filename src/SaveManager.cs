@@ -32,13 +32,13 @@ public static class SaveManager
             Registry.pilnas = PlayerPrefs.GetString(FullVersionKey);
         if (PlayerPrefs.HasKey(AudioKey))
         {
-            Registry.audioOn = PlayerPrefs.GetInt(AudioKey) == 1;
+            Registry.audioOn = PlayerPrefs.GetInt(AudioKey).ToBool();
             // As after an ad, the listener volume follows the audio switch.
             if (!Registry.audioOn)
                 AudioListener.volume = 0;
         }
         if (PlayerPrefs.HasKey(ControlsKey))
-            Registry.showControls = PlayerPrefs.GetInt(ControlsKey) == 1;
+            Registry.showControls = PlayerPrefs.GetInt(ControlsKey).ToBool();
         if (PlayerPrefs.HasKey(QualityKey))
             Registry.currentQuality = PlayerPrefs.GetInt(QualityKey);
     }
@@ -50,8 +50,8 @@ public static class SaveManager
         for (int i = 0; i < Registry.levelUnlocked.Length; i++)
             PlayerPrefs.SetInt(LevelUnlockedKey + i, Registry.levelUnlocked[i]);
         PlayerPrefs.SetString(FullVersionKey, Registry.pilnas);
-        PlayerPrefs.SetInt(AudioKey, Registry.audioOn ? 1 : 0);
-        PlayerPrefs.SetInt(ControlsKey, Registry.showControls ? 1 : 0);
+        PlayerPrefs.SetInt(AudioKey, Registry.audioOn.ToInt());
+        PlayerPrefs.SetInt(ControlsKey, Registry.showControls.ToInt());
         PlayerPrefs.SetInt(QualityKey, Registry.currentQuality);
         PlayerPrefs.Save();
     }
