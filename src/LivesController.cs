@@ -332,9 +332,8 @@ public class LivesController : MonoBehaviour {
 		if(time.ToString("tt", System.Globalization.CultureInfo.InvariantCulture) == "PM"){
 			time.AddHours(12);
 		}
-		// The value is written with the current culture's ToString, so GetTimerData can only read
-		// it back when that format is month/day/year with ':' time separators.
-		PlayerPrefs.SetString(key, time.ToString());
+		// Written in the month/day/year form that GetTimerData parses, whatever the device's culture.
+		PlayerPrefs.SetString(key, time.ToString("M/d/yyyy h:mm:ss tt", System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	private static int GetCurrentHealth()

@@ -64,6 +64,7 @@ namespace Game.Tests
         [Fact]
         public void HudRefillsOneLifePerIntervalPassed()
         {
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB"); // a day-first device
             PlayerPrefs.SetInt("LivesCount", 2);
             Stamp("LivesTimer", TimeSpan.FromMinutes(-65));
             Transform hud = LivesHud();
