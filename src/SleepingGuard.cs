@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// A sleeping guard of the story levels. A wake-up trigger calls WakeUp, after which it faces its
-/// target, the current player (set by Registry). The scene's Reset, after the player was caught,
-/// puts it back asleep where it started.
+/// target, the current player (set by Registry), and catches it once on touching it: the player
+/// gets DizzyOn, the guard's scene (Caught) fades to black and the guard stops being awake. The
+/// scene's Reset, after the player was caught, puts it back where it started.
 /// </summary>
 public abstract class SleepingGuard : MonoBehaviour
 {
@@ -30,6 +31,19 @@ public abstract class SleepingGuard : MonoBehaviour
             transform.LookAt(look);
         }
     }
+
+    void OnCollisionEnter(Collision collision)
+    {
+        if (awake && target && collision.transform == target)
+        {
+            awake = false;
+            target.GetComponent<CallaNixObject>().ExecuteCommand("DizzyOn");
+            Caught(Registry.scene);
+        }
+    }
+
+    /// <summary>Sets the scene's playerWasCaught and starts its FadeIn.</summary>
+    protected abstract void Caught(GameObject scene);
 
     public void WakeUp()
     {

@@ -116,5 +116,6 @@ public class SpriteSheetToNguiAtlas : MonoBehaviour
 						}
 
 				}
+				Debug.Log (result);
 		}
 }

@@ -412,6 +412,7 @@ public class UIControls : MonoBehaviour
 			{
 				ShowOptions(false);
 				BabyGameSettings.finishScreenReady = true;
+				MiniGameManager.GetInstance().GetNextLevel();
 				MiniGame.ShowFinishScreen();
 			}
 		}

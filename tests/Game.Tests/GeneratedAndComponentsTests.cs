@@ -610,10 +610,14 @@ namespace Game.Tests
                 File.Delete(meta);
             string cwd = Directory.GetCurrentDirectory();
             Directory.SetCurrentDirectory(dir);
+            string log;
             try
             {
-                Place<SpriteSheetToNguiAtlas>("atlas tool");
-                EngineHost.Frame();
+                log = Logged(delegate
+                {
+                    Place<SpriteSheetToNguiAtlas>("atlas tool");
+                    EngineHost.Frame();
+                });
             }
             finally
             {
@@ -621,6 +625,7 @@ namespace Game.Tests
             }
 
             Assert.Equal(metaPresent, EngineHost.Errors.Count == 0);
+            Assert.Equal(metaPresent, log.Contains("    inner:"));
         }
 
         /// <summary>A platform piece: its begin point at its origin, its end 10 on and 1 up.</summary>

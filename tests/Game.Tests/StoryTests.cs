@@ -368,6 +368,57 @@ namespace Game.Tests
             Assert.False(Ctrl.disabledControls);
         }
 
+        /// <summary>A woken guard that touches the bot catches it once: the bot is dizzy and the scene fades to black,
+        /// behind which the bot gets its controls back; a second touch meanwhile does not hold the fade back.</summary>
+        [Theory]
+        [InlineData(typeof(MiskasScene), typeof(Meska))]
+        [InlineData(typeof(PelkeScene), typeof(Bebras))]
+        [InlineData(typeof(NamasScene), typeof(Benas))]
+        public void AWokenGuardThatTouchesTheBotCatchesIt(Type sceneType, Type guardType)
+        {
+            SleepingGuard guard = null;
+            StoryLevel(sceneType, 0, s => guard = (SleepingGuard)Child(s, "guard").AddComponent(guardType));
+            guard.target = bot.transform;
+            EngineHost.RunFor(3);
+            guard.gameObject.SendMessage("OnCollisionEnter", new Collision(BotCollider));
+            EngineHost.Frame();
+            Assert.False(Ctrl.disabledControls);
+
+            guard.WakeUp();
+            guard.gameObject.SendMessage("OnCollisionEnter", new Collision(BotCollider));
+            EngineHost.Frame();
+            Assert.True(Ctrl.disabledControls);
+            Assert.True((bool)sceneType.GetField("playerWasCaught").GetValue(scene.GetComponent(sceneType)));
+            EngineHost.RunFor(2);
+            guard.gameObject.SendMessage("OnCollisionEnter", new Collision(BotCollider));
+            EngineHost.RunFor(3.5f);
+            Assert.False(Ctrl.disabledControls);
+        }
+
+        /// <summary>The boss waits, disabled, 5 units further off than placed; enabled, it keeps its offset from the
+        /// bot along x.</summary>
+        [Fact]
+        public void TheBossKeepsItsOffsetFromTheBotOnceEnabled()
+        {
+            HrothorgCtrl boss = null;
+            StoryLevel(typeof(HrotorgScene), 0, s =>
+            {
+                boss = Child<HrothorgCtrl>(s, "hrothorg");
+                boss.transform.position = new Vector3(10, 0, -2.9f);
+                boss.target = bot.transform;
+                boss.deltaX = 40;
+                s.GetComponent<HrotorgScene>().hrothorg = boss.gameObject;
+            });
+            bot.transform.position = new Vector3(0, 0, -2.9f);
+            EngineHost.Frame();
+            Assert.Equal(15f, boss.transform.position.x);
+
+            boss.GetComponent<CallaNixObject>().ExecuteCommand("Enable");
+            EngineHost.Frames(2);
+            Assert.Equal(bot.transform.position.x + 45, boss.transform.position.x);
+            Assert.Empty(EngineHost.Errors);
+        }
+
         /// <summary>Key 2 switches to the second character, which takes over the first one's place and facing.</summary>
         [Fact]
         public void SwitchingCharactersKeepsThePlaceAndTheFacing()
@@ -540,8 +591,8 @@ namespace Game.Tests
             Assert.Equal(tag == "Bee" ? 100 : 0, BabyGameSettings.accuracyPercentage);
         }
 
-        /// <summary>With the last orange gone (a miss ends it at once) the game finishes: no more throws, and the HUD
-        /// shows the result and raises the mini-game finish.</summary>
+        /// <summary>With the last orange gone (a miss ends it at once) the game finishes: no more throws, the HUD
+        /// shows the result and raises the mini-game finish, and the next level (one on) is saved.</summary>
         [Fact]
         public void TheLastOrangeFinishesTheGame()
         {
@@ -564,6 +615,8 @@ namespace Game.Tests
                 Assert.Equal(2, BabyGameSettings.usedOranges);
                 Assert.True(finished >= 0);
                 Assert.Equal("50", GameObject.Find("accuracy").GetComponent<UILabel>().text);
+                EngineHost.Frames(2);
+                Assert.Equal(6, PlayerPrefs.GetInt("minigame_level"));
             }
             finally
             {
