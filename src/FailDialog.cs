@@ -36,8 +36,8 @@ public class FailDialog : MonoBehaviour
             Debug.Log("time left " + LivesController.GetTimeLeft() + " current " + LivesController.GetHealthCount() + " time to full " + LivesController.GetTimeLeftToFullHealth());
 
       
-            // Each call with true adds another handler. It must be matched by ShowDialog(false) or
-            // ExitToMenu, or the back button will call ExitToMenu more than once.
+            // Each call with true adds another handler. It must be matched by ShowDialog(false),
+            // ExitToMenu or OnDisable, or the back button will call ExitToMenu more than once.
             BackButtonListener.OnBackPressed += instance.ExitToMenu;
 
             if (Registry.pilnas != "taip"){
@@ -102,6 +102,7 @@ public class FailDialog : MonoBehaviour
     void OnDisable()
     {
         TabTale.Plugins.PSDK.PsdkEventSystem.onAppPaused -= OnApplicationBackground;
+        BackButtonListener.OnBackPressed -= ExitToMenu;
     }
 
     void OnApplicationBackground()

@@ -955,6 +955,7 @@ public class MinistorePageUI : MonoBehaviour {
 				m_OnExitDelegate();
 			
 			BackButtonListener.OnBackPressed2 -= TogglePageVisibility;
+			StoreService.OnUnlockAll -= HandleOnUnlockAll;
 			
 			tweenScaleIn.enabled = false;
 			tweenScaleOut.enabled = true;
@@ -1039,7 +1040,7 @@ public class MinistorePageUI : MonoBehaviour {
 			m_panelGemsCounter.text = Registry.totalGems.ToString();
 			
 			// Same remove-then-add pattern, so opening the page several times never stacks
-			// HandleOnUnlockAll. It is removed again in OnDisable.
+			// HandleOnUnlockAll. It is removed again on hide and in OnDisable.
 			StoreService.OnUnlockAll -= HandleOnUnlockAll;
 			StoreService.OnUnlockAll += HandleOnUnlockAll;
 			ministorePageMainPanel.SetActive(true);

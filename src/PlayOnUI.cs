@@ -78,6 +78,7 @@ public class PlayOnUI : MonoBehaviour
     void OnDisable()
     {
         PsdkEventSystem.onAppPaused -= OnApplicationBackground;
+        PSDKRewardedAds.AdDidClose -= HandleAdDidClose;
     }
 
     void OnApplicationBackground()
@@ -414,8 +415,8 @@ public class PlayOnUI : MonoBehaviour
         // here.
         m_EnabledTimer = false;
         PSDKSetup.Instance.RewardedAds.Show(m_RewardLocation);
-        // This handler stays subscribed until a rewarded close arrives for this location.
-        // Unrewarded closes leave it attached, and another watch adds it again.
+        // This handler stays subscribed until a rewarded close arrives for this location or the
+        // popup is disabled. Unrewarded closes leave it attached, and another watch adds it again.
         PSDKRewardedAds.AdDidClose += HandleAdDidClose;
 	}
 

@@ -554,7 +554,8 @@ public class ShopSpinCircle : MonoBehaviour, IPointerDownHandler, IPointerUpHand
             ToggleCelebration(false);
         }
         // Subscribed while enabled and removed in OnDisable, so a closed shop does not react to
-        // ads.
+        // ads. Removed first, as OnEnable runs again after each spin.
+        PSDKRewardedAds.AdDidClose -= HandleAdDidClose;
         PSDKRewardedAds.AdDidClose += HandleAdDidClose;
     }
 
@@ -576,7 +577,7 @@ public class ShopSpinCircle : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
     IEnumerator SpinFinished() {
         // Calling OnEnable later fades the celebration lights back out once the counters have
-        // finished. It also adds the ad handler again.
+        // finished.
         Invoke("OnEnable",MenuElementController.timeToAdd+0.3f);
         if (elementToSpin.type == SpinLotteryElement.ElementType.SurpiseChest) {
             yield return new WaitForSeconds(MenuElementController.timeToAdd + 0.6f);

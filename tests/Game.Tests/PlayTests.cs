@@ -585,6 +585,23 @@ namespace Game.Tests
             Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
         }
 
+        /// <summary>Back in the replayed level pauses: the old fail dialog no longer takes it to the map.</summary>
+        [Fact]
+        public void BackAfterAReplayAsksForThePause()
+        {
+            FailLevel();
+            FallIntoHole(1.5f);
+            EngineHost.Frames(80);
+            failDialog.Find("Dialog/Replay").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+            EngineHost.RunFor(5f);
+            Place<BackButtonListener>("BackButton");
+            EngineHost.Frame();
+
+            EngineHost.KeyDown(KeyCode.Escape);
+            EngineHost.Frame();
+            Assert.True(UIControls.back_pressed);
+        }
+
         /// <summary>With gems (no video ready), play-on charges the price, raises the next one and brings the pony
         /// back at the last checkpoint; no life is taken.</summary>
         [Fact]
@@ -636,6 +653,28 @@ namespace Game.Tests
             Assert.Equal(watched, move.m_CanFail);
             Assert.Equal(3, Registry.totalGems);
             Assert.False(PlayerPrefs.HasKey("LivesCount"));
+        }
+
+        /// <summary>A video closed early, then the popup closed and the level replayed: the next level's save-me
+        /// video is not handled by the old popup.</summary>
+        [Fact]
+        public void AVideoClosedEarlyLeavesNoHandlerForTheNextLevel()
+        {
+            PsdkStandIn.RewardedAdReady = true;
+            PsdkStandIn.RewardedAdRewards = false;
+            FailLevel();
+            FallIntoHole(2.5f);
+            playOn.transform.Find("play-on-btn").gameObject.SendMessage("OnClick");
+            EngineHost.Frames(5);
+            playOn.transform.Find("Close").gameObject.SendMessage("OnClick");
+            EngineHost.Frames(5);
+            failDialog.Find("Dialog/Replay").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+            EngineHost.RunFor(5f);
+
+            PsdkStandIn.RewardedAdRewards = true;
+            PSDKSetup.Instance.RewardedAds.Show("PlayOnDialog");
+            EngineHost.Frames(5);
+            Assert.DoesNotContain(PsdkStandIn.AnalyticsEvents, e => e.Name == "Video_Completed_Watch");
         }
 
         /// <summary>Where enemies kill, a boar's hit opens the save-me popup; when the countdown runs out the boar is

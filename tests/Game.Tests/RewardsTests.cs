@@ -645,6 +645,20 @@ namespace Game.Tests
             Assert.Equal(30, Registry.totalGems);
             NoErrors();
         }
+
+        /// <summary>After a spin, a video for the next spin is handled once.</summary>
+        [Fact]
+        public void AVideoAfterASpinIsHandledOnce()
+        {
+            PsdkStandIn.RewardedAdReady = true;
+            SpinUIController wheel = OpenWheel();
+            wheel.SpinLotteryCircle();
+            EngineHost.RunFor(15f);
+
+            wheel.SpinLotteryCircle();
+            EngineHost.RunFor(1f);
+            Assert.Single(PsdkStandIn.AnalyticsEvents, e => e.Name == "Video_Completed_Watch");
+        }
     }
 }
 

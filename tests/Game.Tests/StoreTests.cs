@@ -296,6 +296,31 @@ namespace Game.Tests
             Assert.Equal(paid ? "03lvl_pony" : "select", Application.loadedLevelName);
             Assert.Equal(paid ? 3 : 1, Registry.currentLevel);
         }
+
+        /// <summary>The gem store opened and closed before does not take the unlock page's purchase from it.</summary>
+        [Fact]
+        public void AClosedGemStoreLeavesTheUnlockToThePage()
+        {
+            PlayerPrefs.SetInt("tutorial-state", 0);
+            Registry.levelUnlocked[1] = 1;
+            SelectScene();
+            MinistorePageUI store = Ministore();
+            Map();
+            UnlockPageUI page = UnlockPage();
+            EngineHost.Frames(2);
+            store.ShowPopUp();
+            EngineHost.RunFor(1f);
+            Tap(store.closeBtn);
+            EngineHost.RunFor(1f);
+
+            Tap(GameObject.Find("lvl3").GetComponent<Button>());
+            EngineHost.RunFor(1f);
+            AppStore.PayForTests(true);
+            Tap(page.unlockFull);
+            EngineHost.RunFor(5f);
+
+            Assert.Equal("03lvl_pony", Application.loadedLevelName);
+        }
     }
 
     /// <summary>Issue 9: SaveManager keeps the progress in PlayerPrefs; the first scene of the next run reads it back.</summary>
