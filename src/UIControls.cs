@@ -555,6 +555,7 @@ public class UIControls : MonoBehaviour
 					if(lastQualitySettings != currentQuality) {
 						Registry.currentQuality = currentQuality;
 						QualitySettings.SetQualityLevel(Registry.currentQuality, true);
+						lastQualitySettings = currentQuality;
 					}
 					
 					SaveManager.SaveData();

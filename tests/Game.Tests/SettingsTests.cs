@@ -516,6 +516,20 @@ namespace Game.Tests
             Assert.Equal(level, QualitySettings.GetQualityLevel());
         }
 
+        /// <summary>Back applies the level chosen, also when it is the one the panel started at.</summary>
+        [Fact]
+        public void SettingsPanelAppliesAQualityChosenBackToTheStartingOne()
+        {
+            UIControls ui = LevelHud(u => u.showSettings = true);
+            Tap("LowQ");
+            Tap("Back");
+            ui.ShowSettings(true);
+            Tap("MediumQ");
+            Tap("Back");
+            Assert.Equal(0, QualitySettings.GetQualityLevel());
+            Assert.Equal(0, PlayerPrefs.GetInt("currentQuality"));
+        }
+
         /// <summary>Every 3 s the average frame rate decides: below 20 one level down, above 55 one up, within 0..2.</summary>
         [Theory]
         [InlineData(1, 10, 0)]
