@@ -33,14 +33,15 @@ public static class SaveManager
         if (PlayerPrefs.HasKey(AudioKey))
         {
             Registry.audioOn = PlayerPrefs.GetInt(AudioKey).ToBool();
-            // As after an ad, the listener volume follows the audio switch.
-            if (!Registry.audioOn)
-                AudioListener.volume = 0;
+            AudioListener.pause = !Registry.audioOn;
         }
         if (PlayerPrefs.HasKey(ControlsKey))
             Registry.showControls = PlayerPrefs.GetInt(ControlsKey).ToBool();
         if (PlayerPrefs.HasKey(QualityKey))
+        {
             Registry.currentQuality = PlayerPrefs.GetInt(QualityKey);
+            QualitySettings.SetQualityLevel(Registry.currentQuality, true);
+        }
     }
 
     public static void SaveData()

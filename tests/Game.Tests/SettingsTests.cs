@@ -296,6 +296,18 @@ namespace Game.Tests
             Assert.True(ui.showOptions);
             Assert.Equal(0f, Time.timeScale);
         }
+
+        /// <summary>A restart reads back what Back stored and applies it as the panel's buttons do.</summary>
+        [Fact]
+        public void ARestartAppliesTheStoredQualityAndSoundSwitch()
+        {
+            PlayerPrefs.SetInt("currentQuality", 2);
+            PlayerPrefs.SetInt("audioOn", 0);
+            LevelHud();
+            EngineHost.RunFor(2f);
+            Assert.Equal(2, QualitySettings.GetQualityLevel());
+            Assert.True(AudioListener.pause);
+        }
     }
 
     /// <summary>J10: the music switch (Settings.musicEnabled, PlayerPrefs "audio") on the cover page and in a level.</summary>

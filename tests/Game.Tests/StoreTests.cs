@@ -331,7 +331,7 @@ namespace Game.Tests
             Assert.Equal("taip", Registry.pilnas);
             Assert.False(Registry.audioOn); Assert.False(Registry.showControls);
             Assert.Equal(Registry.HIGH_QUALITY, Registry.currentQuality);
-            Assert.Equal(0f, AudioListener.volume);
+            Assert.True(AudioListener.pause);
         }
 
         [Fact]
