@@ -28,8 +28,8 @@ public class MiestasScene : BaseScene
 	
 	void Awake() 
 	{
-        // Only the two pony levels unpause the global listener when the shop forces a level load;
-        // other scenes keep whatever pause state they inherited.
+        // The two pony levels unpause the global listener when the shop forces a level load to them;
+        // a forced load that ends on the map is unpaused there (ShopScene.Awake).
         if (ShopScene.forceLoadLvl)
         {
             if (Application.loadedLevelName == "01lvl_pony" || Application.loadedLevelName == "02lvl_pony")

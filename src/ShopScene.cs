@@ -158,6 +158,7 @@ public class ShopScene : BaseScene
             }else{
 
                 forceLoadLvl = false;
+                AudioListener.pause = false;
             }
         }
 

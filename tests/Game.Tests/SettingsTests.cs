@@ -310,6 +310,22 @@ namespace Game.Tests
         }
     }
 
+    /// <summary>J21 and J10: a restart in tutorial states 4 to 7 skips the cover page to the map.</summary>
+    public class SettingsTutorialRestartTests : FlowTest
+    {
+        [Fact]
+        public void ARestartInALaterTutorialStateOpensTheMapWithSound()
+        {
+            Tutorial(5);
+            EnterScene<ShopScene>("intro");
+            EngineHost.RunFor(1f);
+            EnterScene<ShopScene>("select", load: false);
+            EngineHost.Frames(2);
+            Assert.Equal("select", Application.loadedLevelName);
+            Assert.False(AudioListener.pause);
+        }
+    }
+
     /// <summary>J10: the music switch (Settings.musicEnabled, PlayerPrefs "audio") on the cover page and in a level.</summary>
     public class SettingsSoundTests : SettingsLevelTest
     {
