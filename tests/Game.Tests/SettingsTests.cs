@@ -297,6 +297,34 @@ namespace Game.Tests
             Assert.True(ui.showOptions);
             Assert.Equal(0f, Time.timeScale);
         }
+
+        /// <summary>A restart reads back what Back stored and applies it as the panel's buttons do.</summary>
+        [Fact]
+        public void ARestartAppliesTheStoredQualityAndSoundSwitch()
+        {
+            PlayerPrefs.SetInt("currentQuality", 2);
+            PlayerPrefs.SetInt("audioOn", 0);
+            LevelHud();
+            EngineHost.RunFor(2f);
+            Assert.Equal(2, QualitySettings.GetQualityLevel());
+            Assert.True(AudioListener.pause);
+        }
+    }
+
+    /// <summary>J21 and J10: a restart in tutorial states 4 to 7 skips the cover page to the map.</summary>
+    public class SettingsTutorialRestartTests : FlowTest
+    {
+        [Fact]
+        public void ARestartInALaterTutorialStateOpensTheMapWithSound()
+        {
+            Tutorial(5);
+            EnterScene<ShopScene>("intro");
+            EngineHost.RunFor(1f);
+            EnterScene<ShopScene>("select", load: false);
+            EngineHost.Frames(2);
+            Assert.Equal("select", Application.loadedLevelName);
+            Assert.False(AudioListener.pause);
+        }
     }
 
     /// <summary>J10: the music switch (Settings.musicEnabled, PlayerPrefs "audio") on the cover page and in a level.</summary>
@@ -515,6 +543,20 @@ namespace Game.Tests
             init.changeQuality = change;
             EngineHost.Frame();
             Assert.Equal(level, QualitySettings.GetQualityLevel());
+        }
+
+        /// <summary>Back applies the level chosen, also when it is the one the panel started at.</summary>
+        [Fact]
+        public void SettingsPanelAppliesAQualityChosenBackToTheStartingOne()
+        {
+            UIControls ui = LevelHud(u => u.showSettings = true);
+            Tap("LowQ");
+            Tap("Back");
+            ui.ShowSettings(true);
+            Tap("MediumQ");
+            Tap("Back");
+            Assert.Equal(0, QualitySettings.GetQualityLevel());
+            Assert.Equal(0, PlayerPrefs.GetInt("currentQuality"));
         }
 
         /// <summary>Every 3 s the average frame rate decides: below 20 one level down, above 55 one up, within 0..2.</summary>
