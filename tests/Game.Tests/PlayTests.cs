@@ -128,6 +128,18 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Errors);
         }
 
+        /// <summary>On a floor the scene holds, the pony stands on the ground and A makes it jump.</summary>
+        [Fact]
+        public void ThePonyJumpsFromTheFloor()
+        {
+            PonyLevel(1, root => Ui<BoxCollider>(root, "floor").transform.position = new Vector3(0, -1.5f, 0));
+            Assert.True(pony.GetComponent<Animator>().GetBool("OnGround"));
+
+            VCButtonBase.GetInstance("A").Press();
+            EngineHost.Frame();
+            Assert.Equal(60f, move.m_RigidBody.velocity.y);
+        }
+
         [Fact]
         public void TheGemCountsApartAndLightsTheHudOrb()
         {

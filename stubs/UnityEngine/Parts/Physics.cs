@@ -1,6 +1,7 @@
 // Stand-in for Unity's engine (UnityEngine): colliders, collisions, rigidbodies, physic materials and the
-// Physics queries. No physics engine runs: components keep what is set on them, casts hit nothing, and
-// collisions/triggers reach a script only when a host or test sends the message. Not Unity's code.
+// Physics queries. No physics engine runs: components keep what is set on them, casts hit the enabled colliders
+// of the scene by their world bounds, and collisions/triggers reach a script only when a host or test sends the
+// message. Not Unity's code.
 namespace UnityEngine
 {
     public enum ForceMode
@@ -274,6 +275,14 @@ namespace UnityEngine
         private Vector3 hitNormal;
         private float hitDistance;
 
+        internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance)
+        {
+            hitCollider = collider;
+            hitPoint = point;
+            hitNormal = normal;
+            hitDistance = distance;
+        }
+
         public Collider collider { get { return hitCollider; } }
 
         public Vector3 point { get { return hitPoint; } set { hitPoint = value; } }
@@ -302,23 +311,56 @@ namespace UnityEngine
 
         public static Vector3 gravity { get { return worldGravity; } set { worldGravity = value; } }
 
-        // There are no physics scenes: every cast misses.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            return Cast(origin, direction, out hitInfo, maxDistance, layerMask);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            return Cast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
         }
 
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
         {
+            return Cast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);
+        }
+
+        // The nearest enabled collider of the scene whose world bounds the ray enters within maxDistance; a ray
+        // that starts inside a collider does not hit it.
+        static bool Cast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
             hitInfo = new RaycastHit();
-            return false;
+            Vector3 dir = direction.normalized;
+            float[] o = { origin.x, origin.y, origin.z }, d = { dir.x, dir.y, dir.z };
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0)
+                    continue;
+                Bounds b = c.bounds;
+                float[] lo = { b.center.x - b.extents.x, b.center.y - b.extents.y, b.center.z - b.extents.z };
+                float[] hi = { b.center.x + b.extents.x, b.center.y + b.extents.y, b.center.z + b.extents.z };
+                float near = 0f, far = maxDistance;
+                int axis = -1;
+                for (int i = 0; i < 3 && near <= far; i++)
+                {
+                    if (d[i] == 0f)
+                    {
+                        if (o[i] < lo[i] || o[i] > hi[i]) far = -1f;
+                        continue;
+                    }
+                    float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
+                    if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+                    if (t1 > near) { near = t1; axis = i; }
+                    far = Mathf.Min(far, t2);
+                }
+                if (axis < 0 || near > far || (hitInfo.collider != null && near >= hitInfo.distance))
+                    continue;
+                float[] n = new float[3];
+                n[axis] = d[axis] > 0f ? -1f : 1f;
+                hitInfo = new RaycastHit(c, origin + dir * near, new Vector3(n[0], n[1], n[2]), near);
+            }
+            return hitInfo.collider != null;
         }
     }
 
