@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine): Application. The platform is Android without network (unless
-// EngineHost.NetworkReachable); OpenURL and Quit are recorded in EngineHost and logged. Levels load at the end of the frame (see Engine.cs). Not Unity's code.
+// EngineHost.NetworkReachable); OpenURL and Quit are recorded in EngineHost and logged. Levels load at the end of the frame, async ones after a few frames (see EngineLoop.cs). Not Unity's code.
 namespace UnityEngine
 {
     public static class Application
@@ -36,7 +36,7 @@ namespace UnityEngine
 
         public static AsyncOperation LoadLevelAsync(string levelName)
         {
-            return Engine.RequestLevel(levelName, EngineHost.Levels.IndexOf(levelName));
+            return Engine.RequestLevel(levelName, EngineHost.Levels.IndexOf(levelName), true);
         }
 
         public static void OpenURL(string url)

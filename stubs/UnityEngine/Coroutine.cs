@@ -37,13 +37,15 @@ namespace UnityEngine
     {
     }
 
-    // Returned by Application.LoadLevelAsync; done once the level load has taken place at the end of a frame.
+    // Returned by Application.LoadLevelAsync: the progress rises by 0.3 at the end of each frame up to 0.9; at the
+    // end of the next frame the level load takes place and the operation is done.
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_Done;
+        internal float m_Progress;
 
         public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : 0f; } }
+        public float progress { get { return m_Done ? 1f : m_Progress; } }
     }
 
     // No network unless EngineHost.NetworkReachable: a request is done at once and answers with an error, or with

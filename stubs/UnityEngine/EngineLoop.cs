@@ -180,11 +180,13 @@ namespace UnityEngine
 
         // ---------- level loads ----------
 
-        internal static AsyncOperation RequestLevel(string name, int index)
+        // A level load at the end of this frame, or (async) after a few frames of rising progress.
+        internal static AsyncOperation RequestLevel(string name, int index, bool async = false)
         {
             s_PendingLevel = name;
             s_PendingIndex = index;
             s_PendingOperation = new AsyncOperation();
+            s_PendingOperation.m_Progress = async ? 0f : 0.9f;
             return s_PendingOperation;
         }
 
@@ -202,6 +204,11 @@ namespace UnityEngine
         {
             if (s_PendingLevel == null)
                 return;
+            if (s_PendingOperation.m_Progress < 0.85f)
+            {
+                s_PendingOperation.m_Progress += 0.3f;
+                return;
+            }
             string name = s_PendingLevel;
             int index = s_PendingIndex;
             AsyncOperation operation = s_PendingOperation;

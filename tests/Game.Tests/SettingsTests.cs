@@ -272,6 +272,22 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Errors);
         }
     
+        /// <summary>On the way to the map the loading bar fills in steps until the map loads.</summary>
+        [Fact]
+        public void TheLoadingBarFillsInStepsBeforeTheMapLoads()
+        {
+            UISprite bar = LevelHud().loadingLine;
+            Tap("Pause");
+            Tap("Menu", 0);
+            string fills = "";
+            for (int i = 0; i < 100 && Application.loadedLevelName != "select"; i++)
+            {
+                EngineHost.Frame();
+                if (!fills.EndsWith(" " + bar.fillAmount)) fills += " " + bar.fillAmount;
+            }
+            Assert.Equal(" 0 0.3 0.6 1", fills);
+        }
+
         /// <summary>The settings panel (open from the scene): audio and controls switch at once; a quality
         /// chosen is applied on Back, which stores all three. The saved quality here is Low.</summary>
         [Fact]
