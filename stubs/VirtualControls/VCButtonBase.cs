@@ -12,7 +12,8 @@
 // of button 0) over it press and release it. A touch must begin inside the rect when touchMustBeginOnCollider
 // is true; otherwise a finger sliding onto the button also presses it. Lifting the finger outside the rect ends
 // the press with TouchWasCollidingWhenPressEnded false.
-// A button that is disabled or inactive ignores presses (and lets go of a held press). The state is worked out once per frame (Time.frameCount), on the button's Update or on the
+// A button that is disabled or inactive drops presses and releases, also those still queued when it became so,
+// and lets go of a held press. The state is worked out once per frame (Time.frameCount), on the button's Update or on the
 // first read in that frame, whichever comes first, so every script sees the same state whatever its update
 // order. PressBeganThisFrame can be set false by the game to consume the press for the rest of the frame.
 using System.Collections.Generic;
@@ -106,6 +107,7 @@ public class VCButtonBase : MonoBehaviour
     /// <summary>Stand-in only: puts a finger down on the button from the next frame.</summary>
     public void Press()
     {
+        if (!Usable) return;
         mRequests.Enqueue(true);
         mRequestOver.Enqueue(true);
     }
@@ -113,6 +115,7 @@ public class VCButtonBase : MonoBehaviour
     /// <summary>Stand-in only: lifts the finger from the next frame; overButton false = lifted elsewhere.</summary>
     public void Release(bool overButton = true)
     {
+        if (!Usable) return;
         mRequests.Enqueue(false);
         mRequestOver.Enqueue(overButton);
     }
@@ -201,6 +204,12 @@ public class VCButtonBase : MonoBehaviour
     protected void Update()
     {
         Refresh();
+    }
+
+    void OnDisable()
+    {
+        mRequests.Clear();
+        mRequestOver.Clear();
     }
 
     void Refresh()

@@ -312,6 +312,20 @@ namespace Game.Tests
             Assert.True(ui.showOptions);
             Assert.Equal(0f, Time.timeScale);
         }
+
+        /// <summary>A tap on the Audio button of the closed settings panel is dropped: opening the panel later
+        /// switches nothing.</summary>
+        [Fact]
+        public void ATapOnTheClosedSettingsPanelIsDropped()
+        {
+            UIControls ui = LevelHud(u => GameObject.Find("Audio").transform.parent =
+                (u.settingsPanel = Make(GameObject.Find("Panel").transform, "Settings").gameObject).transform);
+            Tap("Audio");
+
+            ui.ShowSettings(true);
+            EngineHost.Frames(3);
+            Assert.True(Registry.audioOn);
+        }
     }
 
     /// <summary>J10: the music switch (Settings.musicEnabled, PlayerPrefs "audio") on the cover page and in a level.</summary>
