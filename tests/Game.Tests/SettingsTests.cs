@@ -273,6 +273,22 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Errors);
         }
     
+        /// <summary>On the way to the map the loading bar fills in steps until the map loads.</summary>
+        [Fact]
+        public void TheLoadingBarFillsInStepsBeforeTheMapLoads()
+        {
+            UISprite bar = LevelHud().loadingLine;
+            Tap("Pause");
+            Tap("Menu", 0);
+            string fills = "";
+            for (int i = 0; i < 100 && Application.loadedLevelName != "select"; i++)
+            {
+                EngineHost.Frame();
+                if (!fills.EndsWith(" " + bar.fillAmount)) fills += " " + bar.fillAmount;
+            }
+            Assert.Equal(" 0 0.3 0.6 1", fills);
+        }
+
         /// <summary>The settings panel (open from the scene): audio and controls switch at once; a quality
         /// chosen is applied on Back, which stores all three. The saved quality here is Low.</summary>
         [Fact]
@@ -308,6 +324,20 @@ namespace Game.Tests
             EngineHost.RunFor(2f);
             Assert.Equal(2, QualitySettings.GetQualityLevel());
             Assert.True(AudioListener.pause);
+        }
+
+        /// <summary>A tap on the Audio button of the closed settings panel is dropped: opening the panel later
+        /// switches nothing.</summary>
+        [Fact]
+        public void ATapOnTheClosedSettingsPanelIsDropped()
+        {
+            UIControls ui = LevelHud(u => GameObject.Find("Audio").transform.parent =
+                (u.settingsPanel = Make(GameObject.Find("Panel").transform, "Settings").gameObject).transform);
+            Tap("Audio");
+
+            ui.ShowSettings(true);
+            EngineHost.Frames(3);
+            Assert.True(Registry.audioOn);
         }
     }
 
