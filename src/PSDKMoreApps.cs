@@ -43,10 +43,14 @@ public class PSDKMoreApps : MonoBehaviour
 	
 	void OnEnable()
 	{
+		GameMap.OnShowApps += HandleShowApps;
+		MainUI.OnShowApps += HandleShowApps;
 	}
 	
 	void OnDisable()
 	{
+		GameMap.OnShowApps -= HandleShowApps;
+		MainUI.OnShowApps -= HandleShowApps;
 	}
 	
 	/// <summary>

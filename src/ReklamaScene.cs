@@ -284,10 +284,12 @@ public class ReklamaScene : MonoBehaviour
 	
 	private void Buy()
 	{
+		StoreService.GetInstance().purchaseProduct(StoreService.GetProduct("UNLOCK_ALL"));
     }
 	
 	private void Restore()
 	{
+		StoreService.GetInstance().restoreCompletedTransactions();
     }
 	
 }

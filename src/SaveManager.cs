@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Keeps the player's progress in PlayerPrefs: the stars and unlocked flag of every level, the full version
-/// (Registry.pilnas) and the audio, controls and quality settings of the in-level options. Gems, strawberries
+/// (Registry.pilnas, nupirkta) and the audio, controls and quality settings of the in-level options. Gems, strawberries
 /// and the tutorial state are kept by Registry itself.
 /// </summary>
 public static class SaveManager
@@ -11,6 +11,7 @@ public static class SaveManager
     const string LevelStarsKey = "levelStars_";
     const string LevelUnlockedKey = "levelUnlocked_";
     const string FullVersionKey = "pilnas";
+    const string BoughtKey = "nupirkta";
     const string AudioKey = "audioOn";
     const string ControlsKey = "showControls";
     const string QualityKey = "currentQuality";
@@ -30,6 +31,8 @@ public static class SaveManager
         }
         if (PlayerPrefs.HasKey(FullVersionKey))
             Registry.pilnas = PlayerPrefs.GetString(FullVersionKey);
+        if (PlayerPrefs.HasKey(BoughtKey))
+            Registry.nupirkta = PlayerPrefs.GetString(BoughtKey);
         if (PlayerPrefs.HasKey(AudioKey))
         {
             Registry.audioOn = PlayerPrefs.GetInt(AudioKey).ToBool();
@@ -50,6 +53,7 @@ public static class SaveManager
         for (int i = 0; i < Registry.levelUnlocked.Length; i++)
             PlayerPrefs.SetInt(LevelUnlockedKey + i, Registry.levelUnlocked[i]);
         PlayerPrefs.SetString(FullVersionKey, Registry.pilnas);
+        PlayerPrefs.SetString(BoughtKey, Registry.nupirkta);
         PlayerPrefs.SetInt(AudioKey, Registry.audioOn.ToInt());
         PlayerPrefs.SetInt(ControlsKey, Registry.showControls.ToInt());
         PlayerPrefs.SetInt(QualityKey, Registry.currentQuality);

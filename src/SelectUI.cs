@@ -112,5 +112,6 @@ public class SelectUI : MonoBehaviour {
 
 	public void SetActivePlayer()
 	{
+		PlayerManager.GetInstance().SetLastActivePlayer();
 	}
 }

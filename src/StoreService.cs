@@ -127,6 +127,7 @@ public class StoreService
         {
         case "UNLOCK_ALL":
             PlayerPrefs.SetInt("allUnlocked", 1);
+            Registry.nupirkta = "taip";
             LevelManager.GetInstance().removeLocks();
             if (OnUnlockAll != null)
                 OnUnlockAll(isNewPurchase);

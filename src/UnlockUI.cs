@@ -69,6 +69,9 @@ public class UnlockUI : MonoBehaviour {
 		StoreService.OnPurchaseDone += CloseWindow;
         StoreService.OnDisableWaiting += DisableWaiting;
         BackButtonListener.OnBackPressed += CloseWindow;
+		OnVideoShow += ShowUnlockVideo;
+		OnVideoForStrawberriesShow += ShowStrawberriesVideo;
+		PSDKRewardedAds.AdDidClose += HandleAdDidClose;
 	}
 	void OnDisable() {
 		GameMap.OnUnlockLevel -= HandUnlockLevel;
@@ -77,6 +80,9 @@ public class UnlockUI : MonoBehaviour {
 		StoreService.OnPurchaseDone -= CloseWindow;
         StoreService.OnDisableWaiting -= DisableWaiting;
         BackButtonListener.OnBackPressed -= CloseWindow;
+		OnVideoShow -= ShowUnlockVideo;
+		OnVideoForStrawberriesShow -= ShowStrawberriesVideo;
+		PSDKRewardedAds.AdDidClose -= HandleAdDidClose;
 	}
 	void Update () {
 		CloseBtnPressed ();
@@ -317,6 +323,23 @@ public class UnlockUI : MonoBehaviour {
 		AudioListener.volume = 1;
 		Debug.Log ("Back to volume: " + currentVolume);
 	}
+	void ShowUnlockVideo () {
+		PSDKSetup.Instance.RewardedAds.Show("unlockLevel");
+	}
+	void ShowStrawberriesVideo () {
+		PSDKSetup.Instance.RewardedAds.Show("freeStrawberries");
+	}
+	void HandleAdDidClose (string location, bool shouldReward) {
+		if ( location == "unlockLevel" && shouldReward ) {
+			UnlockLevelAfterVideo();
+		}
+		if ( location == "freeStrawberries" && shouldReward ) {
+			AddStrawberriesAfterVideo();
+		}
+		if ( location == "unlockLevel" || location == "freeStrawberries" ) {
+			UnMuteSound();
+		}
+	}
 	
 	//When we bring up the pop up window UI, we pass this info, so the buttons can be
 	//positioned correctly according to the game mode
@@ -410,6 +433,7 @@ public class UnlockUI : MonoBehaviour {
 		// Buttons are positioned before the labels below are updated; getSubmode reads
 		// levelToUnlock, so it must be set first.
 		GetComponent<StoreButtonsUI>().positionButtons( getGameMode(), getSubmode(), false );
+		ChangeVideoButtonsStatus();
 		Debug.LogWarning("Repositioning buttons for level: "+lvl);
 		Debug.LogWarning("Submode: "+getSubmode());
         if (levelLabel) {
@@ -443,6 +467,7 @@ public class UnlockUI : MonoBehaviour {
 		levelToUnlock = unlockLvlStoreStandard;
 		Debug.LogWarning("Repositioning buttons for store");
 		GetComponent<StoreButtonsUI>().positionButtons( getGameMode(), getSubmode( true ), true );
+		ChangeVideoButtonsStatus();
 		Settings.popupActive = true;
 		Settings.activePopups.Add ("store");
 		ShowBlackBg(true);

@@ -70,10 +70,14 @@ public class VideoUI : MonoBehaviour
 
 	void OnEnable() 
 	{
+		OnVideoShow += ShowVideo;
+		PSDKRewardedAds.AdDidClose += HandleAdDidClose;
 	}
 
 	void OnDisable() 
 	{
+		OnVideoShow -= ShowVideo;
+		PSDKRewardedAds.AdDidClose -= HandleAdDidClose;
 	}
 
 	void Update()
@@ -226,6 +230,21 @@ public class VideoUI : MonoBehaviour
 
         Invoke("ShowVideoBonusIcon", 0.5f);
     }
+
+	void ShowVideo()
+	{
+		MuteSound();
+		PSDKSetup.Instance.RewardedAds.Show("inGameVideo");
+	}
+
+	void HandleAdDidClose(string location, bool shouldReward)
+	{
+		if (location != "inGameVideo")
+			return;
+		if (shouldReward)
+			HandleAddVideoBonus();
+		UnMuteSound();
+	}
 
 	void MuteSound()
 	{

@@ -1,4 +1,5 @@
 using System;
+using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
 
@@ -160,6 +161,23 @@ namespace Game.Tests
             Assert.Equal(new[] { "minigame01" }, EngineHost.LoadedLevels);
         }
 
+        [Theory]
+        [InlineData(typeof(GameMap))]
+        [InlineData(typeof(MainUI))]
+        public void MoreButtonShowsTheMoreAppsShelf(Type ui)
+        {
+            PsdkStandIn.MoreAppsReady = true;
+            Psdk();
+            if (ui == typeof(GameMap)) MapScene(1); else Build<MainUI>("MainUI");
+            Button("MoreB");
+            EngineHost.Frames(3);
+
+            Tap("MoreB");
+            EngineHost.Frames(3);
+
+            Assert.Equal(new[] { "moreApps" }, PsdkStandIn.ShownLocations);
+        }
+
         [Fact]
         public void DraggingMovesTheMap()
         {
@@ -234,6 +252,25 @@ namespace Game.Tests
         }
 
         [Theory]
+        [InlineData("UnlockWithVideoBtn", 1, 0)]
+        [InlineData("StrawberriesWithVideoBtn", 0, 50)]
+        public void VideoButtonsOfTheUnlockPopupGiveTheRewardedAdsReward(string button, int unlocked, int coins)
+        {
+            PsdkStandIn.RewardedAdReady = true;
+            EngineHost.NetworkReachable = true;
+            Button(button);
+            OpenUnlockPopup();
+
+            Tap(button);
+            EngineHost.Frames(4);
+
+            Assert.Equal(1, PsdkStandIn.RewardedAdsShown);
+            Assert.Equal(unlocked, PlayerPrefs.GetInt("unlocked_2"));
+            Assert.Equal(coins, PlayerPrefs.GetInt("coins"));
+            Assert.False(Settings.popupActive);
+        }
+
+        [Theory]
         [InlineData("UnlockAllB", 0, 1)]
         [InlineData("ResetStarsB", 1, 0)]
         public void ResetPopupOfTheMapSetsTheLocks(string button, int before, int after)
@@ -273,6 +310,26 @@ namespace Game.Tests
             Tap("Close");
             EngineHost.RunFor(2f);
             Assert.Equal(new[] { "menu" }, EngineHost.LoadedLevels);
+        }
+
+        [Theory]
+        [InlineData("BuyGame")]
+        [InlineData("Restore")]
+        public void StoreScreenGetsTheFullVersionAndTheSaveKeepsIt(string button)
+        {
+            Billing.AppStore.PayForTests(button == "BuyGame");
+            if (button == "Restore") Billing.AppStore.OwnForTests(StoreService.GetProduct("UNLOCK_ALL"));
+            Build<ReklamaScene>("Scene Control (reklama)");
+            Button(button);
+            EngineHost.Frames(2);
+
+            Tap(button);
+            EngineHost.Frames(3);
+            Registry.pilnas = Registry.nupirkta = "ne";
+            SaveManager.LoadData();
+
+            Assert.Equal("taip", Registry.pilnas);
+            Assert.Equal("taip", Registry.nupirkta);
         }
     }
 
@@ -403,6 +460,7 @@ namespace Game.Tests
         public void CharacterPickedInTheSelectSceneIsActiveOnTheMap()
         {
             PlayerSceneControl();
+            Place<SelectUI>("SelectUI");
             Obj("kim").AddComponent<SelectPlayer>().id = 1;
             EngineHost.Frames(2);
 
@@ -410,9 +468,11 @@ namespace Game.Tests
             EngineHost.Frame();
             EngineHost.KeyUp(KeyCode.Return);
             EngineHost.RunFor(3f);
+            Assert.Equal(new[] { "map" }, EngineHost.LoadedLevels);
+            ChoosePopup();
+            EngineHost.Frames(2);
 
             Assert.Equal(1, Registry.active_player_id);
-            Assert.Equal(new[] { "map" }, EngineHost.LoadedLevels);
         }
 
         [Theory]

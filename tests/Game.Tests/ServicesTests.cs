@@ -344,24 +344,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void VideoPanelStartsMinimizedRaisesItsVideoAndOpensOnMinimizePress()
+        public void VideoPanelStartsMinimizedGivesItsRewardedVideoBonusAndOpensOnMinimizePress()
         {
             EngineHost.NetworkReachable = true;
+            PsdkStandIn.RewardedAdReady = true;
+            Psdk();
             Place<CheckInternet>("SceneControl");
             GameObject panel = new GameObject("Video Button");
             panel.transform.localPosition = new Vector3(5f, 70f, 0f);
             VCButtonBase video = Place<VCButtonBase>("VideoB");
             VCButtonBase minimize = Place<VCButtonBase>("MinimizeVideoB");
             Place<VideoUI>("VideoUI");
-            int shows = 0;
-            VideoUI.OnVideoShow += () => shows++;
             EngineHost.RunFor(1f);
             Assert.Equal(-38f, panel.transform.localPosition.y, 3);
             Assert.True(panel.activeSelf);
 
             video.Tap();
-            EngineHost.Frames(3);
-            Assert.Equal(1, shows);
+            EngineHost.Frames(4);
+            Assert.True(Settings.inGameVideoIsWatched);
 
             minimize.Tap();
             EngineHost.RunFor(1f);
