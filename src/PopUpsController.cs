@@ -593,7 +593,7 @@ public class PopUpsController : MonoBehaviour
 			
 			// This drops the prize and doubles its size on the second step.
 			envelopeAnimParms.Prop("localPosition", myOutcome.transform.localPosition + new Vector3(0, popupDown, 0));
-			HOTween.To(myOutcome, popupShowDuration, envelopeAnimParms);
+			HOTween.To(myOutcome.transform, popupShowDuration, envelopeAnimParms);
 			
 			envelopeAnimParms.Prop("localScale", myOutcome.transform.localScale * 2);
 			envelopeAnimParms.OnComplete(() =>
@@ -669,7 +669,7 @@ public class PopUpsController : MonoBehaviour
 			{
 				ignorePopUpInput = false;
 			});
-			HOTween.To(myOutcome, popupShowDuration, envelopeAnimParms);
+			HOTween.To(myOutcome.transform, popupShowDuration, envelopeAnimParms);
 			if(myPopupPanelType == PopUpType.Envelope)
 				Debug.Log(myOutcome.name +" should get to "+(myOutcome.transform.localPosition + new Vector3(0, popupUp, 0)) + " from " + myOutcome.transform.localPosition);
 

@@ -311,6 +311,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheOpenedChestsPrizeRisesThenDropsThroughItsTransform()
+        {
+            Registry.levelUnlocked[3] = 1;
+            Click(MapWithChest("berr_20"));
+            EngineHost.RunFor(1.5f);
+            Transform prize = GameObject.Find("panel/treasure/berries").transform;
+
+            EngineHost.MouseDown(0, Vector3.zero);    // tap to open
+            for (int i = 0; i < 60; i++)
+            {
+                EngineHost.Frame();
+                EngineHost.MouseUp(0);
+                Assert.False(Holoville.HOTween.HOTween.IsTweening(prize.gameObject));
+            }
+            Assert.Equal(5.1f - 6.2f, prize.localPosition.y, 3);    // up by popupUp, then down by popupDown
+        }
+
+        [Fact]
         public void ChestOfALevelNotYetFinishedIsShownDisabled()
         {
             Button chest = MapWithChest("berr_20");
