@@ -90,15 +90,27 @@ public class LevelSelection : MonoBehaviour
     }
 
     /// <summary>
-    /// No lives: the lives dialog, which clears levelCoroutine when it closes. A locked level: the
-    /// unlock page. An unlocked one: loaded as "NNlvl_pony" through the scene's BaseScene.
+    /// A level above 50 with fewer than 50 orbs: the tower gate 1 popup. No lives: the lives dialog,
+    /// which clears levelCoroutine when it closes. A locked level: the unlock page. An unlocked one:
+    /// loaded as "NNlvl_pony" through the scene's BaseScene.
     /// </summary>
     public IEnumerator LoadLevel(int level, float delay = 0f, bool force = false)
     {
         // Always resumes on a later frame, after the caller has stored this coroutine in levelCoroutine.
         yield return new WaitForSeconds(delay);
 
-        if (!LivesController.HasHealth())
+        if (level > 50 && OrbCount() < 50)
+        {
+            levelCoroutine = null;
+            foreach (AlbumPopUpUI popup in FindObjectsOfType<AlbumPopUpUI>())
+            {
+                if (popup.myType == AlbumPopUpUI.MiniPopupSubType.CollectRainbowPieces)
+                {
+                    popup.ShowPopUp(Vector3.zero, -1, true);
+                }
+            }
+        }
+        else if (!LivesController.HasHealth())
         {
             LivesDialog.Show(true, level);
         }
@@ -110,8 +122,11 @@ public class LevelSelection : MonoBehaviour
         else
         {
             Registry.currentLevel = level;
+            if (Registry.levelStars[level - 1] == 0)
+            {
+                Registry.levelStars[level - 1] = -1;
+            }
             Registry.scene.GetComponent<BaseScene>().LoadLevelFromMenu(level.ToString("00") + "lvl_pony", force);
-            levelCoroutine = null;
         }
     }
 
@@ -152,16 +167,7 @@ public class LevelSelection : MonoBehaviour
     /// </summary>
     public IEnumerator PlayTowerRepairParticles()
     {
-        int orbs = 0;
-        for (int i = 0; i < Registry.numbOfLevels; i++)
-        {
-            if (Registry.levelStars[i] >= 10)
-            {
-                orbs++;
-            }
-        }
-
-        bool tower2 = orbs >= Registry.numbOfLevels || PlayerPrefs.GetInt("tower2-repaired", 0) == 1;
+        bool tower2 = OrbCount() >= Registry.numbOfLevels || PlayerPrefs.GetInt("tower2-repaired", 0) == 1;
         Transform particles = content.Find(tower2 ? "tower2-particles" : "tower1-particles");
         if (!particles)
         {
@@ -197,6 +203,19 @@ public class LevelSelection : MonoBehaviour
     bool IsUnlocked(int level)
     {
         return level == 1 || (level > 1 && level <= Registry.levelUnlocked.Length && Registry.levelUnlocked[level - 1] == 1);
+    }
+
+    int OrbCount()
+    {
+        int orbs = 0;
+        for (int i = 0; i < Registry.numbOfLevels; i++)
+        {
+            if (Registry.levelStars[i] >= 10)
+            {
+                orbs++;
+            }
+        }
+        return orbs;
     }
 
     Transform LevelButton(int level)

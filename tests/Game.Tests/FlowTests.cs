@@ -182,6 +182,39 @@ namespace Game.Tests
             Assert.Equal(scene, Application.loadedLevelName);
             Assert.Equal(unlocked == 1, Registry.currentLevel == level);
         }
+
+        [Fact]
+        public void ASecondLevelTappedDuringTheSceneChangeIsIgnored()
+        {
+            Tutorial(0);
+            EnterScene<ShopScene>("select");
+            BuildMap(6);
+            Registry.levelUnlocked[4] = Registry.levelUnlocked[5] = 1;
+            EngineHost.Frames(3);
+
+            Click("lvl5");
+            EngineHost.RunFor(0.4f);
+            Click("lvl6");
+            EngineHost.RunFor(4f);
+
+            Assert.Equal("05lvl_pony", Application.loadedLevelName);
+        }
+
+        [Fact]
+        public void ALevelLoadedForTheFirstTimeIsMarkedOpenedNotFinished()
+        {
+            Tutorial(0);
+            EnterScene<ShopScene>("select");
+            BuildMap(2);
+            Registry.levelUnlocked[1] = 1;
+            EngineHost.Frames(3);
+
+            Click("lvl2");
+            EngineHost.RunFor(4f);
+
+            Assert.Equal("02lvl_pony", Application.loadedLevelName);
+            Assert.Equal(-1, Registry.levelStars[1]);
+        }
     }
 
     /// <summary>J4: a scene change ends in its scene load whether or not an ad shows.</summary>
@@ -298,6 +331,24 @@ namespace Game.Tests
             Assert.All(Registry.levelUnlocked, u => Assert.Equal(1, u));
             Assert.All(Registry.levelStars, s => Assert.True(s >= 10));
             Assert.True(tower.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ALevelAfterFiftyTappedWithFewerThanFiftyOrbsOpensTheFirstGate()
+        {
+            Tutorial(0);
+            EnterScene<ShopScene>("select");
+            BuildMap(51);
+            Registry.levelUnlocked[50] = 1;     // as after level 50's finish
+            AlbumPopUpUI gate = BuildMiniPopup("rainbow-pieces-popup", AlbumPopUpUI.MiniPopupSubType.CollectRainbowPieces);
+            EngineHost.Frames(3);
+
+            Click("lvl51");
+            EngineHost.RunFor(4f);
+
+            Assert.Equal("select", Application.loadedLevelName);
+            Assert.True(gate.popupMainPanel.activeSelf);
+            Assert.Equal("350", GameObject.Find("text-price").GetComponent<Text>().text);   // gate 1: 50 orbs × 7
         }
 
         [Fact]
