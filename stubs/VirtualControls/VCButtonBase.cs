@@ -210,6 +210,10 @@ public class VCButtonBase : MonoBehaviour
     {
         mRequests.Clear();
         mRequestOver.Clear();
+        mWantDown = false;
+        mPointer = NoPointer;
+        mPressed = false;
+        mHoldTime = 0f;
     }
 
     void Refresh()

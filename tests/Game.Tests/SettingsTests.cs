@@ -575,11 +575,19 @@ namespace Game.Tests
             Assert.Equal(level, QualitySettings.GetQualityLevel());
         }
 
-        /// <summary>Back applies the level chosen, also when it is the one the panel started at.</summary>
+        /// <summary>Back applies the level chosen, also when it is the one the panel started at, and each time the
+        /// panel is opened again.</summary>
         [Fact]
         public void SettingsPanelAppliesAQualityChosenBackToTheStartingOne()
         {
-            UIControls ui = LevelHud(u => u.showSettings = true);
+            UIControls ui = LevelHud(u =>
+            {
+                u.showSettings = true;
+                Transform panel = Make(GameObject.Find("Back").transform.parent, "Settings");
+                foreach (string name in new[] { "LowQ", "MediumQ", "HighQ", "Back" })
+                    GameObject.Find(name).transform.parent = panel;
+                u.settingsPanel = panel.gameObject;
+            });
             Tap("LowQ");
             Tap("Back");
             ui.ShowSettings(true);
@@ -587,6 +595,12 @@ namespace Game.Tests
             Tap("Back");
             Assert.Equal(0, QualitySettings.GetQualityLevel());
             Assert.Equal(0, PlayerPrefs.GetInt("currentQuality"));
+            ui.ShowSettings(true);
+            Tap("HighQ");
+            Tap("Back");
+            Assert.False(ui.showSettings);
+            Assert.Equal(2, QualitySettings.GetQualityLevel());
+            Assert.Equal(2, PlayerPrefs.GetInt("currentQuality"));
         }
 
         /// <summary>Every 3 s the average frame rate decides: below 20 one level down, above 55 one up, within 0..2.</summary>
