@@ -52,6 +52,8 @@ public class AlbumPopUpUI : MonoBehaviour
 
 	private bool m_allrainbowPiecesToUnlock50Lvl;
 
+	private string m_titleTemplate;
+
 	public float time1 = 2f;
 
 	public float time2 = 0.7f;
@@ -101,7 +103,7 @@ public class AlbumPopUpUI : MonoBehaviour
 			Transform parent = blackBg2.transform.parent;
 			if (parent.childCount > 1)
 			{
-				UnityEngine.Object.Destroy(blackBg2);
+				UnityEngine.Object.Destroy(blackBg2.gameObject);
 			}
 		}
 	}
@@ -327,7 +329,11 @@ public class AlbumPopUpUI : MonoBehaviour
 			myLevelId = levelId;
 			win3Stars.text = levelId.ToString();
 			Text component = popupMainPanel.transform.FindChild("title").GetComponent<Text>();
-			string text = component.text;
+			if (m_titleTemplate == null)
+			{
+				m_titleTemplate = component.text;
+			}
+			string text = m_titleTemplate;
 			// The title template holds the digit "1" as a placeholder. Counts of 50 or more show
 			// the progress within the second group of 50.
 			text = text.Replace("1", ((m_countOrbsObtained < 50) ? m_countOrbsObtained : (m_countOrbsObtained - 50)).ToString());
