@@ -34,6 +34,7 @@ public class AxisTrigger : MonoBehaviour {
         MovementController tempPlayer = other.GetComponent<MovementController>();
         if (tempPlayer != null) {
             player = tempPlayer;
+            m_Entered = true;
             // Shooting stays disabled while the player is inside the corner and is enabled again
             // on exit.
             tempPlayer.m_CanShoot = false;
@@ -43,7 +44,7 @@ public class AxisTrigger : MonoBehaviour {
     }
 
     void FixedUpdate() {
-        if (!m_TurnedThisFrame && player != null) {
+        if (m_Entered && !m_TurnedThisFrame && player != null) {
             UpdateLastDistance(player);
 
             // Turns only once the player is within m_MinDistance of the centre on the horizontal
