@@ -76,9 +76,14 @@ public class BaseScene : MonoBehaviour {
 
 	private void CheckAndTryToLoadRvChestPopup(System.Action doAfter)
 	{
-		// Non-intro scene names must be "lvl_pony" followed by a number, or int.Parse throws; e.g.
+		// Non-intro scene names that are not "lvl_pony" followed by a number give an empty levelId; e.g.
 		// "lvl_pony08" gives "8", matching the list entries.
-		var levelId = m_sceneName == "intro" ? string.Empty : int.Parse(m_sceneName.Replace("lvl_pony", string.Empty)).ToString();
+		int parsedLevelId;
+		var levelId = string.Empty;
+		if (m_sceneName != "intro" && int.TryParse(m_sceneName.Replace("lvl_pony", string.Empty), out parsedLevelId))
+		{
+			levelId = parsedLevelId.ToString();
+		}
 
 		// The list is read once per run and cached in a static field; a saved list overrides the
 		// game data default.
