@@ -596,11 +596,11 @@ public class BotCtrl_bck : CallaNixObject
 			}
 			
 			Debug.DrawLine (origin, hit.point, Color.red);
-			// Hysteresis: grounded below 2.5, airborne at 2 or more. A distance between 2 and 2.5
+			// Hysteresis: grounded below 2, airborne at 2.5 or more. A distance between 2 and 2.5
 			// keeps whichever state it already had.
-			if (hit.distance < 2.5f && !isOnGround) {
+			if (hit.distance < 2f && !isOnGround) {
 				isOnGround = true;
-			}else if (hit.distance >= 2f && isOnGround) 
+			}else if (hit.distance >= 2.5f && isOnGround) 
 				isOnGround = false;
 			
 			if (jDelay > 0f)
@@ -1538,6 +1538,7 @@ public class BotCtrl_bck : CallaNixObject
 	public void GoLeft (float goTime) {
 		goLeft = goTime;
 		goLeftTime = 0f;
+		goRight = 0f;
 		goRightTime = 0f;
 	}
 	
