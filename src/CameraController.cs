@@ -336,6 +336,9 @@ public class CameraController : CallaNixObject {
     /// change is pending, it faces the camera side-on, at 90 degrees to the target, flipped by fw.
     /// </summary>
     void RotateBehindTarget() {
+        if (target == null) {
+            return;
+        }
         BotCtrl botCtrl = target.GetComponent<BotCtrl>();
         if ( changeRotation && botCtrl ) {
             targetRotationAngle = target.transform.eulerAngles.y;
