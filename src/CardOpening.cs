@@ -169,6 +169,8 @@ public class CardOpening : MonoBehaviour
 	public void OpenCard(int cardindex, bool _dontOpenAlbum = false) 
 	{
         if (!CardSaving.GetInstance().AddTempCard(cardindex)) { return;}
+        currentOutcomeType = "card";
+        outcomeName = "CardSprite";
 		// The flag is only ever set here and is never cleared, so it stays in effect for later
 		// openings.
 		if (_dontOpenAlbum)
