@@ -127,8 +127,8 @@ public class CardSaving
     }
 	
 	/// <summary>
-	/// The list entry at index is removed but the keys above it are not renumbered, which leaves a
-	/// gap that stops the loader in the constructor.
+	/// The list entry at index is removed and the keys above it are renumbered down one, so the
+	/// stored keys stay contiguous for the loader in the constructor.
 	/// </summary>
 	public void ReleaseTempCard(int index)
 	{
@@ -136,6 +136,9 @@ public class CardSaving
 		{		
 			PlayerPrefs.DeleteKey("TempCard_" + index.ToString("00"));
 			m_HoldingCardIDs.RemoveAt(index);
+			for (int i = index; i < m_HoldingCardIDs.Count; ++i)
+				PlayerPrefs.SetInt("TempCard_" + i.ToString("00"), m_HoldingCardIDs[i]);
+			PlayerPrefs.DeleteKey("TempCard_" + m_HoldingCardIDs.Count.ToString("00"));
 		}
         Debug.Log("ReleaseTempCard(index)");
     }
