@@ -74,14 +74,13 @@ public class CircularMovement : CallaNixObject
 			// reset fall back flag
 			isInDefaultPosition = false;
 
-			// Picks the shorter direction back to the default angle once stopped; the remainder
-			// keeps the sign of tmp_Degree, so the comparison reduces to its sign.
+			// Picks the shorter direction back to the default angle once stopped; the shortest
+			// signed angle from tmp_Degree to zero gives the direction.
 			float tmp_Degree = degree - defaultDegree;
 
 			// mechanism to check if should continue
 			// to go forward or backwards
-			moveForward =  	(int)Mathf.Sign(((-tmp_Degree) % 360) -
-									((tmp_Degree) % 360))
+			moveForward =  	Mathf.DeltaAngle(tmp_Degree, 0f)
 							> 0 ;
 	 	}
 	 	get
@@ -230,8 +229,8 @@ public class CircularMovement : CallaNixObject
 		    degree 			+= speed * Time.deltaTime * BoolToDirection(moveForward);
 
 			// test if platform reached defualt position
-			if (	(prevDegree <= defaultDegree && degree >= defaultDegree) ||
-					(prevDegree >= defaultDegree && degree <= defaultDegree)
+			if (	Mathf.DeltaAngle(prevDegree, defaultDegree) *
+					Mathf.DeltaAngle(degree, defaultDegree) <= 0
 				)
 			{
 				degree = defaultDegree;
