@@ -48,7 +48,7 @@ public class CreateMesh
 	{
 		for (int i = 0; i < m_StartingV.Count; i++)
 		{
-			for (int j = 1; j < m_V.Count / m_StartingV.Count - m_StartingV.Count - 1; j++)
+			for (int j = 1; j < m_V.Count / m_StartingV.Count - 1; j++)
 			{
 				Vector3 dir1 = (m_V[j * m_StartingV.Count + i] - m_V[(j - 1) * m_StartingV.Count + i]).normalized;
 				Vector3 dir2 = (m_V[(j + 1) * m_StartingV.Count + i] - m_V[j * m_StartingV.Count + i]).normalized;
@@ -68,7 +68,7 @@ public class CreateMesh
 		for(int i = 0; i < m_StartingV.Count; i++)
 		{
 			float sum = 0;
-			for (int j = 1; j < m_V.Count / m_StartingV.Count - m_StartingV.Count; j++)
+			for (int j = 1; j < m_V.Count / m_StartingV.Count; j++)
 			{
 				Vector3 dir1 = m_V[j * m_StartingV.Count + i];
 				Vector3 dir2 = m_V[(j - 1) * m_StartingV.Count + i];
@@ -77,7 +77,7 @@ public class CreateMesh
                  
 				sum += length;
 
-				m_UV [(j - 1) * m_StartingV.Count + i] += new Vector2(0, sum);
+				m_UV [j * m_StartingV.Count + i] += new Vector2(0, sum);
 			}
 		}
 	}
@@ -141,6 +141,8 @@ public class CreateMesh
 						go1.name = i + "_" + j;
 
 						Debug.DrawLine(go.transform.position, go1.transform.position, Color.red, 500);
+						Object.Destroy(go);
+						Object.Destroy(go1);
 					}
 					Vector2 r = m_UV[m_UV.Count - m_StartingV.Count];
 
