@@ -338,6 +338,7 @@ public class DressUpCategoriesRemake : MonoBehaviour
         // Create GUI smaller/larger effect.
         if (value || CardAlbum.cardAlbumIsOpen)
         {
+            CancelInvoke("Disable");
             m_CategoryContainer.SetActive(true);
             m_ItemContainer.SetActive(true);
             m_ShopBackground.SetActive(true);
