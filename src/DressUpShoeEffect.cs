@@ -47,7 +47,7 @@ public class DressUpShoeEffect : DressUpEffect
                     effect.m_EndPosition = destination;
                     DressUpScaleEffect scaleEffect = go.AddComponent<DressUpScaleEffect>();
                     scaleEffect.m_StartPosition = transform.position;
-                    scaleEffect.m_EndPosition = m_EndPosition;
+                    scaleEffect.m_EndPosition = destination;
                 }
 
                 CallDelegate();
