@@ -86,9 +86,9 @@ public class DressUpWingsEffect : DressUpEffect
         {
             gameObject.transform.position = Vector3.MoveTowards(transform.position, m_EndPosition, GetSpeed());
 
-            // The per-frame step here is Time.deltaTime times GetSpeed, which itself already
-            // includes deltaTime, so the wings move far slower than the icon.
-            m_PonyWings.transform.position = Vector3.MoveTowards(m_PonyWings.transform.position, m_TargetPosition, Time.deltaTime * GetSpeed());
+            // The per-frame step here is GetSpeed, which itself already
+            // includes deltaTime, so the wings move at the same rate as the icon.
+            m_PonyWings.transform.position = Vector3.MoveTowards(m_PonyWings.transform.position, m_TargetPosition, GetSpeed());
             if (Vector3.Distance(m_PonyWings.transform.position, m_TargetPosition) < 0.2f)
             {
                 CallDelegate();
