@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-[SerializeField]
+[System.Serializable]
 public class Entry {
    public EventTrigger.TriggerEvent callback;
    public EventTriggerType eventID;
