@@ -367,9 +367,10 @@ public class FinishUI : MonoBehaviour {
 			ignoreAllButtons = true;
 			StopAllCoroutines();
 			ignoreRatePopup = true;
-			// Only the close event is hooked here, not failure.
+			// Both the close and the failure events are hooked here.
 			if (Registry.tutorialState == PlayerTutorial.TutorialState.Over && PlayerPrefs.GetInt("adsRemoved", 0) == 0) {
 				PSDKAdMob.OnClosedInterstitial += NextBtnPressedResumeAfterAdv;
+				PSDKAdMob.OnFailedInterstitial += NextBtnPressedResumeAfterAdv;
 				if (!PSDKSetup.Instance.PSDKAdmob.ShowInterstitialSceneTransition()) {
 					NextBtnPressedResumeAfterAdv();
 				}
@@ -382,6 +383,7 @@ public class FinishUI : MonoBehaviour {
 	
 	void NextBtnPressedResumeAfterAdv () {
 		PSDKAdMob.OnClosedInterstitial -= NextBtnPressedResumeAfterAdv;
+		PSDKAdMob.OnFailedInterstitial -= NextBtnPressedResumeAfterAdv;
 		int nextLevel = (Registry.currentLevel < 100) ? Registry.currentLevel + 1 : 1;
 		// From level 100 on there is no next level on the map, so the popup returns to the map.
 		if(Registry.currentLevel >= 100)//Back to map
@@ -423,7 +425,7 @@ public class FinishUI : MonoBehaviour {
 		}
 		else
 		{
-			BackToMap();
+			BackToMap(true);
 		}
 		if (Sounds._Instance){
 			Sounds._Instance.PlayButtonPressedAudio();
@@ -493,7 +495,7 @@ public class FinishUI : MonoBehaviour {
 					m_orbsTotal++;
 				}
 			}
-			if (Registry.score2 > 0 || test.gemCollected)
+			if ((Registry.score2 > 0 || test.gemCollected) && Registry.levelStars[Registry.currentLevel-1] < 10)
 				m_orbsTotal++;
 			// Fewer than 50 orbs hides the Next button. With 50 or more, the outro is forced when
 			// the tower1 flag is explicitly 0; a missing key defaults to 1 and does not force it.
