@@ -23,6 +23,7 @@ public class FlurryStats
 
                 switch (Application.platform) {
                 case RuntimePlatform.Android:
+                case RuntimePlatform.IPhonePlayer:
                     instance = FlurryPSDK.GetInstance(Settings.FLURRY_KEY);
                     break;
                 case RuntimePlatform.WindowsEditor:
@@ -32,8 +33,8 @@ public class FlurryStats
                     instance = FlurryEditor.GetInstance(Settings.FLURRY_KEY);
                     break;
                 default:
-                    // On any platform other than Android and the Windows and macOS editors, the
-                    // first event call throws. That includes iOS builds.
+                    // On any platform other than Android, iOS and the Windows and macOS editors, the
+                    // first event call throws.
                     throw new System.Exception("Platform not supported for Flurry.");
                 }
             }
