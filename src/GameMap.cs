@@ -1397,8 +1397,8 @@ public class GameMap : MonoBehaviour {
 		if(cartBtn) {
 
 			if(PlayerPrefs.HasKey("hideCartButton")) {
-				bool hide = true;
-				cartBtn.SetActive(hide);
+				bool hide = PlayerPrefs.GetInt("hideCartButton").ToBool();
+				cartBtn.SetActive(!hide);
 			}
 
 			RescaleCartBtn();
