@@ -132,8 +132,8 @@ public class GridBackground : MonoBehaviour {
                         if(!m_EmptyFields.Contains(pos))
                             m_EmptyFields.Add(pos);
                     }
-                    pos.x = Mathf.RoundToInt((m_Path.m_Points[i].position.x + dir.x)/m_PartBound);
-                    pos.z = Mathf.RoundToInt((m_Path.m_Points[i].position.z + dir.z)/m_PartBound);
+                    pos.x = Mathf.RoundToInt((m_Path.m_Points[i].position.x)/m_PartBound);
+                    pos.z = Mathf.RoundToInt((m_Path.m_Points[i].position.z)/m_PartBound);
                     if(!m_EmptyFields.Contains(pos))
                         m_EmptyFields.Add(pos);
                 }
