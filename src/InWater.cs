@@ -21,15 +21,15 @@ public class InWater : CallaNixObject {
 		get { return _enabled; }
 		set 
 		{ 
-			_enabled = value;
-			
 			// Toggling while the player is inside replays enter or exit, so the slowdown starts or
 			// stops immediately.
+			if(!value && isInTrigger)
+				OnTriggerExit(dependentObj.collider);
+
+			_enabled = value;
+			
 			if(_enabled && isInTrigger)
 				OnTriggerEnter(dependentObj.collider);
-
-			if(!_enabled && isInTrigger)
-				OnTriggerExit(dependentObj.collider);
 		}
 	}
 	
