@@ -56,8 +56,8 @@ public class IntroLighting : MonoBehaviour
 				m_moreApps.transform.GetChild(i).gameObject.SetActive(false);
 			}
 			m_moreApps.GetComponent<Button>().enabled = false;
-			// The handler is unsubscribed only in the delayed check, so it stays attached if the
-			// location was not ready at four seconds.
+			// The handler is unsubscribed in the delayed check once the location is ready, or when
+			// this object is destroyed.
 			TabTale.Plugins.PSDK.PsdkSingleton<TabTale.Plugins.PSDK.PsdkEventSystem>.Instance.onLocationLoadedEvent += moreAppsLoaded;
 			Invoke("CheckIfMoreAppsNowEnabled", 4f);
 			
@@ -67,6 +67,10 @@ public class IntroLighting : MonoBehaviour
 		// it.
 		m_StartColor = RenderSettings.ambientLight;
 		Registry.player = GameObject.Find("Pony");
+	}
+	private void OnDestroy()
+	{
+		TabTale.Plugins.PSDK.PsdkSingleton<TabTale.Plugins.PSDK.PsdkEventSystem>.Instance.onLocationLoadedEvent -= moreAppsLoaded;
 	}
 	private void CheckIfMoreAppsNowEnabled()
 	{
@@ -348,15 +352,19 @@ public class IntroLighting : MonoBehaviour
 		float volume = 1;
 		while(volume >= 0)
 		{
+			bool anyAlive = false;
 			for(int i = 0; i < audios.Length; i++)
 			{
 				if(audios[i])
 				{
+					anyAlive = true;
 					volume-=0.04f;
 					audios[i].volume = volume;
 				}
 				yield return null;
 			}
+			if(!anyAlive)
+				break;
 		}
 		yield return null;
 	}
