@@ -34,7 +34,7 @@ public class JumpForce : CallaNixObject {
 
 	void OnTriggerEnter( Collider col ) 
 	{
-		if(CheckActivator(col.gameObject))
+		if(enabled && CheckActivator(col.gameObject))
 		{
             col.gameObject.rigidbody.AddForce (Vector3.up * jumpHeight * force);
 		}
