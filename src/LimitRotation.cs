@@ -19,8 +19,8 @@ public class LimitRotation : MonoBehaviour
 	// Use this for initialization
 	void Awake () 
 	{
-		// Limits are offsets from the starting X angle; eulerAngles stays in 0 to 360, so limits
-		// across 0 can never both hold.
+		// Limits are offsets from the starting X angle; Update compares the angle relative to the
+		// middle of the range, so limits across 0 hold.
 		minX = transform.eulerAngles.x + minLimit.x;
 		maxX = transform.eulerAngles.x + maxLimit.x;
 
@@ -36,13 +36,15 @@ public class LimitRotation : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		if (transform.eulerAngles.x < minX || transform.eulerAngles.x > maxX)
+		float midX = (minX + maxX) * 0.5f;
+		float x = midX + Mathf.DeltaAngle(midX, transform.eulerAngles.x);
+		if (x < minX || x > maxX)
 		{
-			float newX = (transform.eulerAngles.x < minX) ? minX : maxX;
+			float newX = (x < minX) ? minX : maxX;
 
 			transform.eulerAngles = new Vector3(newX, transform.eulerAngles.y, transform.eulerAngles.z);
-			// Rotation is locked on hitting a limit, and unFreeze a second later clears only the Z
-			// lock.
+			// Rotation is locked on hitting a limit, and unFreeze a second later clears the rotation
+			// locks.
 			rigidbody.freezeRotation = true;
 			Invoke("unFreeze", 1f);
 		}
@@ -50,6 +52,6 @@ public class LimitRotation : MonoBehaviour
 
 	void unFreeze()
 	{
-		rigidbody.constraints &= ~RigidbodyConstraints.FreezeRotationZ;
+		rigidbody.constraints &= ~RigidbodyConstraints.FreezeRotation;
 	}
 }
