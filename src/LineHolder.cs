@@ -75,10 +75,10 @@ public class LineHolder : MonoBehaviour {
             m_PartObjects[i].Init();
             m_PartObjects[i].SetPoints(points);
 
-            // Part 0 must be a PathDrawing whenever any part becomes OBJECT, or the cast throws.
+            // An OBJECT part follows part 0 as its path; m_Path stays null while part 0 is not a PathDrawing.
             if(type == LineTypes.OBJECT)
             {
-                ((ObjectDrawing)m_PartObjects[i]).m_Path = (PathDrawing)m_PartObjects[0];
+                ((ObjectDrawing)m_PartObjects[i]).m_Path = m_PartObjects[0] as PathDrawing;
             }
         }
     }
