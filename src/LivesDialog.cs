@@ -289,7 +289,8 @@ public class LivesDialog : MonoBehaviour {
 		FlurryStats.Instance.LogEvent("Out_of_Lives_PopUp", "Clicks", "Life_For_RV", false);
 		PSDKSetup.Instance.RewardedAds.Show(m_RVRewardLocation);
 		// The close handler is removed only on a rewarded close for this location. A skipped video
-		// leaves it attached, so each later click adds another handler.
+		// leaves it attached, so it is removed here before being added again.
+		PSDKRewardedAds.AdDidClose -= EndOfRV;
 		PSDKRewardedAds.AdDidClose += EndOfRV;
 	}
 
