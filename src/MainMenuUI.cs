@@ -44,6 +44,10 @@ public class MainMenuUI : MonoBehaviour
 		}
 	}
 
+	void OnDestroy(){
+		PsdkEventSystem.Instance.onLocationLoadedEvent -= moreAppsLoaded;
+	}
+
 	/// <summary>
 	/// Inspector references take priority. Scene lookup by name fills only the ones left empty.
 	/// </summary>
