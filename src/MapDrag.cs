@@ -146,6 +146,7 @@ public class MapDrag : MonoBehaviour {
 		dragging = true;
 		//nulinamas laikas;
 		MapSettings.dragTime  = 0;
+		newPosition = Vector2.zero;
 		if (mapBG) {
 			MapSettings.dragStartPos = new Vector2 (mapBG.transform.localPosition.x, mapBG.transform.localPosition.y);
 		}
@@ -173,7 +174,7 @@ public class MapDrag : MonoBehaviour {
 		// travelled distance in the drag's vertical direction.
 		if (gameMap && MapSettings.dragTime < 0.45f && MapSettings.isTweening==false && Settings.allowDragMap) {
 			//sukamas map ekranas
-			gameMap.GoToPositionSlow (newPosition*1.5f/scaleFactor + new Vector2(0,MapSettings.dragDistance*(topDirection ? 1 : -1)));
+			gameMap.GoToPositionSlow (newPosition*1.5f/gameMap.scaleFactor + new Vector2(0,MapSettings.dragDistance*(topDirection ? 1 : -1)));
 		}
 	}
 	
