@@ -310,7 +310,7 @@ public class MapGenerator : MonoBehaviour
         // FindBackgroundForPlatform.
         for(int i = 1; i < lh.m_PartObjects.Count; i++)
         {
-            string n = ((ObjectDrawing)lh.m_PartObjects[i]).m_SourceObject.name;
+            string n = m_Analogs.GetAnalog( ((ObjectDrawing)lh.m_PartObjects[i]).m_SourceObject, m_KingdomName).name;
             LineTypes type = lh.m_PartTypes[i];                 //here the type of an element is accessed
             System.Type sys = LineSysTypes.m_Types[(int)type];          // and here it is converted to a real type for a length zero check
             // set the starting index for later use and modification
@@ -434,7 +434,7 @@ public class MapGenerator : MonoBehaviour
     }
     private void AddOffsetObjects(ObjectDrawingOffset o)
     {
-        ObjectDrawingOffset p = (ObjectDrawingOffset)m_AvailableElements[o.m_SourceObject.name];
+        ObjectDrawingOffset p = (ObjectDrawingOffset)m_AvailableElements[m_Analogs.GetAnalog( o.m_SourceObject, m_KingdomName).name];
         // rotate all the positions with the path end rotation
         Quaternion angle = Quaternion.identity;
         Transform last = m_MainPath.m_Points[m_StartingIndex];
