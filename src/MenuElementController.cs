@@ -82,7 +82,7 @@ public class MenuElementController : MonoBehaviour {
 		if (addNowIncome) {
 			// Fractional gains build up until they reach a whole unit. Example: 100 over 2.5 s at
 			// 0.02 s per step gives 0.8 per step, so roughly four whole units every five steps.
-			currentAddIncome+=additionalIncome*Time.fixedDeltaTime/myTimeToAdd;
+			currentAddIncome+=myTimeToAdd>0 ? additionalIncome*Time.fixedDeltaTime/myTimeToAdd : additionalIncome;
 			int a = (int)currentAddIncome;
 			if (a>0) {
 				incomeOnStart+=a;
