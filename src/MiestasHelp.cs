@@ -26,6 +26,8 @@ public class MiestasHelp : MonoBehaviour
     private bool m_found_player;
 
     private static Dictionary<string, int> gp;
+
+    private Dictionary<GameObject, Vector3> m_arrowScales = new Dictionary<GameObject, Vector3>();
 	
 	void Awake() {
 		GameObject goCanvas = GameObject.Find("CanvasCardAlbumInLevels");
@@ -216,7 +218,12 @@ public class MiestasHelp : MonoBehaviour
 			scale.delay = delay;
 			scale.duration = 0.5f;
 			scale.from = new Vector3(0, 0, 0);
-			scale.to = arrow.transform.localScale;
+			Vector3 targetScale;
+			if (!m_arrowScales.TryGetValue(arrow, out targetScale)) {
+				targetScale = arrow.transform.localScale;
+				m_arrowScales[arrow] = targetScale;
+			}
+			scale.to = targetScale;
 			arrow.transform.localScale = Vector3.zero;
 			// The fade-in starts together with the scale-up, so the arrow never shows at full size
 			// before it pops.
