@@ -461,9 +461,6 @@ public class MinistorePageUI : MonoBehaviour {
 			                             {
 			TogglePageVisibility(false);
 			FlurryStats.Instance.LogEvent("Gems_Stores", "Clicks", "Close");
-			
-			if(m_OnExitDelegate != null)
-				m_OnExitDelegate();
 		});
 		
 		
