@@ -151,8 +151,8 @@ public class PlatformMotion : MonoBehaviour {
 			}
 		}
 		
-		// Assumes coin is assigned; Awake tolerates a missing coin but this line does not.
-		coin.SetActive(false);
+		// Like Awake, tolerates a missing coin.
+		if (coin) coin.SetActive(false);
 		coinActive = false;
 	}
 
