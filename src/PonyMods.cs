@@ -75,9 +75,9 @@ public class PonyMods
 			},
 			{
 				"wings", new Dictionary<string, PonyMod>(){
-					{"wings1", new PonyMod("wings1", "horseshoes", "icon-wings-01")},
-					{"wings2", new PonyMod("wings2", "horseshoes", "icon-wings-02")},
-					{"wings3", new PonyMod("wings3", "horseshoes", "icon-wings-03")}
+					{"wings1", new PonyMod("wings1", "wings", "icon-wings-01")},
+					{"wings2", new PonyMod("wings2", "wings", "icon-wings-02")},
+					{"wings3", new PonyMod("wings3", "wings", "icon-wings-03")}
 				}
 			}
 		};
