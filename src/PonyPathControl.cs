@@ -297,7 +297,7 @@ public class PonyPathControl : MonoBehaviour {
 
     /// <summary>
     /// Runs the move that was put off until the camera returned, then allows new moves. delayedPos
-    /// 0 runs none, and 1 from the map button runs MoveToPos1, not MoveToPos2.
+    /// 0 runs none, and 2 from the map button runs MoveToPos2.
     /// </summary>
     void ReturnedFromDeltaPos()
     {
@@ -357,7 +357,7 @@ public class PonyPathControl : MonoBehaviour {
             }
             else
             {
-                delayedPos = 1;
+                delayedPos = 2;
 
                 if (!preparingToRun)
                 {
