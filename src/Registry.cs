@@ -348,7 +348,7 @@ public class Registry : MonoBehaviour {
 			return ++activeSavePos;
 		}
 		else {
-			return 0;
+			return activeSavePos = 0;
 		}
 	}
 
@@ -358,7 +358,7 @@ public class Registry : MonoBehaviour {
 			return --activeSavePos;
 		}
 		else {
-			return playerData.Count - 1;
+			return activeSavePos = playerData.Count - 1;
 		}
 	}
 
