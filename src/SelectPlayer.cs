@@ -12,10 +12,10 @@ public class SelectPlayer : MonoBehaviour
 	void Update ()
 	{
 		// Allow using keyboard confirm button to select player
-		if (Input.GetKeyDown(KeyCode.Return))
+		if (Input.GetKeyDown(KeyCode.Return) && (Registry.active_player_id == id || FindObjectsOfType<SelectPlayer>().Length == 1))
 		{
-			// Every SelectPlayer instance in the scene polls Return, so one press runs the
-			// selection once per instance; the last to run sets active_player_id.
+			// Every SelectPlayer instance in the scene polls Return, but only the instance
+			// matching the current active_player_id, or the only one, confirms the selection.
 			OnMouseDown();
 		}
 	}
