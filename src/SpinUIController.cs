@@ -122,10 +122,10 @@ public class SpinUIController : MonoBehaviour
 	
 	private void OnDisable()
 	{
-		// Destroys only the Image component of the second backdrop, and only when its parent holds
+		// Destroys the second backdrop object, and only when its parent holds
 		// more than one child.
 		if(blackBg2 && blackBg2.transform.parent.childCount > 1){
-			Destroy(blackBg2);
+			Destroy(blackBg2.gameObject);
 		}
 	}
 
