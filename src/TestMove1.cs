@@ -116,7 +116,7 @@ public class TestMove1 : CallaNixObject
 	void UpdateSpeed()
 	{
 		// time can be set to zero, so we avoid errors
-		speed = (timeSec != 0) ? 360f / Mathf.PI / timeSec : 0;
+		speed = (timeSec != 0) ? ((activeAxis == axisEnum.X) ? 360f / Mathf.PI : 360f) / timeSec : 0;
     }
 	
 	// some control methods
@@ -174,7 +174,7 @@ public class TestMove1 : CallaNixObject
 		if (gizmosPathSegments < 3) gizmosPathSegments = 3;
 
 		// draw pathway
-		float segmentSeq = 360f / Mathf.PI / (float)gizmosPathSegments;
+		float segmentSeq = ((activeAxis == axisEnum.X) ? 360f / Mathf.PI : 360f) / (float)gizmosPathSegments;
 	    for(int i = 0; i < gizmosPathSegments; i++)
 	    {
 			Vector3 nextPosPath = (i < gizmosPathSegments - 1) ? 

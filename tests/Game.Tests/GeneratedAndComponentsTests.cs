@@ -292,7 +292,7 @@ namespace Game.Tests
                 case "TestMove1":
                     TestMove1 move = go.AddComponent<TestMove1>();
                     move.activeAxis = TestMove1.axisEnum.Z;
-                    move.timeSec = 6 / Mathf.PI;
+                    move.timeSec = 6;
                     break;
                 case "CircularMovementRefactor":
                     go.AddComponent<Rigidbody>();
