@@ -157,6 +157,8 @@ public class UIControls : MonoBehaviour
 	[HideInInspector]
 	public bool countTime = true;
 
+	private bool sceneCountsTime = true;
+
 	[HideInInspector]
 	public float updateInterval = 0.5f;
 
@@ -334,6 +336,7 @@ public class UIControls : MonoBehaviour
 		Registry.timeBonus = true;
 
 		GetInitialTime();
+		sceneCountsTime = countTime;
 		timeLeft = INITIAL_TIME;
 		
 		if((bool) fireB)
@@ -608,7 +611,7 @@ public class UIControls : MonoBehaviour
 			}
 		}
 		
-		countTime = !Registry.introIsPlaying;
+		countTime = sceneCountsTime && !Registry.introIsPlaying;
 		
 		if(countTime)
 		{
