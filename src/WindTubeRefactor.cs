@@ -39,8 +39,8 @@ public class WindTubeRefactor : GenerationObject
         m_Child = transform.Find("Pivot");
         if (m_Child != null)
         { 
-            // Only the pitch comes from m_Angle. Yaw and roll copy this object's own local angles.
-            m_Child.localEulerAngles = new Vector3(m_Angle, transform.localEulerAngles.y, transform.localEulerAngles.z);
+            // Only the pitch comes from m_Angle. Yaw and roll are inherited from this object's rotation.
+            m_Child.localEulerAngles = new Vector3(m_Angle, 0, 0);
             BoxCollider col = m_Child.GetComponent<BoxCollider>();
             col.size = new Vector3(col.size.x, m_Length, col.size.z);
             // Centring at half the length makes the box reach from the pivot out to m_Length. A
