@@ -1951,6 +1951,7 @@ public class BotCtrl : CallaNixObject
 	{
 		goLeft = goTime;
 		goLeftTime = 0;
+		goRight = 0;
 		goRightTime = 0;
 	}
 
