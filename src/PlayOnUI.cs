@@ -416,7 +416,9 @@ public class PlayOnUI : MonoBehaviour
         m_EnabledTimer = false;
         PSDKSetup.Instance.RewardedAds.Show(m_RewardLocation);
         // This handler stays subscribed until a rewarded close arrives for this location or the
-        // popup is disabled. Unrewarded closes leave it attached, and another watch adds it again.
+        // popup is disabled. Unrewarded closes leave it attached, so it is removed here before
+        // being added again.
+        PSDKRewardedAds.AdDidClose -= HandleAdDidClose;
         PSDKRewardedAds.AdDidClose += HandleAdDidClose;
 	}
 
