@@ -492,6 +492,23 @@ namespace Game.Tests
             Assert.False(skin1.transform.Find("Price_Field").gameObject.activeSelf);
         }
 
+        /// <summary>Reopening the wardrobe before its closing has switched the panels off keeps them on.</summary>
+        [Fact]
+        public void ReopeningTheWardrobeQuicklyKeepsItsPanelsOn()
+        {
+            Registry.tutorialState = 0;
+            DressUpCategoriesRemake dressUp = DressUp();
+            OpenSkinItem1(dressUp);
+            dressUp.Enable(false);
+            EngineHost.RunFor(0.5f);
+            dressUp.Enable(true);
+            EngineHost.RunFor(dressUp.slideOutTime * 2f);
+
+            NoErrors();
+            foreach (string panel in new[] { "DressUpCategories", "ScrollRect", "DressUpBackground" })
+                Assert.True(GameObject.Find("Canvas").transform.Find(panel).gameObject.activeSelf, panel);
+        }
+
         [Fact]
         public void AVideoItemIsPutOnOnlyAfterItsOwnRewardedVideo()
         {
