@@ -475,6 +475,28 @@ namespace Game.Tests
             Assert.Equal(1, Registry.active_player_id);
         }
 
+        /// <summary>With several characters in the select scene, Return confirms the shown one, not whichever updates last.</summary>
+        [Fact]
+        public void ReturnAmongSeveralCharactersConfirmsTheShownOne()
+        {
+            PlayerSceneControl();
+            Place<SelectUI>("SelectUI");
+            Registry.active_player_id = 1;
+            Obj("kim").AddComponent<SelectPlayer>().id = 1;
+            Obj("tom").AddComponent<SelectPlayer>().id = 0;
+            EngineHost.Frames(2);
+
+            EngineHost.KeyDown(KeyCode.Return);
+            EngineHost.Frame();
+            EngineHost.KeyUp(KeyCode.Return);
+            EngineHost.RunFor(3f);
+            Assert.Equal(new[] { "map" }, EngineHost.LoadedLevels);
+            ChoosePopup();
+            EngineHost.Frames(2);
+
+            Assert.Equal(1, Registry.active_player_id);
+        }
+
         [Theory]
         [InlineData("PlayB", typeof(MainUI))]
         [InlineData("BackB", typeof(SelectUI))]
