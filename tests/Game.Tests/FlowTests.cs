@@ -220,23 +220,26 @@ namespace Game.Tests
     /// <summary>J4: a scene change ends in its scene load whether or not an ad shows.</summary>
     public class FlowSceneChangeTests : FlowTest
     {
+        /// <summary>With a rewarded ad ready, a scene without a level number (the generated level) gets no chest and loads.</summary>
         [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void LevelLoadsWithOrWithoutInterstitial(bool adReady)
+        [InlineData(false, false, "02lvl_pony")]
+        [InlineData(true, false, "02lvl_pony")]
+        [InlineData(false, true, "Generated")]
+        public void LevelLoadsWithOrWithoutInterstitial(bool adReady, bool rewardedReady, string scene)
         {
             PsdkStandIn.InterstitialReady = adReady;
+            PsdkStandIn.RewardedAdReady = rewardedReady;
             Tutorial(0);
             EnterScene<ShopScene>("select");
             BuildMap(2);
             Registry.levelUnlocked[1] = 1;
             EngineHost.Frames(3);
 
-            Registry.scene.GetComponent<BaseScene>().LoadLevelFromMenu("02lvl_pony");
+            Registry.scene.GetComponent<BaseScene>().LoadLevelFromMenu(scene);
             EngineHost.RunFor(5f);
 
             Assert.Equal(adReady, PsdkStandIn.ShownLocations.Contains("sceneTransitions"));
-            Assert.Equal("02lvl_pony", Application.loadedLevelName);
+            Assert.Equal(scene, Application.loadedLevelName);
         }
 
         [Fact]
