@@ -496,6 +496,20 @@ namespace Game.Tests
             Assert.Equal(new[] { "05lvl_pony", scene }, EngineHost.LoadedLevels);
             Assert.Equal(level, Registry.currentLevel);
         }
+
+        /// <summary>In a level without the map laid over it, Next goes back to the map scene.</summary>
+        [Fact]
+        public void NextWithoutTheMapOverTheLevelLoadsTheMapScene()
+        {
+            FinishLevel(2, level => UnityEngine.Object.DestroyImmediate(level.Find("CanvasLevelSelect2").gameObject));
+            RunIntoGate();
+
+            VCButtonBase.GetInstance("NextB").Tap();
+            EngineHost.RunFor(5f);
+
+            Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
+            Assert.Equal(new[] { "05lvl_pony", "select" }, EngineHost.LoadedLevels);
+        }
     }
 
     /// <summary>Level 5 with what a fail opens: the fairy, the save-me popup (PlayOn (C) with PlayOnUI and its
