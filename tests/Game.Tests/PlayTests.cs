@@ -510,6 +510,24 @@ namespace Game.Tests
             Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
             Assert.Equal(new[] { "05lvl_pony", "select" }, EngineHost.LoadedLevels);
         }
+
+        /// <summary>From level 50 on, Next shows only with 50 orbs saved in all; a level's orb saved before and
+        /// taken again on a replay counts once.</summary>
+        [Fact]
+        public void AnOrbTakenAgainOnAReplayCountsOnceTowardsNext()
+        {
+            for (int i = 1; i < 50; i++)
+                Registry.levelStars[i] = 13; // levels 2 to 50: 49 orbs, level 50's among them
+            Transform level = FinishLevel(2, root => root.Find("Controls").GetComponent<UIControls>().levelNr = 50);
+            Registry.score = 2;
+            Registry.score2 = 1;
+
+            RunIntoGate();
+
+            Assert.Equal(50, Registry.currentLevel);
+            Assert.False(level.Find("UI Root (2D)/Camera/Finish (C)/NextB").gameObject.activeSelf);
+            Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
+        }
     }
 
     /// <summary>Level 5 with what a fail opens: the fairy, the save-me popup (PlayOn (C) with PlayOnUI and its
