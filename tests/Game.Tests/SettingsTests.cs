@@ -131,8 +131,11 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Errors);
         }
 
-        [Fact]
-        public void OutOfLivesVideoGivesOneLife()
+        /// <summary>A fully watched video gives one life, also after a video skipped before it.</summary>
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1)]
+        public void OutOfLivesVideoGivesOneLife(int skipped)
         {
             EngineHost.LoadLevel("select");
             Registry.tutorialState = 0;
@@ -147,6 +150,13 @@ namespace Game.Tests
 
             Click(hud.Find("ButtonPlus"));
             Assert.True(dialog.Find("Dialog/ButtonRV").gameObject.activeSelf);
+            PsdkStandIn.RewardedAdRewards = false;
+            for (int i = 0; i < skipped; i++)
+            {
+                Click(dialog.Find("Dialog/ButtonRV"));
+                EngineHost.Frames(30);
+            }
+            PsdkStandIn.RewardedAdRewards = true;
             Click(dialog.Find("Dialog/ButtonRV"));
             EngineHost.Frames(30);
 
