@@ -198,6 +198,29 @@ namespace Game.Tests
             EngineHost.Frame();
             Assert.True(MapSettings.dragDistance >= MapSettings.minDragDistance); // a drag, not a tap on a level
         }
+
+        /// <summary>A tap without movement, even after a flicked drag, leaves the map where it was.</summary>
+        [Fact]
+        public void ATapAfterADragLeavesTheMapWhereItWas()
+        {
+            GameMap map = MapScene(1);
+            Place<MapDrag>("MapDrag");
+            EngineHost.RunFor(1.5f);
+            EngineHost.TouchBegin(0, new Vector2(300, 100));
+            EngineHost.Frame();
+            EngineHost.TouchMove(0, new Vector2(300, 160));
+            EngineHost.Frame();
+            EngineHost.TouchEnd(0);
+            EngineHost.RunFor(2f);              // the flick's tween ends
+            Vector3 before = map.mapBG.transform.localPosition;
+
+            EngineHost.TouchBegin(0, new Vector2(500, 300));
+            EngineHost.Frame();
+            EngineHost.TouchEnd(0);
+            EngineHost.RunFor(2f);
+
+            Assert.Equal(before, map.mapBG.transform.localPosition);
+        }
     }
 
     public class OldMenuUnlockTests : OldMenuTest
