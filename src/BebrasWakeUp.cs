@@ -13,13 +13,13 @@ public class BebrasWakeUp : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		if ((bool)target) {
+		if (target) {
 			bebrasData = target.GetComponent<Bebras>();
 		}
 	}
 	
 	void OnTriggerEnter(Collider col) {
-		if (col.gameObject.tag=="Player" && active && (bool)bebrasData) {
+		if (col.gameObject.tag=="Player" && active && bebrasData) {
 			bebrasData.WakeUp();
 		}
 	}
@@ -28,7 +28,7 @@ public class BebrasWakeUp : MonoBehaviour {
 	/// Calls WakeUp without checking active.
 	/// </summary>
 	public void WakeUp() {
-		if ((bool)bebrasData) {
+		if (bebrasData) {
 			bebrasData.WakeUp();
 		}
 	}

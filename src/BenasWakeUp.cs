@@ -12,7 +12,7 @@ public class BenasWakeUp : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		if ((bool)target) {
+		if (target) {
 			benasData = target.GetComponent<Benas>();
 		}
 	}
@@ -23,7 +23,7 @@ public class BenasWakeUp : MonoBehaviour {
 	}
 	
 	void OnTriggerEnter(Collider col) {
-		if (col.gameObject.tag=="Player" && (bool)benasData) {
+		if (col.gameObject.tag=="Player" && benasData) {
 			benasData.WakeUp();
 		}
 	}

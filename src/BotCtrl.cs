@@ -274,8 +274,8 @@ public class BotCtrl : CallaNixObject
 
 		col.height = COLL_HEIGHT;
 		
-		deltaX = (float) transform.position.x;
-		deltaZ = (float) transform.position.z;
+		deltaX = transform.position.x;
+		deltaZ = transform.position.z;
 		
 		defaultSpeed = speed;
 		

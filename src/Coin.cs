@@ -97,19 +97,19 @@ public class Coin : MonoBehaviour {
 	/// Rotation runs only while the coin is visible, and Start disables it until then.
 	/// </summary>
 	void DisableRotation() { 
-        if ((bool)dust && (bool)dust.GetComponent<Rotate>()) {
+        if (dust && dust.GetComponent<Rotate>()) {
             dust.GetComponent<Rotate>().enabled = false;
         }
-        if ((bool)sphere && (bool)sphere.GetComponent<Rotate>()) {
+        if (sphere && sphere.GetComponent<Rotate>()) {
             sphere.GetComponent<Rotate>().enabled = false;
         }
     }
     
     void EnableRotation() {
-        if ((bool)dust && (bool)dust.GetComponent<Rotate>()) {
+        if (dust && dust.GetComponent<Rotate>()) {
             dust.GetComponent<Rotate>().enabled = true;
         }
-        if ((bool)sphere && (bool)sphere.GetComponent<Rotate>()) {
+        if (sphere && sphere.GetComponent<Rotate>()) {
             sphere.GetComponent<Rotate>().enabled = true;
         }
     }

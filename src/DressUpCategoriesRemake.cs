@@ -734,7 +734,7 @@ public class DressUpCategoriesRemake : MonoBehaviour
         {
             tutorialHelpFinger.GetComponent<Image>().enabled = false;
             tutorialHelpFinger.gameObject.SetActive(false);
-            (Registry.scene.GetComponent<ShopScene>() as ShopScene).TutorialPrepareMapArea();
+            Registry.scene.GetComponent<ShopScene>().TutorialPrepareMapArea();
             
             FlurryStats.Instance.LogEvent("Tutorial", "Step_Completed", (Registry.TutorialFlurryStates.Dressup_Wings).ToString()); 
         }

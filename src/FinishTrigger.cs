@@ -125,24 +125,24 @@ public class FinishTrigger : CallaNixObject {
 		// OnLevelFinish fires after finishDelay, carrying the time counted until that moment.
 		Invoke("DoFinishActions", finishDelay);
 		
-		if ((bool)lookTarget) {
+		if (lookTarget) {
 			CameraController cameraController = Camera.main.GetComponent<CameraController>();
-			if ((bool)cameraController) {
+			if (cameraController) {
 				cameraController.LockCameraPosition();
 				cameraController.lookTarget = lookTarget.transform;
 				cameraController.t = 0;
 			}
-			if ((bool)lookTarget.GetComponent<Dog>()) {
+			if (lookTarget.GetComponent<Dog>()) {
 				lookTarget.GetComponent<Dog>().Play();
 			} else {
 				Animator dogAnimator = lookTarget.GetComponent<Animator>();
-				if ((bool)dogAnimator) {
+				if (dogAnimator) {
 					dogAnimator.SetBool("away", true);
 				}
 			}
 		}		
 		
-		if ((bool)Registry.player) {			
+		if (Registry.player) {			
 			// Controls are disabled for 1000 seconds, which covers the rest of the level.
 			Registry.player.GetComponent<BotCtrl>().DisableControls(1000.0f);
 			
@@ -151,18 +151,18 @@ public class FinishTrigger : CallaNixObject {
 			}
 		}
 		
-		if ((bool)controls) {
+		if (controls) {
 			controls.GetComponent<UIControls>().hide = true;
 		}
-		if ((bool)bossNoise && (bool)bossNoise.audio) {
+		if (bossNoise && bossNoise.audio) {
 			bossNoise.audio.Stop();
 		}		
 		
-		if ((bool)actionObj && (bool)actionObj.GetComponent<CallaNixObject>()) {
+		if (actionObj && actionObj.GetComponent<CallaNixObject>()) {
                 actionObj.GetComponent<CallaNixObject>().ExecuteCommand("Execute", null);
         }
 		
-		if ((bool)audio) {
+		if (audio) {
 			audio.Play();
 		}
 		
@@ -180,25 +180,25 @@ public class FinishTrigger : CallaNixObject {
 	void ShowCurtain() {
 		// curtain, levelEnd, finishScreen and stars are never assigned in this class, so these
 		// checks fail unless something sets them.
-		if ((bool)curtain) {
+		if (curtain) {
 			curtain.GetComponent<CallaNixObject>().ExecuteCommand("Enable", null);
 		}
 	}
 	
 	void ShowEnd() {
-		if ((bool)levelEnd) {
+		if (levelEnd) {
 			levelEnd.GetComponent<CallaNixObject>().ExecuteCommand("Enable", null);
 		}
 	}
 	
 	void ShowKeyPart() {
-		if ((bool)finishScreen) {
+		if (finishScreen) {
 			finishScreen.GetComponent<FinishScreen>().MoveActiveParts();
 		}
 	}
 	
 	void ShowStars() {
-		if ((bool)stars) {
+		if (stars) {
 			int amount = 0;
 			stars.GetComponent<CallaNixObject>().ExecuteCommand("Enable", null);
 			foreach (Transform child in stars.transform) { 
@@ -207,24 +207,24 @@ public class FinishTrigger : CallaNixObject {
 						// A totalScore of zero makes the ratio NaN or infinity.
 						float res = (Registry.score*1.0f) / Registry.totalScore;
 						if (res >= Registry.achievementScorePercentage) {
-							if ((bool)starOn_Material) {
+							if (starOn_Material) {
 								child.gameObject.renderer.material = starOn_Material;
 							}
 							amount++;
 						} else {
-							if ((bool)starOff_Material) {
+							if (starOff_Material) {
 								child.gameObject.renderer.material = starOff_Material;
 							}
 						}
 						break;
 					case "Object002":
 						if (Registry.timeBonus) {
-							if ((bool)starOn_Material) {
+							if (starOn_Material) {
 								child.gameObject.renderer.material = starOn_Material;
 							}
 							amount++;
 						} else {
-							if ((bool)starOff_Material) {
+							if (starOff_Material) {
 								child.gameObject.renderer.material = starOff_Material;
 							}
 						}
@@ -278,7 +278,7 @@ public class FinishTrigger : CallaNixObject {
 	/// </summary>
 	bool CheckCondition(GameObject player) {
 		if (checkForKey) {
-			if ((bool)keyPart) {
+			if (keyPart) {
 				if (player.GetComponent<Inventory>().ItemExists(keyPart)) {
 					return true;
 				}
@@ -293,8 +293,8 @@ public class FinishTrigger : CallaNixObject {
 	}
 	
 	bool RegistryHasScene() {
-		if ((bool)Registry.scene) {
-			if ((bool)Registry.scene.GetComponent<BaseScene>()) {
+		if (Registry.scene) {
+			if (Registry.scene.GetComponent<BaseScene>()) {
 				Debug.Log("<"+Registry.scene.name+">");
 				return true;
 			}
@@ -330,7 +330,7 @@ public class FinishTrigger : CallaNixObject {
         Gizmos.DrawCube(new Vector3(transform.position.x, transform.position.y, transform.position.z), 
 			new Vector3(0.3f, 0.3f, 0.3f));
 		Gizmos.DrawWireCube(transform.position, transform.collider.bounds.size);
-		if ((bool)actionObj) {
+		if (actionObj) {
 			Gizmos.color = Color.white;
 			float sphereRadius = 0.15f;
 			Gizmos.DrawLine(transform.position, actionObj.transform.position);

@@ -226,7 +226,7 @@ public class LivesController : MonoBehaviour {
 		// Each life still missing after the current one adds a full interval. With 5 max, 2 lives
 		// and 30 minutes this is 2 × 1800 = 3600 seconds plus the current remainder. Only the
 		// Minutes part of the interval is used.
-		int livesToRestore = (m_MaxHealth - m_Health - 1) * ((int)(m_LifeRecoveryTime.Minutes * 60));
+		int livesToRestore = (m_MaxHealth - m_Health - 1) * (m_LifeRecoveryTime.Minutes * 60);
 
 		return timeLeft + livesToRestore;
 	}

@@ -196,9 +196,9 @@ public class LivesDialog : MonoBehaviour {
 
 			//ANIMATION
 			if( m_FullGame.GetComponent<TweenScale> () == null ){
-				((Component)m_FullGame).gameObject.AddComponent<TweenScale>();
+				m_FullGame.gameObject.AddComponent<TweenScale>();
 			}
-			TweenScale animscale = ((Component)m_FullGame).GetComponent<TweenScale>();
+			TweenScale animscale = m_FullGame.GetComponent<TweenScale>();
 			animscale.from = Vector3.one * 1.5f;
 			animscale.duration = 0.81f;
 			// This overwrites the 1.5 scale set above, so only the shared ministore animation

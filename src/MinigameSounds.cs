@@ -62,7 +62,7 @@ public class MinigameSounds : MonoBehaviour {
         }
         // The int overload of Random.Range excludes the upper bound, so with 3 clips the index is
         // 0, 1 or 2.
-        int index = (int)Random.Range(0, voiceovers.Length);
+        int index = Random.Range(0, voiceovers.Length);
         if(voiceovers[index]) {
             AudioSource.PlayClipAtPoint(voiceovers[index], Registry.player.transform.position, .75f);
             waitForNextVoiceover = delayBetweenVoiceovers;

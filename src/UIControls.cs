@@ -198,7 +198,7 @@ public class UIControls : MonoBehaviour
 
 		GameObject go = GameObject.Find("UI Root (2D) loading screen/Camera");
 
-		if((bool)go)
+		if(go)
 		{
 			blackFader = go.transform.FindChild("Black (C)").gameObject;
 		}else{
@@ -243,11 +243,11 @@ public class UIControls : MonoBehaviour
 	        {
 	            GameObject uiRootCamera = GameObject.Find("UI Root (2D)/Camera");
 	            
-	            if((bool) uiRootCamera)
+	            if(uiRootCamera)
 	            {
 	            	uiRootCamera.GetComponent<Camera>().rect = new Rect(0, -Registry.bannerSizeScreen, 1, 1);
 	    			
-	    			if((bool) uiCamera){
+	    			if(uiCamera){
 	    				uiCamera.GetComponent<Camera>().rect = new Rect(0, -Registry.bannerSizeScreen, 1, 1);
 	    			}
 
@@ -264,12 +264,12 @@ public class UIControls : MonoBehaviour
 	        }
 	        else{
 
-				if((bool) uiCamera){
+				if(uiCamera){
 					uiCamera.GetComponent<Camera>().rect = new Rect(0, 0, 1, 1);
 				}
 	        	GameObject uiRootCamera = GameObject.Find("UI Root (2D)/Camera");
 	            
-	            if((bool) uiRootCamera)
+	            if(uiRootCamera)
 	            {
 	            	uiRootCamera.GetComponent<Camera>().rect = new Rect(0, 0, 1, 1);
 	            }
@@ -290,7 +290,7 @@ public class UIControls : MonoBehaviour
 
 	if(Registry.tutorialState == 2 || Registry.tutorialState == 3){
 		GameObject menuH = GameObject.Find("Menu");
-		if((bool) menuH)
+		if(menuH)
 		{
 			menuH.SetActive(false);
 		}
@@ -309,7 +309,7 @@ public class UIControls : MonoBehaviour
 			}
 		}
 
-		if((bool) blackFader){
+		if(blackFader){
 			NGUITools.SetActive(blackFader, true);
 		}
 	
@@ -323,9 +323,9 @@ public class UIControls : MonoBehaviour
 		
 		ActivateUseButton(useButtonIsActive);
 		
-		if((bool) audioOff)
+		if(audioOff)
 			audioOff.SetActive(!Registry.audioOn);
-		if((bool) controlsOff)
+		if(controlsOff)
 			controlsOff.SetActive(!Registry.showControls);
 		
 		ShowOptions(showOptions);
@@ -339,15 +339,15 @@ public class UIControls : MonoBehaviour
 		sceneCountsTime = countTime;
 		timeLeft = INITIAL_TIME;
 		
-		if((bool) fireB)
+		if(fireB)
 		fireBPosX = fireB.transform.localPosition.x;
-		if((bool) useB)
+		if(useB)
 		useBPosX = useB.transform.localPosition.x;
 		
 		if(!Registry.showControls)
-		{	if((bool) fireB)
+		{	if(fireB)
 			fireB.transform.localPosition = new Vector3(-Screen.width*0.5f, fireB.transform.localPosition.y, fireB.transform.localPosition.z);
-			if((bool) useB)
+			if(useB)
 			useB.transform.localPosition = new Vector3(-Screen.width*0.5f, useB.transform.localPosition.y, useB.transform.localPosition.z);
 		}
 		
@@ -356,7 +356,7 @@ public class UIControls : MonoBehaviour
 
 		SetFireAndUseButtons();
 		
-		if((bool) timeLabel){
+		if(timeLabel){
 			timeLabel.transform.SetLocalPositionX(-700);
 		}
 
@@ -534,14 +534,14 @@ public class UIControls : MonoBehaviour
 				Registry.showControls = !Registry.showControls;
 				controlsOff.SetActive(!Registry.showControls);
 				if(Registry.showControls){
-					if((bool) fireB)
+					if(fireB)
 					fireB.transform.localPosition = new Vector3(fireBPosX, fireB.transform.localPosition.y, fireB.transform.localPosition.z);
-					if((bool) useB)
+					if(useB)
 					useB.transform.localPosition = new Vector3(useBPosX, useB.transform.localPosition.y, useB.transform.localPosition.z);
 				}else{
-					if((bool) fireB)
+					if(fireB)
 					fireB.transform.localPosition = new Vector3(-Screen.width*0.5f, fireB.transform.localPosition.y, fireB.transform.localPosition.z);
-					if((bool) useB)
+					if(useB)
 					useB.transform.localPosition = new Vector3(-Screen.width*0.5f, useB.transform.localPosition.y, useB.transform.localPosition.z);
 				}
 			}
@@ -635,7 +635,7 @@ public class UIControls : MonoBehaviour
 			Registry.timeBonus = false;
 		}
 		
-		if((bool) timeLabel)
+		if(timeLabel)
 		{
 			if(Registry.showFpsCounter)
 			{
@@ -715,7 +715,7 @@ public class UIControls : MonoBehaviour
 	
 	void Hide(bool hide_obj)
 	{
-		if((bool)leftB){
+		if(leftB){
 			if(stickControl){
 				NGUITools.SetActive(leftB, false);
 			}else{
@@ -723,7 +723,7 @@ public class UIControls : MonoBehaviour
 			}
 		}
 
-		if((bool)rightB){
+		if(rightB){
 			if(stickControl){
                 NGUITools.SetActive(rightB, false);
             } else{
@@ -731,15 +731,15 @@ public class UIControls : MonoBehaviour
             }
 		} 
 
-		if((bool)useB){
+		if(useB){
 			NGUITools.SetActive(useB, !hide_obj && useButtonIsActive && !disableUseButton);
 		} 
 		
-		if((bool)fireB){
+		if(fireB){
 			NGUITools.SetActive(fireB, !hide_obj && !useButtonIsActive && !disableFireButton);
 		}
 
-		if((bool)jumpB){
+		if(jumpB){
 			if(stickControl){
                 NGUITools.SetActive(jumpB, false);
             } else{
@@ -747,31 +747,31 @@ public class UIControls : MonoBehaviour
             }
 		} 
 		
-		if((bool)pauseB){
+		if(pauseB){
 			NGUITools.SetActive(pauseB, !hide_obj);
 		}
 
-		if((bool)clockPanel){
+		if(clockPanel){
 			NGUITools.SetActive(clockPanel, !hide_obj);
 		} 
 		
-		if((bool)scorePanel){
+		if(scorePanel){
 			NGUITools.SetActive(scorePanel, !hide_obj);
 		}
 		
-		if((bool)videoPanel){
+		if(videoPanel){
 			NGUITools.SetActive(videoPanel, !hide_obj && (!Settings.inGameVideoIsWatched && !Settings.hideInGameVideoBanner) );
 		}
 
-        if((bool)doublePrizePanel){
+        if(doublePrizePanel){
 			NGUITools.SetActive(doublePrizePanel, !hide_obj && PSDKSetup.Instance.RewardedAds.IsAdReady());
 		}
 
-		if((bool) iconsBalloon){
+		if(iconsBalloon){
 			iconsBalloon.GetComponent<UIAnchor>().relativeOffset.y = BoolToInt(!(!hide_obj && Registry.showIconsBalloon));
 		}
 
-		if((bool) joyStick){
+		if(joyStick){
 			if(stickControl){
                 NGUITools.SetActive(joyStick, !hide_obj && Registry.showControls);
             } else{
@@ -809,7 +809,7 @@ public class UIControls : MonoBehaviour
 	{
 		showSettings = show;
 		
-		if((bool)settingsPanel){
+		if(settingsPanel){
 			NGUITools.SetActive(settingsPanel, show);
 		}
 		
@@ -823,7 +823,7 @@ public class UIControls : MonoBehaviour
 
 	public void ShowLoadingLabel(bool show)
 	{
-		if((bool) loadingLabel){
+		if(loadingLabel){
 			NGUITools.SetActive(loadingLabel, show);
 		}
 	}
@@ -890,7 +890,7 @@ public class UIControls : MonoBehaviour
 	
 	void SetQualityButton()
 	{
-		if((bool) qualityOn)
+		if(qualityOn)
 		{
 			Vector3 pos = qualityOn.transform.localPosition;
 			switch(Registry.currentQuality)
@@ -937,49 +937,49 @@ public class UIControls : MonoBehaviour
 
 	void FillBabySettings(){
 		
-		if((bool)platformsLabel){
+		if(platformsLabel){
 			platformsLabel.GetComponent<UILabel>().text = BabyGameSettings.platformsCount.ToString();
 		}
 		
-		if((bool)orangesLabel){
+		if(orangesLabel){
 			orangesLabel.GetComponent<UILabel>().text = BabyGameSettings.totalOranges.ToString();
 		}
 		
-		if((bool)percentageLabel){
+		if(percentageLabel){
 			percentageLabel.GetComponent<UILabel>().text = BabyGameSettings.starsPercentage.ToString();
 		}
 		
-		if((bool)accuracyLabel){
+		if(accuracyLabel){
 			accuracyLabel.GetComponent<UILabel>().text = BabyGameSettings.accuracyPercentage.ToString();
 		}
 		
 		for (int i = 0; i < typeLabel.Length; i++) {
-			if((bool)typeLabel[i]){
+			if(typeLabel[i]){
 				typeLabel[i].GetComponent<UILabel>().text = BGSettings.GetComponent<BabyGameInit>().platformTypes[i].ToString();
 			}
 		}
 		
 		for (int i = 0; i < speedLabel.Length; i++) {
-			if((bool)speedLabel[i]){
+			if(speedLabel[i]){
 				speedLabel[i].GetComponent<UILabel>().text = ((BGSettings.GetComponent<BabyGameInit>().platformSpeed[i] < 0)?"/":string.Empty) + BGSettings.GetComponent<BabyGameInit>().platformSpeed[i].ToString();
 			}
 		}
 		
 		for (int i = 0; i < sizeLabel.Length; i++) {
-			if((bool)sizeLabel[i]){ 
+			if(sizeLabel[i]){ 
 				sizeLabel[i].GetComponent<UILabel>().text = BGSettings.GetComponent<BabyGameInit>().platformTarget[i].ToString();
 			}
 		}
 		
-		if((bool)stars[0]){
+		if(stars[0]){
 			stars[0].SetActive(BabyGameSettings.accuracyPercentage > 0);
 		}
 		
-		if((bool)stars[1]){
+		if(stars[1]){
 			stars[1].SetActive(BabyGameSettings.accuracyPercentage >= BabyGameSettings.starsPercentage/2);
 		}
 		
-		if((bool)stars[2]){
+		if(stars[2]){
 			stars[2].SetActive(BabyGameSettings.accuracyPercentage >= BabyGameSettings.starsPercentage);
 		}
 	}
@@ -1052,44 +1052,44 @@ public class UIControls : MonoBehaviour
 		greenBar = GameObject.Find("green_bar");
 		yellowBar = GameObject.Find("yellow_bar");
 
-		if((bool)greenBar){ NGUITools.SetActive(greenBar, false);
+		if(greenBar){ NGUITools.SetActive(greenBar, false);
 		}
 		
 		collectiblesCheck = GameObject.Find("collectibles_check");
-		if((bool)collectiblesCheck){ NGUITools.SetActive(collectiblesCheck, false);
+		if(collectiblesCheck){ NGUITools.SetActive(collectiblesCheck, false);
 		}
 		
 		diamondCheck = GameObject.Find("diamond_check");
-		if((bool)diamondCheck){ NGUITools.SetActive(diamondCheck, false);
+		if(diamondCheck){ NGUITools.SetActive(diamondCheck, false);
 		}
 		
 		if(!orbIndicator){orbIndicator = GameObject.Find("Sprite (diamond) new");}
 
 		orangesProgress = GameObject.Find("oranges-progress");
-		if((bool)orangesProgress){ orangesProgress.GetComponent<UISprite>().fillAmount = 1.0f;
+		if(orangesProgress){ orangesProgress.GetComponent<UISprite>().fillAmount = 1.0f;
 		}
 		
 		orangesCountLabel = GameObject.Find("oranges-lbl");
 		
 		balloon = GameObject.Find("Balloon");
-		if((bool) balloon){
+		if(balloon){
 			balloonInitPos = new Vector2(balloon.transform.localPosition.x, balloon.transform.localPosition.y);
 		}
 		
 		icons = GameObject.Find("Icons");
-		if((bool) icons){
+		if(icons){
 			iconsInitPos = new Vector2(icons.transform.localPosition.x, icons.transform.localPosition.y);
 		}
 		
 		GameObject balloonIcon = GameObject.Find("Jump_Balloon");
 		
-		if((bool)balloonIcon){
+		if(balloonIcon){
 			balloonIcon.transform.localScale = new Vector3(170, 140, 1);
 			balloonIcon.transform.localPosition = new Vector3(0, 0, 0);
 		}
 
 
-		if((bool)fireB){
+		if(fireB){
 			fireB.GetComponent<VCButtonNgui>().touchMustBeginOnCollider = true;
 		}
 		
@@ -1103,7 +1103,7 @@ public class UIControls : MonoBehaviour
 		float score_percentage = (float)Registry.score/(float)Registry.totalScore;
 		score_percentage = Mathf.Clamp(score_percentage, 0, 1);
 		
-		if((bool) greenBar){
+		if(greenBar){
 			NGUITools.SetActive(greenBar, Registry.score != 0);
 			
 			yellowBar.GetComponent<UISprite>().fillAmount = score_percentage;
@@ -1133,25 +1133,25 @@ public class UIControls : MonoBehaviour
 			ShowDiamondCheck();
 		}
 
-		if((bool)orangesProgress){
+		if(orangesProgress){
 			
 			float oranges_percentage = 1 - (float)BabyGameSettings.usedOranges/(float)BabyGameSettings.totalOranges;
 			
 			orangesProgress.GetComponent<UISprite>().fillAmount = oranges_percentage;
 		}
 		
-		if((bool) orangesCountLabel){
+		if(orangesCountLabel){
 			int coinCounter = BabyGameSettings.totalOranges-BabyGameSettings.usedOranges;
 
 			orangesCountLabel.GetComponent<UILabel>().text = coinCounter.ToString();
 		}
 		
-		if((bool) balloon){
+		if(balloon){
 				balloon.transform.SetLocalPositionX(balloonInitPos.x+Settings.balloonDeltaPos.x);
 				balloon.transform.SetLocalPositionY(balloonInitPos.y+Settings.balloonDeltaPos.y);
 		}
 		
-		if((bool) icons){
+		if(icons){
 				icons.transform.SetLocalPositionX(iconsInitPos.x+Settings.balloonDeltaPos.x);
 				icons.transform.SetLocalPositionY(iconsInitPos.y+Settings.balloonDeltaPos.y);
 		}
@@ -1161,7 +1161,7 @@ public class UIControls : MonoBehaviour
 	{
 		orbIndicator.GetComponent<UISprite>().spriteName = "HUD_Orb";
 		
-		if((bool) diamondCheck){
+		if(diamondCheck){
 			float _time = 0.75f;
 			
 			NGUITools.SetActive(diamondCheck, true);
@@ -1183,7 +1183,7 @@ public class UIControls : MonoBehaviour
 	
 	void ShowCollectiblesCheck()
 	{
-		if((bool) collectiblesCheck){
+		if(collectiblesCheck){
 			float _time = 0.75f;
 			
 			NGUITools.SetActive(collectiblesCheck, true);

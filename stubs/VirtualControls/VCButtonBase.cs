@@ -133,7 +133,7 @@ public class VCButtonBase : MonoBehaviour
     /// </summary>
     public Rect? ScreenRect
     {
-        get { return mHasRect ? mRect : (Rect?)null; }
+        get { return mHasRect ? mRect : null; }
         set { mHasRect = value.HasValue; if (value.HasValue) mRect = value.Value; }
     }
 
