@@ -64,23 +64,23 @@ public class AlbumPopUpUI : MonoBehaviour
 
 	private void Awake()
 	{
-		((Behaviour)blackBg).enabled = false;
+		blackBg.enabled = false;
 		// Claims the first inactive child of the shared black-background canvas as a second
 		// dimmer. If every child is active, index 0 is taken.
-		GameObject gameObject = GameObject.Find("CanvasBlackBg");
-		if (gameObject != null)
+		GameObject blackBgCanvas = GameObject.Find("CanvasBlackBg");
+		if (blackBgCanvas != null)
 		{
-			int childCount = gameObject.transform.childCount;
-			int num = 0;
+			int childCount = blackBgCanvas.transform.childCount;
+			int freeChildIndex = 0;
 			for (int i = 0; i < childCount; i++)
 			{
-				if (!gameObject.transform.GetChild(i).gameObject.activeSelf)
+				if (!blackBgCanvas.transform.GetChild(i).gameObject.activeSelf)
 				{
-					num = i;
+					freeChildIndex = i;
 					break;
 				}
 			}
-			Transform child = gameObject.transform.GetChild(num);
+			Transform child = blackBgCanvas.transform.GetChild(freeChildIndex);
 			blackBg2 = child.GetComponent<Image>();
 			blackBg2.gameObject.SetActive(true);
 		}
@@ -89,7 +89,7 @@ public class AlbumPopUpUI : MonoBehaviour
 		// scale-out second.
 		tweenScaleIn = popupMainPanel.GetComponents<TweenScale>()[0];
 		tweenScaleOut = popupMainPanel.GetComponents<TweenScale>()[1];
-		((Behaviour)blackBg).enabled = false;
+		blackBg.enabled = false;
 		popupMainPanel.SetActive(false);
 		InitBtnListeners();
 	}
@@ -98,7 +98,7 @@ public class AlbumPopUpUI : MonoBehaviour
 	{
 		// The claimed dimmer is destroyed only while its parent still has other children, so at
 		// least one child stays under the canvas.
-		if ((bool)blackBg2)
+		if (blackBg2)
 		{
 			Transform parent = blackBg2.transform.parent;
 			if (parent.childCount > 1)
@@ -142,11 +142,11 @@ public class AlbumPopUpUI : MonoBehaviour
 			{
 			case MiniPopupSubType.AlbumLevelCard:
 				// The level is 1-based, so levelUnlocked is read at myLevelId - 1.
-				if (Application.loadedLevelName != "select" && (bool)Registry.scene.GetComponent<BaseScene>() && Registry.levelUnlocked[myLevelId - 1] == 1)
+				if (Application.loadedLevelName != "select" && Registry.scene.GetComponent<BaseScene>() && Registry.levelUnlocked[myLevelId - 1] == 1)
 				{
-					GameObject gameObject = GameObject.Find("CanvasCardAlbumInLevels");
-					TweenScale component = gameObject.transform.Find("Cards").GetComponents<TweenScale>()[1];
-					component.enabled = true;
+					GameObject cardAlbumCanvas = GameObject.Find("CanvasCardAlbumInLevels");
+					TweenScale cardsScaleOut = cardAlbumCanvas.transform.Find("Cards").GetComponents<TweenScale>()[1];
+					cardsScaleOut.enabled = true;
 				}
 				TogglePageVisibility(false, true);
 				StartCoroutine(GoToLevel());
@@ -180,9 +180,9 @@ public class AlbumPopUpUI : MonoBehaviour
 		{
 			// The gate popup's panel must hold a child named "buy-orbs-btn", or this lookup fails
 			// on show.
-			Transform transform = popupMainPanel.transform.FindChild("buy-orbs-btn");
-			transform.GetComponent<Button>().onClick.RemoveAllListeners();
-			transform.GetComponent<Button>().onClick.AddListener(BuyOrbsForGems);
+			Transform buyOrbsBtn = popupMainPanel.transform.FindChild("buy-orbs-btn");
+			buyOrbsBtn.GetComponent<Button>().onClick.RemoveAllListeners();
+			buyOrbsBtn.GetComponent<Button>().onClick.AddListener(BuyOrbsForGems);
 		}
 	}
 
@@ -241,7 +241,7 @@ public class AlbumPopUpUI : MonoBehaviour
 		{
 			LivesDialog.Show(true, myLevelId);
 		}
-		else if ((bool)Registry.scene.GetComponent<BaseScene>() && Registry.levelUnlocked[myLevelId - 1] == 1)
+		else if (Registry.scene.GetComponent<BaseScene>() && Registry.levelUnlocked[myLevelId - 1] == 1)
 		{
 			// The level id is zero-padded to two digits, so level 7 loads "07lvl_pony".
 			string levelName = myLevelId.ToString("00") + "lvl_pony";
@@ -299,27 +299,27 @@ public class AlbumPopUpUI : MonoBehaviour
 				message = "Reached_Tower_Gate_1_Opens_PopUp_for_Missing_Orbs";
 			}
 			FlurryStats.Instance.LogEvent(message, "Orbs_Stock_when_reaching_popup", num2.ToString());
-			int num3 = 0;
-			// Stops at the first locked level, so num3 is the last index of the unlocked run from
+			int lastUnlockedIndex = 0;
+			// Stops at the first locked level, so lastUnlockedIndex is the last index of the unlocked run from
 			// the start.
 			for (int j = 0; j < Registry.levelUnlocked.Length && Registry.levelUnlocked[j] == 1; j++)
 			{
-				num3 = j;
+				lastUnlockedIndex = j;
 			}
-			FlurryStats.Instance.LogEvent(message, "Max_Level_reached", (num3 + 1).ToString());
+			FlurryStats.Instance.LogEvent(message, "Max_Level_reached", (lastUnlockedIndex + 1).ToString());
 			m_countOrbsObtained = num;
 			m_myOrbsPrice = num2 * int.Parse(Settings.getGameData("megastoreOrbPriceInGems", "7"));
-			Transform transform = popupMainPanel.transform.FindChild("buy-orbs-btn/text-price");
-			transform.GetComponent<Text>().text = m_myOrbsPrice.ToString();
+			Transform priceLabel = popupMainPanel.transform.FindChild("buy-orbs-btn/text-price");
+			priceLabel.GetComponent<Text>().text = m_myOrbsPrice.ToString();
 			if (levelId < 0)
 			{
 				levelId = -1;
 				// For a negative id, picks the first level with no orb. It stays -1 if all 100
 				// levels have one, and it needs levelStars to have at least 100 entries.
-				for (int k = 0; k < 100; k++)
+				for (int k = 0; k < Registry.numbOfLevels; k++)
 				{
-					int num4 = Mathf.Clamp(Registry.levelStars[k], 0, 99) / 10;
-					if (num4 == 0)
+					int orbDigit = Mathf.Clamp(Registry.levelStars[k], 0, 99) / 10;
+					if (orbDigit == 0)
 					{
 						levelId = k + 1;
 						break;
@@ -328,27 +328,27 @@ public class AlbumPopUpUI : MonoBehaviour
 			}
 			myLevelId = levelId;
 			win3Stars.text = levelId.ToString();
-			Text component = popupMainPanel.transform.FindChild("title").GetComponent<Text>();
+			Text title = popupMainPanel.transform.FindChild("title").GetComponent<Text>();
 			if (m_titleTemplate == null)
 			{
-				m_titleTemplate = component.text;
+				m_titleTemplate = title.text;
 			}
-			string text = m_titleTemplate;
+			string titleText = m_titleTemplate;
 			// The title template holds the digit "1" as a placeholder. Counts of 50 or more show
 			// the progress within the second group of 50.
-			text = text.Replace("1", ((m_countOrbsObtained < 50) ? m_countOrbsObtained : (m_countOrbsObtained - 50)).ToString());
-			component.text = text;
-			panelStartPst = base.transform.position;
+			titleText = titleText.Replace("1", ((m_countOrbsObtained < 50) ? m_countOrbsObtained : (m_countOrbsObtained - 50)).ToString());
+			title.text = titleText;
+			panelStartPst = transform.position;
 		}
 		else if (myType == MiniPopupSubType.NoInternetConnection)
 		{
-			Transform transform2 = popupMainPanel.transform.FindChild("title");
-			transform2.GetComponent<Text>().text = "Check internet" + '\n' + "connection";
+			Transform title = popupMainPanel.transform.FindChild("title");
+			title.GetComponent<Text>().text = "Check internet" + '\n' + "connection";
 		}
 		else if (myType == MiniPopupSubType.NoRV)
 		{
-			Transform transform3 = popupMainPanel.transform.FindChild("title");
-			transform3.GetComponent<Text>().text = "Try again later";
+			Transform title = popupMainPanel.transform.FindChild("title");
+			title.GetComponent<Text>().text = "Try again later";
 		}
 		bool dontPushUI = myType == MiniPopupSubType.AlbumLevelCard;
 		TogglePageVisibility(true, dontPushUI);
@@ -361,7 +361,7 @@ public class AlbumPopUpUI : MonoBehaviour
 		TweenParms tweenParms = new TweenParms();
 		// The select-scene UI is pushed the opposite way to this popup, and it is skipped for
 		// album cards.
-		if ((bool)selectSceneUICntr && !dontPushUI)
+		if (selectSceneUICntr && !dontPushUI)
 		{
 			Debug.Log("ToogleFunctionPushUI " + visible);
 			selectSceneUICntr.ToogleFunctionPushUI(!visible);
@@ -379,7 +379,7 @@ public class AlbumPopUpUI : MonoBehaviour
 			// Both dimmers fade to clear black. HideBlackBackgrounds runs when each fade
 			// completes, so it may run twice.
 			tweenParms.UpdateType(UpdateType.TimeScaleIndependentUpdate).NewProp("color", c).OnComplete(HideBlackBackgrounds);
-			if ((bool)blackBg2)
+			if (blackBg2)
 			{
 				HOTween.To(blackBg2, 0.25f, tweenParms);
 			}
@@ -400,7 +400,7 @@ public class AlbumPopUpUI : MonoBehaviour
 			tweenScaleOut.enabled = false;
 			tweenScaleIn.enabled = true;
 			tweenScaleIn.Reset();
-			((Behaviour)blackBg).enabled = true;
+			blackBg.enabled = true;
 			Color color = blackBg.color;
 			color.a = 0f;
 			blackBg.color = color;
@@ -411,12 +411,12 @@ public class AlbumPopUpUI : MonoBehaviour
 			HOTween.To(blackBg, 0.25f, tweenParms);
 			// The second dimmer fades in only if it isn't already on, which avoids restarting its
 			// fade when popups overlap.
-			if ((bool)blackBg2 && !((Behaviour)blackBg2).enabled)
+			if (blackBg2 && !blackBg2.enabled)
 			{
 				cOut.a = 0.7019608f;
 				tweenParms.NewProp("color", cOut);
-				((Behaviour)blackBg2).enabled = true;
-				((Graphic)blackBg2).color = color;
+				blackBg2.enabled = true;
+				blackBg2.color = color;
 				HOTween.To(blackBg2, 0.25f, tweenParms);
 			}
 			// Starts from the caller's world position and flies to the local position saved in
@@ -430,10 +430,10 @@ public class AlbumPopUpUI : MonoBehaviour
 
 	private void HideBlackBackgrounds()
 	{
-		((Behaviour)blackBg).enabled = false;
-		if ((bool)blackBg2)
+		blackBg.enabled = false;
+		if (blackBg2)
 		{
-			((Behaviour)blackBg2).enabled = false;
+			blackBg2.enabled = false;
 		}
 	}
 

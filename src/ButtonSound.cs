@@ -17,9 +17,9 @@ public class ButtonSound : MonoBehaviour, IPointerDownHandler, IEventSystemHandl
 			Sounds._Instance.PlayCloseButtonAudio();
 			return;
 		}
-		Button component = GetComponent<Button>();
+		Button button = GetComponent<Button>();
 		// A disabled button plays a woosh as feedback instead of the normal click.
-		if ((bool)component && !component.interactable)
+		if (button && !button.interactable)
 		{
 			Sounds._Instance.PlayWoosh();
 		}

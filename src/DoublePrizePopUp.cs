@@ -111,7 +111,7 @@ public class DoublePrizePopUp : MonoBehaviour
 	{
 		if (this.videoBonusIcon)
 		{
-			float num = 0.75f;
+			float iconTweenDuration = 0.75f;
 			NGUITools.SetActive(this.videoBonusIcon.gameObject, true);
 			this.videoBonusIcon.alpha = 0.4f;
 			Vector3 localScale = this.videoBonusIcon.transform.localScale;
@@ -120,8 +120,8 @@ public class DoublePrizePopUp : MonoBehaviour
 			this.videoBonusIcon.transform.localScale = localScale * 3f;
 			TweenParms tweenParm = new TweenParms();
 			tweenParm.Prop("alpha", 1);
-			HOTween.To(this.videoBonusIcon, num, tweenParm);
-			HOTween.To(this.videoBonusIcon.transform, num, (new TweenParms()).Prop("localScale", localScale).Ease(EaseType.EaseOutQuad));
+			HOTween.To(this.videoBonusIcon, iconTweenDuration, tweenParm);
+			HOTween.To(this.videoBonusIcon.transform, iconTweenDuration, (new TweenParms()).Prop("localScale", localScale).Ease(EaseType.EaseOutQuad));
 		}
 		// The sound plays even when no icon is assigned.
 		Sounds._Instance.PlayCollectiblesCollectedAudio();

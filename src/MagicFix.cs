@@ -20,59 +20,59 @@ public class MagicFix : MonoBehaviour {
 	void FixElements()
 	{
 		//fix close
-		var closeXXX = GameObject.Find("Close");
+		var element = GameObject.Find("Close");
 		// The double negation uses Unity's bool conversion, so a destroyed object also counts as
 		// missing.
-		if(!!closeXXX)
+		if(!!element)
 		{
-			closeXXX.transform.localPosition = new Vector3(156,140,-1);
-			closeXXX.transform.localScale = new Vector3(0.4f,0.4f,1);	
-			closeXXX = null;
+			element.transform.localPosition = new Vector3(156,140,-1);
+			element.transform.localScale = new Vector3(0.4f,0.4f,1);	
+			element = null;
 		}
 		
 		//fix menu
-		closeXXX = GameObject.Find("Menu");
-		if(!!closeXXX)
+		element = GameObject.Find("Menu");
+		if(!!element)
 		{
-			closeXXX.transform.localPosition = new Vector3(-1f,-17f,-1);
-			closeXXX.transform.localScale = new Vector3(0.44f,0.44f,1);	
-			closeXXX = null;
+			element.transform.localPosition = new Vector3(-1f,-17f,-1);
+			element.transform.localScale = new Vector3(0.44f,0.44f,1);	
+			element = null;
 		}
 		
 		//fix continue
-		closeXXX = GameObject.Find("Continue");
-		if(!!closeXXX)
+		element = GameObject.Find("Continue");
+		if(!!element)
 		{
-			closeXXX.transform.localPosition = new Vector3(92,-47,-1);
-			closeXXX.transform.localScale = new Vector3(0.44f,0.44f,1);		
-			closeXXX = null;
+			element.transform.localPosition = new Vector3(92,-47,-1);
+			element.transform.localScale = new Vector3(0.44f,0.44f,1);		
+			element = null;
 		}
 		
 		//fix title
-		closeXXX = GameObject.Find("Options (C)/Title");
-		if(!!closeXXX)
+		element = GameObject.Find("Options (C)/Title");
+		if(!!element)
 		{
-			closeXXX.transform.localPosition = new Vector3(-8,-8,-1);
-			closeXXX.transform.localScale = new Vector3(0.38f,0.38f,1);
-			closeXXX = null;
+			element.transform.localPosition = new Vector3(-8,-8,-1);
+			element.transform.localScale = new Vector3(0.38f,0.38f,1);
+			element = null;
 		}
 		//fix current game mode name
-		closeXXX = GameObject.Find("Options (C)/Title/lvl-lbl");
-		if(!!closeXXX)
+		element = GameObject.Find("Options (C)/Title/lvl-lbl");
+		if(!!element)
 		{
 			// Color takes 0–1 components, so byte values are divided by 255. Both labels get the
 			// same colour.
-			closeXXX.GetComponent<UILabel>().color = new Color(183f/255,50f/255,239f/255);		
-			closeXXX = null;
+			element.GetComponent<UILabel>().color = new Color(183f/255,50f/255,239f/255);		
+			element = null;
 		}
 		
 		//fix current top game mode
 		
-		closeXXX = GameObject.Find("Title (top)/top-lvl-lbl");
-		if(!!closeXXX)
+		element = GameObject.Find("Title (top)/top-lvl-lbl");
+		if(!!element)
 		{
-			closeXXX.GetComponent<UILabel>().color = new Color(183f/255,50f/255,239f/255);		
-			closeXXX = null;
+			element.GetComponent<UILabel>().color = new Color(183f/255,50f/255,239f/255);		
+			element = null;
 		}
 	}
 }
