@@ -324,7 +324,7 @@ public class FinishUI : MonoBehaviour {
 		if(!miniGame){
 			Settings.exitButtonPressed = true;
 			// For level 100 the next level wraps to 1.
-			int nextLevel = (Registry.currentLevel < 100) ? Registry.currentLevel + 1 : 1;
+			int nextLevel = (Registry.currentLevel < Registry.numbOfLevels) ? Registry.currentLevel + 1 : 1;
 			Registry.scene.GetComponent<BaseScene>().SetLoadingBarFill();
 			ignoreRatePopup = true;
 			StopAllCoroutines();
@@ -384,9 +384,9 @@ public class FinishUI : MonoBehaviour {
 	void NextBtnPressedResumeAfterAdv () {
 		PSDKAdMob.OnClosedInterstitial -= NextBtnPressedResumeAfterAdv;
 		PSDKAdMob.OnFailedInterstitial -= NextBtnPressedResumeAfterAdv;
-		int nextLevel = (Registry.currentLevel < 100) ? Registry.currentLevel + 1 : 1;
+		int nextLevel = (Registry.currentLevel < Registry.numbOfLevels) ? Registry.currentLevel + 1 : 1;
 		// From level 100 on there is no next level on the map, so the popup returns to the map.
-		if(Registry.currentLevel >= 100)//Back to map
+		if(Registry.currentLevel >= Registry.numbOfLevels)//Back to map
 		{
 			BackToMap(true);
 			Show(false);

@@ -261,7 +261,7 @@ public class LevelSelection : MonoBehaviour
     // Buttons work once the tutorial is over, not while the help finger holds the map, and one load at a time.
     void OnLevelButton(int level)
     {
-        if (passLvlBtn && levelCoroutine == null && Registry.tutorialState == 0)
+        if (passLvlBtn && levelCoroutine == null && Registry.tutorialState == PlayerTutorial.TutorialState.Over)
         {
             levelCoroutine = StartCoroutine(LoadLevel(level));
         }

@@ -15,7 +15,7 @@ public class MapOrbCounter : MonoBehaviour
 	public void Start(){
 		// One orb is counted per level among the first 100 with at least 10 stars.
 		// registry.levelStars needs at least 100 entries.
-		for (int i = 0; i < 100; i++) {
+		for (int i = 0; i < Registry.numbOfLevels; i++) {
 			int numberOfStarsCollected = Mathf.Clamp (Registry.levelStars [i], 0, 99);
 			if (numberOfStarsCollected >= 10)
 				numbOfOrbs ++;

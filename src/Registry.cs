@@ -99,8 +99,8 @@ public class Registry : MonoBehaviour {
 	static int _tutorialState = -1;
 	static int _tutorialStateAlbum = -1;
 
-	public static int[] levelStars = new int[100];
-	public static int[] levelUnlocked = new int[100];
+	public static int[] levelStars = new int[numbOfLevels];
+	public static int[] levelUnlocked = new int[numbOfLevels];
 	public static bool enemiesKill = false;
 
 	public static int oneGemForStylingContainsBerries = 5;
