@@ -171,14 +171,12 @@ public class PonyPin : MonoBehaviour
                 {
                     tweenOutScreen.to = new Vector3(0, 0, -90);
                     outWasAtMin = 1;
-                    v3.x = v3.x;
                 }
 
                 if (newPst.x == maxLocalPstX)
                 {
                     tweenOutScreen.to = new Vector3(0, 0, 90);
                     outWasAtMin = 2;
-                    v3.x = v3.x;
                 }
 
                 tweenOutScreen.enabled = true;

@@ -462,7 +462,7 @@ namespace Game.Tests
         public void TooDearCharacterShowsTheDialogAndStaysLocked()
         {
             PlayerPrefs.SetInt("coins", 30);
-            ChooseUI choose = ChoosePopup();
+            ChoosePopup();
             Button("Choose");
             EngineHost.Frames(2);
 

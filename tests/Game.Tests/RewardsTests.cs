@@ -807,8 +807,7 @@ namespace Game.Tests
         public void ACardAlreadyInTheAlbumIsNotWonAgain()
         {
             CardSaving.GetInstance().SetCardID(4, 4);
-            GameObject cards;
-            CardOpening opening = Envelope(Album(out cards));
+            CardOpening opening = Envelope(Album(out _));
             Place<Sounds>("Sounds");
             EngineHost.Frames(2);
 

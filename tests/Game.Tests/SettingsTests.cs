@@ -144,8 +144,7 @@ namespace Game.Tests
             Stamp("LivesTimer", TimeSpan.FromMinutes(-10));
             Psdk();
             Transform hud = LivesHud();
-            Transform level1;
-            Transform dialog = MapWithLivesDialog(out level1);
+            Transform dialog = MapWithLivesDialog(out _);
             EngineHost.Frames(2);
 
             Click(hud.Find("ButtonPlus"));
