@@ -138,7 +138,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J2: the cover page's Play leads to select through BaseScene.LoadLevelFromMenu.</summary>
+    /// <summary>The cover page's Play leads to select through BaseScene.LoadLevelFromMenu.</summary>
     public class FlowCoverPageTests : FlowTest
     {
         [Fact]
@@ -161,7 +161,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J3: the level map loads an unlocked level by name; a locked one is not loaded.</summary>
+    /// <summary>The level map loads an unlocked level by name; a locked one is not loaded.</summary>
     public class FlowLevelMapTests : FlowTest
     {
         [Theory]
@@ -217,7 +217,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J4: a scene change ends in its scene load whether or not an ad shows.</summary>
+    /// <summary>A scene change ends in its scene load whether or not an ad shows.</summary>
     public class FlowSceneChangeTests : FlowTest
     {
         /// <summary>With a rewarded ad ready, a scene without a level number (the generated level) gets no chest and loads.</summary>
@@ -264,7 +264,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J21: the tutorial runs 1 (cover page) → 2 (level 1) → 3 (level 2) → 4..7 (map) → 0.</summary>
+    /// <summary>The tutorial runs 1 (cover page) → 2 (level 1) → 3 (level 2) → 4..7 (map) → 0.</summary>
     public class FlowTutorialTests : FlowTest
     {
         [Fact]
@@ -311,7 +311,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J22: buying the missing orbs at the tower gate unlocks the levels; the outro scene loads.</summary>
+    /// <summary>Buying the missing orbs at the tower gate unlocks the levels; the outro scene loads.</summary>
     public class FlowTowerTests : FlowTest
     {
         [Fact]
@@ -367,7 +367,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J23: back goes select → intro, opens the exit popup on intro, and hands over to the pause in a level.</summary>
+    /// <summary>Back goes select → intro, opens the exit popup on intro, and hands over to the pause in a level.</summary>
     public class FlowBackButtonTests : FlowTest
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// J26: the "Generated" scene builds a level from the layout that the game data holds under the level's name
+    /// The "Generated" scene builds a level from the layout that the game data holds under the level's name
     /// ("Kingdom i j k": the kingdom, then the platform indices), which BaseScene hands on in StaticComponents.m_LevelName.
     /// </summary>
     public class GenLevelTests : GameTest
@@ -222,7 +222,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J35: movers and visual helpers that a scene places, each group run for half a second.</summary>
+    /// <summary>Movers and visual helpers that a scene places, each group run for half a second.</summary>
     public class GenMoverTests : GameTest
     {
         const int HalfSecond = 15;
@@ -482,7 +482,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J36: dev and debug helpers (OnGUI menus are pressed through EngineHost.PressGUIButton).</summary>
+    /// <summary>Dev and debug helpers (OnGUI menus are pressed through EngineHost.PressGUIButton).</summary>
     public class GenDevToolTests : GameTest
     {
         static string Logged(System.Action run)

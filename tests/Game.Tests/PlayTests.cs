@@ -101,7 +101,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J5: playing a pony level: the pony runs along its path, coins and the gem count and fly to the HUD.</summary>
+    /// <summary>Playing a pony level: the pony runs along its path, coins and the gem count and fly to the HUD.</summary>
     public class PlayLevelTests : PlayTest
     {
         [Fact]
@@ -404,7 +404,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J6: finishing a level: stars, the next level unlocked and the berries earned are stored; the popup's
+    /// <summary>Finishing a level: stars, the next level unlocked and the berries earned are stored; the popup's
     /// Next, Replay and Map buttons lead on.</summary>
     public class PlayFinishTests : PlayFinishTest
     {
@@ -602,7 +602,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J7: failing a level: the save-me popup counts down, then a life is taken and the fail dialog offers
+    /// <summary>Failing a level: the save-me popup counts down, then a life is taken and the fail dialog offers
     /// replay; or play-on with gems brings the pony back.</summary>
     public class PlayFailTests : PlayFailTest
     {

@@ -112,7 +112,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J18: the rate page opens the store page once, and is never shown again after.</summary>
+    /// <summary>The rate page opens the store page once, and is never shown again after.</summary>
     public class RewardsRateTests : RewardsTest
     {
         internal static RatePageUI RatePage()
@@ -159,7 +159,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J18 rules: when the rate page may show.</summary>
+    /// <summary>When the rate page may show.</summary>
     public class RewardsRateRuleTests : RewardsTest
     {
         [Theory]
@@ -199,7 +199,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J19: the parents' page opens its links; more apps are shown only when the shelf is ready.</summary>
+    /// <summary>The parents' page opens its links; more apps are shown only when the shelf is ready.</summary>
     public class RewardsForParentsTests : RewardsTest
     {
         private static ForParents ParentsPage()
@@ -256,7 +256,7 @@ namespace Game.Tests
 
 namespace Game.Tests
 {
-    /// <summary>J15: a chest on the map after a finished level gives its prize once.</summary>
+    /// <summary>A chest on the map after a finished level gives its prize once.</summary>
     public class RewardsMapChestTests : RewardsTest
     {
         private static Button MapWithChest(string winType)
@@ -344,7 +344,7 @@ namespace Game.Tests
 
 namespace Game.Tests
 {
-    /// <summary>J13: a dress-up item is bought with berries or gems (or a video), put on the pony and saved for that pony.</summary>
+    /// <summary>A dress-up item is bought with berries or gems (or a video), put on the pony and saved for that pony.</summary>
     public class RewardsDressUpTests : RewardsTest
     {
         private const string Pony = "Textures/PonyVisual/Pony/";
@@ -536,7 +536,7 @@ namespace Game.Tests
 
 namespace Game.Tests
 {
-    /// <summary>J14: the daily wheel spins free once a day, then for gems (or a video); its prize is credited.</summary>
+    /// <summary>The daily wheel spins free once a day, then for gems (or a video); its prize is credited.</summary>
     public class RewardsSpinTests : RewardsTest
     {
         internal static SpinUIController Wheel(GameObject cards = null)
@@ -699,7 +699,7 @@ namespace Game.Tests
 
 namespace Game.Tests
 {
-    /// <summary>J16: a won card comes out of its envelope and is dragged into its album slot, where it stays.</summary>
+    /// <summary>A won card comes out of its envelope and is dragged into its album slot, where it stays.</summary>
     public class RewardsCardAlbumTests : RewardsTest
     {
         /// <summary>The select scene's album (Canvas/Cards): 30 slots over 5 pages, the held-card stack, page buttons.</summary>

@@ -27,7 +27,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J20: local notifications.</summary>
+    /// <summary>Local notifications.</summary>
     public class ServicesNotificationTests : ServicesTest
     {
         /// <summary>The lives reminder (5) comes only with a life lost; with full lives only the daily ones.</summary>
@@ -113,7 +113,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J24: analytics through FlurryStats.</summary>
+    /// <summary>Analytics through FlurryStats.</summary>
     public class ServicesAnalyticsTests : ServicesTest
     {
         [Fact]
@@ -143,7 +143,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J25: interstitials, rewarded ads, banners, more apps and the connection check.</summary>
+    /// <summary>Interstitials, rewarded ads, banners, more apps and the connection check.</summary>
     public class ServicesAdsTests : ServicesTest
     {
         [Fact]
@@ -287,7 +287,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J34: the in-game video panel and interstitial pacing.</summary>
+    /// <summary>The in-game video panel and interstitial pacing.</summary>
     public class ServicesPacingTests : ServicesTest
     {
         [Fact]

@@ -42,7 +42,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J8: lives are lost, refill over time, and a clock set back costs lives.</summary>
+    /// <summary>Lives are lost, refill over time, and a clock set back costs lives.</summary>
     public class SettingsLivesTests : SettingsTest
     {
         /// <summary>The map's lives HUD (Canvas/LivesHud) with the LivesController; returns the HUD's Button.</summary>
@@ -248,7 +248,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J9: the in-level options: pause, continue, exit to map, and the settings panel.</summary>
+    /// <summary>The in-level options: pause, continue, exit to map, and the settings panel.</summary>
     public class SettingsPauseTests : SettingsLevelTest
     {
         [Fact]
@@ -350,7 +350,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J21 and J10: a restart in tutorial states 4 to 7 skips the cover page to the map.</summary>
+    /// <summary>A restart in tutorial states 4 to 7 skips the cover page to the map.</summary>
     public class SettingsTutorialRestartTests : FlowTest
     {
         [Fact]
@@ -366,7 +366,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J10: the music switch (Settings.musicEnabled, PlayerPrefs "audio") on the cover page and in a level.</summary>
+    /// <summary>The music switch (Settings.musicEnabled, PlayerPrefs "audio") on the cover page and in a level.</summary>
     public class SettingsSoundTests : SettingsLevelTest
     {
         [Theory]
@@ -454,7 +454,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J17: the finish popup's double prize: a rewarded video adds the berries earned once more.</summary>
+    /// <summary>The finish popup's double prize: a rewarded video adds the berries earned once more.</summary>
     public class SettingsDoublePrizeTests : SettingsTest
     {
         /// <summary>Level 5 with its finish popup (FinishUI on the NGUI root) and finish trigger; 5 of 10 coins
@@ -559,7 +559,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J27: the graphics quality level, set by the first scene and adjusted to the frame rate.</summary>
+    /// <summary>The graphics quality level, set by the first scene and adjusted to the frame rate.</summary>
     public class SettingsQualityTests : SettingsLevelTest
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J1: the first scene waits for the ad SDK, copies the game data, then loads the configured scene.</summary>
+    /// <summary>The first scene waits for the ad SDK, copies the game data, then loads the configured scene.</summary>
     public class StartTests : GameTest
     {
         [Fact]

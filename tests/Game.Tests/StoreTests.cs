@@ -100,7 +100,7 @@ namespace Game.Tests
         protected static void Tap(Button b) { b.OnPointerClick(null); }
     }
 
-    /// <summary>J11: the ministore sells gem packs through StoreService and the app store, or gives one for a rewarded video.</summary>
+    /// <summary>The ministore sells gem packs through StoreService and the app store, or gives one for a rewarded video.</summary>
     public class StoreGemTests : StoreTest
     {
         [Theory]
@@ -158,7 +158,7 @@ namespace Game.Tests
 
     }
 
-    /// <summary>J11: remove-ads, the full version and restore through the ministore.</summary>
+    /// <summary>Remove-ads, the full version and restore through the ministore.</summary>
     public class StorePurchaseTests : StoreTest
     {
         [Fact]
@@ -211,7 +211,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J12: a locked level on the map opens the unlock page; the full version bought there unlocks and loads it.</summary>
+    /// <summary>A locked level on the map opens the unlock page; the full version bought there unlocks and loads it.</summary>
     public class StoreUnlockPageTests : StoreTest
     {
         /// <summary>The select scene's map (LevelSelection with lvl1..lvl3) and its scene control.</summary>
@@ -323,7 +323,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>Issue 9: SaveManager keeps the progress in PlayerPrefs; the first scene of the next run reads it back.</summary>
+    /// <summary>SaveManager keeps the progress in PlayerPrefs; the first scene of the next run reads it back.</summary>
     public class StoreSaveTests : StoreTest
     {
         /// <summary>A new run: the game's statics at their initial values (PlayerPrefs kept), then the cover page.</summary>

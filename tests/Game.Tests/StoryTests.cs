@@ -105,7 +105,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J32: a story level: the bot runs on its axis, picks up coins and reaches the finish.</summary>
+    /// <summary>A story level: the bot runs on its axis, picks up coins and reaches the finish.</summary>
     public class StoryLevelTests : StoryTest
     {
         [Fact]
@@ -204,7 +204,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J32 rules: the save positions, the commands run through ExecuteCommand (actions, doors, traps) and
+    /// <summary>Rules of a story level: the save positions, the commands run through ExecuteCommand (actions, doors, traps) and
     /// the coin a hit costs.</summary>
     public class StoryCommandTests : StoryTest
     {
@@ -443,7 +443,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>J33: the fruit mini-game (minigame01): BabyGameInit builds the platforms of the saved level, the bot
+    /// <summary>The fruit mini-game (minigame01): BabyGameInit builds the platforms of the saved level, the bot
     /// throws oranges (Projectile2) and a hit target (ProjectileHandler2) scores coins.</summary>
     public class StoryMiniGameTests : StoryTest
     {
