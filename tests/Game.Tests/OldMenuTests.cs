@@ -479,34 +479,17 @@ namespace Game.Tests
             Assert.Equal(0, Registry.active_player_id);
         }
 
-        [Fact]
-        public void CharacterPickedInTheSelectSceneIsActiveOnTheMap()
+        /// <summary>Return confirms the character; with several in the scene, the shown one, not whichever updates last.</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void CharacterPickedInTheSelectSceneIsActiveOnTheMap(bool several)
         {
             PlayerSceneControl();
             Place<SelectUI>("SelectUI");
+            if (several) Registry.active_player_id = 1;
             Obj("kim").AddComponent<SelectPlayer>().id = 1;
-            EngineHost.Frames(2);
-
-            EngineHost.KeyDown(KeyCode.Return);
-            EngineHost.Frame();
-            EngineHost.KeyUp(KeyCode.Return);
-            EngineHost.RunFor(3f);
-            Assert.Equal(new[] { "map" }, EngineHost.LoadedLevels);
-            ChoosePopup();
-            EngineHost.Frames(2);
-
-            Assert.Equal(1, Registry.active_player_id);
-        }
-
-        /// <summary>With several characters in the select scene, Return confirms the shown one, not whichever updates last.</summary>
-        [Fact]
-        public void ReturnAmongSeveralCharactersConfirmsTheShownOne()
-        {
-            PlayerSceneControl();
-            Place<SelectUI>("SelectUI");
-            Registry.active_player_id = 1;
-            Obj("kim").AddComponent<SelectPlayer>().id = 1;
-            Obj("tom").AddComponent<SelectPlayer>().id = 0;
+            if (several) Obj("tom").AddComponent<SelectPlayer>().id = 0;
             EngineHost.Frames(2);
 
             EngineHost.KeyDown(KeyCode.Return);
