@@ -1096,12 +1096,12 @@ public class GameMap : MonoBehaviour {
 						Sounds._Instance.PlayButtonPressedAudio();
 					}
 
-					// The delay lets drag handling, which runs in the same frame, see allowDragMap
-					// as false; the map is freed 0.1 seconds later.
-					Invoke("AllowDragMap", 0.1f);
 
 				}
 					
+				// The delay lets drag handling, which runs in the same frame, see allowDragMap
+				// as false; the map is freed 0.1 seconds later.
+				Invoke("AllowDragMap", 0.1f);
 			}
 
 			// Any button held down blocks map dragging, so dragging a button does not also scroll
@@ -1135,10 +1135,10 @@ public class GameMap : MonoBehaviour {
 						Sounds._Instance.PlayButtonPressedAudio();
 					}
 
-					Invoke("AllowDragMap", 0.1f);
 
 				}
 
+				Invoke("AllowDragMap", 0.1f);
 			}
 
 			if(button.Pressed) {
@@ -1171,10 +1171,10 @@ public class GameMap : MonoBehaviour {
 						Sounds._Instance.PlayButtonPressedAudio();
 					}
 					
-					Invoke("AllowDragMap", 0.1f);
 					
 				}
 				
+				Invoke("AllowDragMap", 0.1f);
 			}
 
 			if(button.Pressed) {
@@ -1217,10 +1217,10 @@ public class GameMap : MonoBehaviour {
 						Sounds._Instance.PlayButtonPressedAudio();
 					}
 					
-					Invoke("AllowDragMap", 0.1f);
 
 				}
 
+				Invoke("AllowDragMap", 0.1f);
 			}
 
 			if(button.Pressed) {
@@ -1261,12 +1261,12 @@ public class GameMap : MonoBehaviour {
 							Sounds._Instance.PlayButtonPressedAudio();
 						}
 						
-						Invoke("AllowDragMap", 0.1f);
 
 					}
 
 				}
 
+				Invoke("AllowDragMap", 0.1f);
 			}
 
 			if(button.Pressed) {
@@ -1305,10 +1305,10 @@ public class GameMap : MonoBehaviour {
 						Sounds._Instance.PlayButtonPressedAudio();
 					}
 					
-					Invoke("AllowDragMap", 0.1f);
 					
 				}
 				
+				Invoke("AllowDragMap", 0.1f);
 			}
 			
 			if(button.Pressed) {

@@ -132,6 +132,7 @@ public class MainUI : MonoBehaviour
 
 				if (Sounds._Instance)
 					Sounds._Instance.PlayButtonPressedAudio ();
+				base.Invoke ("AllowDragMap", 0.1f);
 			}
 			
 			// Holding any main button suspends map dragging.
@@ -154,6 +155,7 @@ public class MainUI : MonoBehaviour
 					if (Sounds._Instance)
 						Sounds._Instance.PlayButtonPressedAudio ();
 				}
+				base.Invoke ("AllowDragMap", 0.1f);
 			}
 			
 			if (myBtn.Pressed) {
@@ -175,6 +177,7 @@ public class MainUI : MonoBehaviour
 					if (Sounds._Instance)
 						Sounds._Instance.PlayButtonPressedAudio ();
 				}
+				base.Invoke ("AllowDragMap", 0.1f);
 			}
 			
 			if (myBtn.Pressed) {
@@ -196,6 +199,7 @@ public class MainUI : MonoBehaviour
 					if (Sounds._Instance)
 						Sounds._Instance.PlayButtonPressedAudio ();
 				}
+				base.Invoke ("AllowDragMap", 0.1f);
 			}
 			
 			if (myBtn.Pressed) {

@@ -211,10 +211,9 @@ public class MenuScene : MonoBehaviour
 					Sounds._Instance.PlayButtonPressedAudio();
 				}
 		
-				
+				}
 				// Dragging stays off while the button is held and is restored 0.1 s after release.
 				Invoke("AllowDragMap", 0.1f);
-				}
 			}
 			
 			if(choose_btn.Pressed){

@@ -221,6 +221,27 @@ namespace Game.Tests
 
             Assert.Equal(before, map.mapBG.transform.localPosition);
         }
+
+        /// <summary>A button held (which stops dragging) and let go off itself gives the map back to dragging.</summary>
+        [Theory]
+        [InlineData("Choose", typeof(GameMap))]
+        [InlineData("MinigameB", typeof(GameMap))]
+        [InlineData("StrawberriesB", typeof(GameMap))]
+        [InlineData("MoreB", typeof(MainUI))]
+        public void AButtonLetGoOffItselfLeavesTheMapDraggable(string button, Type ui)
+        {
+            if (ui == typeof(GameMap)) MapScene(1); else Build<MainUI>("MainUI");
+            VCButtonBase pressed = Button(button);
+            EngineHost.Frames(2);
+
+            pressed.Press();
+            EngineHost.Frames(2);
+            Assert.False(Settings.allowDragMap);
+            pressed.Release(false);
+            EngineHost.RunFor(0.5f);
+
+            Assert.True(Settings.allowDragMap);
+        }
     }
 
     public class OldMenuUnlockTests : OldMenuTest
@@ -517,6 +538,7 @@ namespace Game.Tests
             EngineHost.RunFor(3f);
 
             Assert.Equal(new[] { "map" }, EngineHost.LoadedLevels);
+            Assert.True(Settings.allowDragMap);
         }
     }
 }
