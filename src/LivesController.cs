@@ -97,9 +97,8 @@ public class LivesController : MonoBehaviour {
 		m_CurrentDiff = System.DateTime.Now.Subtract(m_TimeCounter);
 		TimeSpan diff = m_LifeRecoveryTime.Subtract(m_CurrentDiff);
 
-		// Only minutes and seconds are shown, so hours are dropped, and past the deadline the
-		// parts come out negative.
-		return diff.Minutes+":"+diff.Seconds.ToString("00");
+		// Past the deadline the parts come out negative.
+		return (int)diff.TotalMinutes+":"+diff.Seconds.ToString("00");
 	}
 	public static string GetTimeLeftClamped()
 	{
@@ -110,7 +109,7 @@ public class LivesController : MonoBehaviour {
 			diff = new TimeSpan(0, 0, 0);
 		}
 		
-		return diff.Minutes+":"+diff.Seconds.ToString("00");
+		return (int)diff.TotalMinutes+":"+diff.Seconds.ToString("00");
 	}
 	public static int GetTimeLeftClampedInt()
 	{
@@ -123,7 +122,7 @@ public class LivesController : MonoBehaviour {
 		
 		// Whole seconds left in the current interval, never below zero. For example, 12 minutes 5
 		// seconds gives 725.
-		return (diff.Minutes * 60) + diff.Seconds;
+		return (int)diff.TotalSeconds;
 	}
 	public static void SlowShow(bool value){
 		m_OnScreen = value;
@@ -224,9 +223,8 @@ public class LivesController : MonoBehaviour {
 	{
 		int timeLeft = GetTimeLeftClampedInt();
 		// Each life still missing after the current one adds a full interval. With 5 max, 2 lives
-		// and 30 minutes this is 2 × 1800 = 3600 seconds plus the current remainder. Only the
-		// Minutes part of the interval is used.
-		int livesToRestore = (m_MaxHealth - m_Health - 1) * (m_LifeRecoveryTime.Minutes * 60);
+		// and 30 minutes this is 2 × 1800 = 3600 seconds plus the current remainder.
+		int livesToRestore = (m_MaxHealth - m_Health - 1) * (int)m_LifeRecoveryTime.TotalSeconds;
 
 		return timeLeft + livesToRestore;
 	}

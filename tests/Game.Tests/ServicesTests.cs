@@ -50,9 +50,12 @@ namespace Game.Tests
             Assert.Equal(ids, Area730StandIn.Cancelled.OrderBy(id => id));
         }
 
-        [Fact]
-        public void LivesReminderIsDueWhenTheLivesAreRefilled()
+        [Theory]
+        [InlineData("30", 3600)]
+        [InlineData("90", 10800)]
+        public void LivesReminderIsDueWhenTheLivesAreRefilled(string interval, long seconds)
         {
+            Settings.gameData["LivesRecoveryTimeMinutes"] = interval;
             BuildLivesHud();
             Place<LivesController>("LivesController");
             Place<NotificationCreator>("NotificationCreator");
@@ -63,7 +66,7 @@ namespace Game.Tests
             EngineHost.Pause(true);
 
             long delay = Area730StandIn.Pending.Single(n => n.Id == 5).Delay;
-            Assert.InRange(delay, 3598 * 1000L, 3600 * 1000L);
+            Assert.InRange(delay, (seconds - 2) * 1000L, seconds * 1000L);
         }
 
         [Fact]

@@ -61,20 +61,24 @@ namespace Game.Tests
             return button;
         }
 
-        [Fact]
-        public void HudRefillsOneLifePerIntervalPassed()
+        /// <summary>With the default 30 minutes, and with an interval over an hour, whose hours the timer shows as minutes.</summary>
+        [Theory]
+        [InlineData("30", -65, 4, -5, "24:")]
+        [InlineData("100", -5, 2, -5, "94:")]
+        public void HudRefillsOneLifePerIntervalPassed(string interval, int stampMinutes, int lives, int timerMinutes, string timeLeft)
         {
             CultureInfo.CurrentCulture = new CultureInfo("en-GB"); // a day-first device
+            Settings.gameData["LivesRecoveryTimeMinutes"] = interval;
             PlayerPrefs.SetInt("LivesCount", 2);
-            Stamp("LivesTimer", TimeSpan.FromMinutes(-65));
+            Stamp("LivesTimer", TimeSpan.FromMinutes(stampMinutes));
             Transform hud = LivesHud();
 
             EngineHost.Frames(5);
 
-            Assert.Equal(4, PlayerPrefs.GetInt("LivesCount"));
-            Assert.Equal(-5, MinutesFromNow("LivesTimer"));
-            Assert.Equal("4", hud.Find("LivesLeft").GetComponent<Text>().text);
-            Assert.StartsWith("24:", hud.Find("TimeLeft").GetComponent<Text>().text);
+            Assert.Equal(lives, PlayerPrefs.GetInt("LivesCount"));
+            Assert.Equal(timerMinutes, MinutesFromNow("LivesTimer"));
+            Assert.Equal(lives.ToString(), hud.Find("LivesLeft").GetComponent<Text>().text);
+            Assert.StartsWith(timeLeft, hud.Find("TimeLeft").GetComponent<Text>().text);
             Assert.Empty(EngineHost.Errors);
         }
 
