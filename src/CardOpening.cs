@@ -171,10 +171,7 @@ public class CardOpening : MonoBehaviour
         if (!CardSaving.GetInstance().AddTempCard(cardindex)) { return;}
         currentOutcomeType = "card";
         outcomeName = "CardSprite";
-		// The flag is only ever set here and is never cleared, so it stays in effect for later
-		// openings.
-		if (_dontOpenAlbum)
-			dontOpenAlbum = true;
+		dontOpenAlbum = _dontOpenAlbum;
 		
 		Sounds._Instance.PlayEnvelopeZoomInAudio();
 		popUpState = 1;

@@ -819,5 +819,35 @@ namespace Game.Tests
             Assert.True(opening.m_CardCanvas.activeSelf);
             Assert.Equal(5, PlayerPrefs.GetInt("TempCard_00"));
         }
+
+        /// <summary>A card opened without the album (a chest's) leaves a later card to open the level's album.</summary>
+        [Fact]
+        public void ACardOpenedWithoutTheAlbumLeavesTheNextToOpenIt()
+        {
+            CardOpening opening = Envelope(Album(out _));
+            Place<Sounds>("Sounds");
+            EngineHost.Frames(2);
+            opening.OpenCard(4, true);
+            EngineHost.RunFor(1f);
+            Tap();
+            EngineHost.RunFor(2f);
+            Tap();
+            EngineHost.RunFor(3f);
+
+            EngineHost.LoadLevel("05lvl_pony");
+            GameObject inLevels = new GameObject("CanvasCardAlbumInLevels");
+            Canvas canvas = inLevels.AddComponent<Canvas>();
+            canvas.enabled = false;
+            Child(inLevels.transform, "Cards").SetActive(false);
+            opening.OpenCard(5);
+            EngineHost.RunFor(1f);
+            Tap();
+            EngineHost.RunFor(2f);
+            Tap();
+            EngineHost.RunFor(3f);
+
+            Assert.True(canvas.enabled);
+            Assert.True(inLevels.transform.Find("Cards").gameObject.activeSelf);
+        }
     }
 }
