@@ -53,6 +53,9 @@ public class InventoryItem : CallaNixObject {
 	void OnTriggerEnter (Collider col) {
 		if (col.gameObject.tag == "Player") {
 			if (col.gameObject.GetComponent<Inventory>()) {
+				Inventory inventory = col.gameObject.GetComponent<Inventory>();
+				// A full inventory refuses the item, which stays where it is, on its carrier.
+				if (inventory.inventoryItems[inventory.inventoryItems.Length - 1]) return;
 				// Detaching items from carriers
 				if (transform.parent && transform.parent.gameObject.GetComponent<MovableObj>())
 					transform.parent.gameObject.GetComponent<MovableObj>().Disable();

@@ -153,25 +153,34 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>A finish that asks for the key lets the bot through only with the key part in its inventory.</summary>
+        /// <summary>A finish that asks for the key lets the bot through only with the key part in its inventory;
+        /// a bot already holding three items leaves the key on its carrier.</summary>
         [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void AKeyFinishNeedsTheKeyInTheInventory(bool keyPicked)
+        [InlineData(true, 0)]
+        [InlineData(false, 0)]
+        [InlineData(true, 3)]
+        public void AKeyFinishNeedsTheKeyInTheInventory(bool touched, int held)
         {
             FinishTrigger finish = null;
             GameObject key = null;
             StoryLevel(typeof(OlaScene), 0, s =>
             {
-                key = Key(s, new Vector3(5, 0, -2.9f));
+                GameObject carrier = Child(s, "carrier");
+                carrier.AddComponent<Rigidbody>();
+                carrier.AddComponent<MovableObj>();
+                key = Key(carrier, new Vector3(5, 0, -2.9f));
                 finish = Child<FinishTrigger>(s, "finish");
                 finish.checkForKey = true;
                 finish.keyPart = key;
             });
-            if (keyPicked)
+            for (int i = 0; i < held; i++)
+                bot.GetComponent<Inventory>().AddItem(Child(scene, "card"));
+            if (touched)
                 key.SendMessage("OnTriggerEnter", BotCollider);
             EngineHost.Frame();
+            bool keyPicked = touched && held < 3;
             Assert.Equal(keyPicked, key.transform.parent == bot.transform);
+            Assert.True(key.activeInHierarchy);
 
             finish.gameObject.SendMessage("OnTriggerEnter", BotCollider);
             EngineHost.Frame();
