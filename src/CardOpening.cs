@@ -95,6 +95,7 @@ public class CardOpening : MonoBehaviour
     {
         int newCardIndex = 0;
         currentOutcomeType = outcome.Substring(0, 4);
+        dontOpenAlbum = false;
 
         switch (currentOutcomeType)
         {

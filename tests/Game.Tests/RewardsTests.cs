@@ -820,9 +820,11 @@ namespace Game.Tests
             Assert.Equal(5, PlayerPrefs.GetInt("TempCard_00"));
         }
 
-        /// <summary>A card opened without the album (a chest's) leaves a later card to open the level's album.</summary>
-        [Fact]
-        public void ACardOpenedWithoutTheAlbumLeavesTheNextToOpenIt()
+        /// <summary>A card opened without the album (a chest's) leaves a later card, or a level's envelope card, to open the level's album.</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ACardOpenedWithoutTheAlbumLeavesTheNextToOpenIt(bool afterLevel)
         {
             CardOpening opening = Envelope(Album(out _));
             Place<Sounds>("Sounds");
@@ -839,7 +841,7 @@ namespace Game.Tests
             Canvas canvas = inLevels.AddComponent<Canvas>();
             canvas.enabled = false;
             Child(inLevels.transform, "Cards").SetActive(false);
-            opening.OpenCard(5);
+            if (afterLevel) opening.OpenEnvelopeAfterLvl("card_6"); else opening.OpenCard(5);
             EngineHost.RunFor(1f);
             Tap();
             EngineHost.RunFor(2f);
