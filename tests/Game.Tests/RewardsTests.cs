@@ -754,6 +754,16 @@ namespace Game.Tests
             EngineHost.Frame();
         }
 
+        /// <summary>An opened envelope tapped open, then tapped away once its card shows.</summary>
+        private static void TapThroughTheEnvelope()
+        {
+            EngineHost.RunFor(1f);
+            Tap();
+            EngineHost.RunFor(2f);
+            Tap();
+            EngineHost.RunFor(3f);
+        }
+
         [Fact]
         public void WonCardIsDraggedFromTheEnvelopeIntoItsSlot()
         {
@@ -770,11 +780,7 @@ namespace Game.Tests
             Assert.False(cards.activeSelf);
 
             opening.OpenCard(4);
-            EngineHost.RunFor(1f);
-            Tap();
-            EngineHost.RunFor(2f);
-            Tap();
-            EngineHost.RunFor(3f);
+            TapThroughTheEnvelope();
             NoErrors();
             Assert.False(opening.m_CardCanvas.activeSelf);
             Assert.True(cards.activeSelf);
@@ -830,11 +836,7 @@ namespace Game.Tests
             Place<Sounds>("Sounds");
             EngineHost.Frames(2);
             opening.OpenCard(4, true);
-            EngineHost.RunFor(1f);
-            Tap();
-            EngineHost.RunFor(2f);
-            Tap();
-            EngineHost.RunFor(3f);
+            TapThroughTheEnvelope();
 
             EngineHost.LoadLevel("05lvl_pony");
             GameObject inLevels = new GameObject("CanvasCardAlbumInLevels");
@@ -842,11 +844,7 @@ namespace Game.Tests
             canvas.enabled = false;
             Child(inLevels.transform, "Cards").SetActive(false);
             if (afterLevel) opening.OpenEnvelopeAfterLvl("card_6"); else opening.OpenCard(5);
-            EngineHost.RunFor(1f);
-            Tap();
-            EngineHost.RunFor(2f);
-            Tap();
-            EngineHost.RunFor(3f);
+            TapThroughTheEnvelope();
 
             Assert.True(canvas.enabled);
             Assert.True(inLevels.transform.Find("Cards").gameObject.activeSelf);
